@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GamePlayTryAginButton : MonoBehaviour {
+
+	void OnMouseDown()
+	{
+        Debug.Log("SASA");
+		Application.LoadLevel(0);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PopupData : MonoBehaviour
+{   
+    public object data;
+	
+	void OnDestroy()
+	{
+		data = null;
+	}
+}

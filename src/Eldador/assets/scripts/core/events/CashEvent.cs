@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CashEvent : IEvent {
+	
+	public int cashToAdd;
+	
+	public CashEvent (int cash) {
+		cashToAdd = cash;
+	}
+	
+	public string GetName () {
+		return "CashUpdateEvent";
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LifeEvent : IEvent {
+	
+	public LifeEvent () {
+	}
+	
+	public string GetName () {
+		return "LifeUpdateEvent";
+	}
+}

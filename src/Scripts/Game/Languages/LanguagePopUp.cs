@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class LanguagePopUp : MonoBehaviour
+{
+	
+    void Start()
+    {
+	    
+    }
+    
+    void OnMouseUp()
+    {
+        this.gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RefreshGame : MonoBehaviour
+{
+	public string initLevel = "Bootstrap";
+	public bool disable;
+}
