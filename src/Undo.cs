@@ -337,7 +337,7 @@ public class Undo : MonoBehaviour {
 					go.collider.enabled = true;
 				}
 				//INF
-				else if(bm._bubleType > 32 && bm._bubleType < 38)
+				else if(bm._bubleType > 32 && bm._bubleType < 39)
 				{
 						go = Instantiate(BubblesTemplate[bm._bubleType - 33],bm._bubblePosition, new Quaternion(0,180,0,0)) as GameObject;						
 						if(go.GetComponent<AttractionControl>())

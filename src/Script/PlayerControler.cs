@@ -902,7 +902,7 @@ public class PlayerControler : BaseBehaviour {
 			RaycastHit hit;
 			
 			if(Physics.Raycast(ray, out hit, 20, _mask)) {
-				if(hit.collider.gameObject.layer == 13 && hit.collider.gameObject.layer == 13 && !GamePlayUserData.isLevelCompeed) {
+				if((hit.collider.gameObject.layer == 13 || hit.collider.gameObject.layer == 15) && !GamePlayUserData.isLevelCompeed) {
 					if(hit.collider.gameObject.name == "BuyAcidBubble") {
 			
 								specialCache.Add(3);

@@ -427,7 +427,7 @@ public class LevelControl : MonoBehaviour
 		}
 		if (actualDropCounter > GamePlayUserData.GOOD_DROP)
 		{
-			if (actualDropCounter < GamePlayUserData.GREAT_POP)
+			if (actualDropCounter < GamePlayUserData.GREAT_DROP)
 			{
 				popup.ShowPopup(1);
 			}

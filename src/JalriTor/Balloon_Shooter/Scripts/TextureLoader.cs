@@ -19,7 +19,7 @@ public class TextureLoader : MonoBehaviour {
 	}
 	
 	void ApllyTextures(){
-		GameObject player = GameObject.Find("Player_Prefab");
+		GameObject player = GameObject.Find("-Player_Prefab");
 		player.transform.FindChild("woods").renderer.sharedMaterial.mainTexture = Resources.Load(folderLocation + "/Player/caveman_wood") as Texture2D;
         player.transform.FindChild("Player/Body").renderer.sharedMaterial.mainTexture = Resources.Load(folderLocation + "/Player/caveman_body") as  Texture2D;
         player.transform.FindChild("Player/Body/Arm").renderer.sharedMaterial.mainTexture = Resources.Load(folderLocation + "/Player/caveman_arm_upper") as Texture2D;
