@@ -1,0 +1,75 @@
+// Part of the engine stand-in for Unity (UnityEngine.Application, SystemLanguage, PlayerPrefs), not Unity's code.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum SystemLanguage { English, French, German, Italian, Spanish, Turkish, Unknown }
+
+	public static class Application
+	{
+		internal static string pendingLevel;
+		internal static bool pendingAdditive;
+		internal static bool quitRequested;
+
+		public static string loadedLevelName { get; private set; } = "";
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool genuine { get { return true; } }
+		public static SystemLanguage systemLanguage { get { return Driver.Language; } }
+
+		// As in Unity the level changes at the end of the frame: what is not kept by DontDestroyOnLoad goes
+		// (not with an additive load), then Driver.SceneLoader builds the scene. A level number is loaded by its number as name.
+		public static void LoadLevel(string name) { Load(name, false); }
+		public static void LoadLevel(int index) { Load(index.ToString(), false); }
+		public static void LoadLevelAdditive(string name) { Load(name, true); }
+		public static void LoadLevelAdditive(int index) { Load(index.ToString(), true); }
+
+		static void Load(string name, bool additive)
+		{
+			pendingLevel = name;
+			pendingAdditive = additive;
+		}
+
+		internal static void FinishLoad()
+		{
+			string name = pendingLevel;
+			if (name == null) return;
+			pendingLevel = null;
+			if (!pendingAdditive)
+			{
+				foreach (GameObject go in GameObject.all.ToArray())
+					if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
+				loadedLevelName = name;
+			}
+			if (Driver.SceneLoader != null) Driver.SceneLoader(name);
+			foreach (MonoBehaviour b in MonoBehaviour.all.ToArray())
+				if (b.enabledState) Messages.Call(b, "OnLevelWasLoaded", 0);
+		}
+
+		// OnApplicationQuit to every script; the host sees the request through Driver.
+		public static void Quit()
+		{
+			quitRequested = true;
+			foreach (MonoBehaviour b in MonoBehaviour.all.ToArray()) Messages.Call(b, "OnApplicationQuit", null);
+		}
+
+		internal static void Reset()
+		{
+			pendingLevel = null;
+			quitRequested = false;
+			loadedLevelName = "";
+			targetFrameRate = -1;
+		}
+	}
+
+	// Kept in memory for the run.
+	public static class PlayerPrefs
+	{
+		static readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+
+		public static bool HasKey(string key) { return _values.ContainsKey(key); }
+		public static void SetString(string key, string value) { _values[key] = value; }
+		public static string GetString(string key) { string v; return _values.TryGetValue(key, out v) ? v : ""; }
+
+		internal static void DeleteAll() { _values.Clear(); }
+	}
+}

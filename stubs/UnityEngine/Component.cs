@@ -1,0 +1,54 @@
+// Part of the engine stand-in for Unity (UnityEngine.Component), not Unity's code.
+using System;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject _gameObject;
+
+		public GameObject gameObject { get { return _gameObject; } }
+		public Transform transform { get { return _gameObject.transform; } }
+		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
+		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
+
+		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
+		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() where T : Component { return _gameObject.GetComponents<T>(); }
+		public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
+		public T GetComponentInChildren<T>() where T : Component { return _gameObject.GetComponentInChildren<T>(); }
+		public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
+
+		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { _gameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { _gameObject.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, parameter, options); }
+		public void SendMessageUpwards(string methodName) { _gameObject.SendMessageUpwards(methodName); }
+		public void SendMessageUpwards(string methodName, object value) { _gameObject.SendMessageUpwards(methodName, value); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { _gameObject.SendMessageUpwards(methodName, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessageUpwards(methodName, value, options); }
+
+		internal override void DestroyNow()
+		{
+			if (destroyed || _gameObject == null) return;
+			if (this is Transform)
+			{
+				Debug.LogError("Can't destroy Transform component of '" + name + "'.");
+				return;
+			}
+			if (this is Behaviour) ((Behaviour)this).Disable();
+			Unload();
+			RemoveRef(_gameObject.components, this);
+		}
+
+		// The last step of destroying: OnDestroy for a behaviour that woke, then the component is gone.
+		internal virtual void Unload() { destroyed = true; }
+	}
+}
