@@ -108,28 +108,29 @@ namespace UnityEngine
 		internal static void Simulate(float dt)
 		{
 			List<Collider> colliders = Live(AllLayers);
-			Dictionary<Collider, Rigidbody> bodyOf = new Dictionary<Collider, Rigidbody>();
-			foreach (Collider c in colliders)
-				bodyOf[c] = c.attachedRigidbody;
+			int n = colliders.Count;
+			Rigidbody[] bodyOf = new Rigidbody[n];
+			for (int i = 0; i < n; i++)
+				bodyOf[i] = colliders[i].attachedRigidbody;
 
 			List<Rigidbody> bodies = new List<Rigidbody>();
 			foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody)))
 			{
 				Rigidbody body = (Rigidbody)o;
-				if (body.isKinematic)
-					continue;
-				body.velocity += ((body.useGravity ? gravity : Vector3.zero) + body.force / body.mass) * dt;
-				body.velocity *= Math.Max(0f, 1f - body.drag * dt);
-				bodies.Add(body);
+				if (!body.isKinematic)
+				{
+					body.velocity += ((body.useGravity ? gravity : Vector3.zero) + body.force / body.mass) * dt;
+					body.velocity *= Math.Max(0f, 1f - body.drag * dt);
+					bodies.Add(body);
+				}
+				body.force = Vector3.zero;
 			}
-			foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody)))
-				((Rigidbody)o).force = Vector3.zero;
 
 			// sub-steps short enough that no collider moves through another
 			int steps = 1;
-			foreach (Collider c in colliders)
-				if (Dynamic(bodyOf[c]))
-					steps = Math.Max(steps, (int)Math.Ceiling(bodyOf[c].velocity.magnitude * dt / Math.Max(c.thickness * 0.5f, 0.001f)));
+			for (int i = 0; i < n; i++)
+				if (Dynamic(bodyOf[i]))
+					steps = Math.Max(steps, (int)Math.Ceiling(bodyOf[i].velocity.magnitude * dt / Math.Max(colliders[i].thickness * 0.5f, 0.001f)));
 			steps = Math.Min(steps, 64);
 
 			Dictionary<Pair, Contact> touching = new Dictionary<Pair, Contact>();
@@ -137,21 +138,20 @@ namespace UnityEngine
 			{
 				foreach (Rigidbody body in bodies)
 					body.transform.position += body.velocity * (dt / steps);
-				Bounds[] box = new Bounds[colliders.Count];
-				for (int i = 0; i < colliders.Count; i++)
+				Bounds[] box = new Bounds[n];
+				for (int i = 0; i < n; i++)
 					box[i] = colliders[i].bounds;
-				for (int i = 0; i < colliders.Count; i++)
+				for (int i = 0; i < n; i++)
 				{
-					Collider a = colliders[i];
-					Rigidbody ra = bodyOf[a];
-					if (ra == null)
-						continue;	// a pair needs a rigidbody on one side: find it from that side
-					for (int j = 0; j < colliders.Count; j++)
+					Rigidbody ra = bodyOf[i];
+					if (ReferenceEquals(ra, null))
+						continue;	// a pair needs a rigidbody on one side: it is found from that side
+					for (int j = 0; j < n; j++)
 					{
-						Collider b = colliders[j];
-						Rigidbody rb = bodyOf[b];
-						if (i == j || ReferenceEquals(ra, rb) || (rb != null && j < i))
+						Rigidbody rb = bodyOf[j];
+						if (i == j || ReferenceEquals(ra, rb) || (!ReferenceEquals(rb, null) && j < i))
 							continue;
+						Collider a = colliders[i], b = colliders[j];
 						bool trigger = a.isTrigger || b.isTrigger;
 						if (!trigger && !Dynamic(ra) && !Dynamic(rb))
 							continue;
@@ -174,28 +174,29 @@ namespace UnityEngine
 			foreach (KeyValuePair<Pair, Contact> entry in touching)
 			{
 				Collider a = entry.Key.a, b = entry.Key.b;
-				if (before.Contains(entry.Key))
+				if (before.Contains(entry.Key) || before.Contains(new Pair { a = b, b = a }))
 					continue;
 				if (a.isTrigger || b.isTrigger)
 				{
-					Send(a, bodyOf[a], "OnTriggerEnter", b);
-					Send(b, bodyOf[b], "OnTriggerEnter", a);
+					Send(a, "OnTriggerEnter", b);
+					Send(b, "OnTriggerEnter", a);
 				}
 				else
 				{
 					ContactPoint point = new ContactPoint { point = entry.Value.point, normal = -entry.Value.normal };
-					Send(a, bodyOf[a], "OnCollisionEnter", new Collision { collider = b, contacts = new ContactPoint[] { point } });
+					Send(a, "OnCollisionEnter", new Collision { collider = b, contacts = new ContactPoint[] { point } });
 					point.normal = entry.Value.normal;
-					Send(b, bodyOf[b], "OnCollisionEnter", new Collision { collider = a, contacts = new ContactPoint[] { point } });
+					Send(b, "OnCollisionEnter", new Collision { collider = a, contacts = new ContactPoint[] { point } });
 				}
 			}
 		}
 
 		// to the collider's object, and to its rigidbody's object when that is a parent
-		static void Send(Collider to, Rigidbody body, string message, object arg)
+		static void Send(Collider to, string message, object arg)
 		{
 			if (to == null)
 				return;
+			Rigidbody body = to.attachedRigidbody;
 			to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			if (body != null && body.gameObject != to.gameObject)
 				body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
