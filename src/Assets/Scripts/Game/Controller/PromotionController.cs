@@ -1,0 +1,25 @@
+// the cross-promotion of the studio's games, shown in the Promo scene from the promo host
+public class PromotionController {
+
+	private static PromotionController _instance;
+
+	private string _promoHost;
+
+	// set once the promotion has been shown
+	public bool IsShown;
+
+	public static PromotionController Instance {
+		get {
+			if(_instance == null) {
+				_instance = new PromotionController();
+			}
+			return _instance;
+		}
+	}
+
+	public string PromoHost {
+		set {
+			_promoHost = value;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+public delegate void OnTaskDelegate(ITask task);
+
+public interface ITask {
+
+	event OnTaskDelegate complete;
+	event OnTaskDelegate fail;
+
+	void Execute();
+}

@@ -1,0 +1,7 @@
+public enum TweenDirection
+{
+	top,
+	bottom,
+	left,
+	right
+}
