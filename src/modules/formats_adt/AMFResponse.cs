@@ -1,0 +1,12 @@
+namespace Amf
+{
+	public class AMFResponse
+	{
+		public AmfBody body;
+
+		public AMFResponse(AmfBody body)
+		{
+			this.body = body;
+		}
+	}
+}
