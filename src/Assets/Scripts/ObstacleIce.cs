@@ -21,7 +21,7 @@ public class ObstacleIce : MonoBehaviour {
 
 	public void StartInfection () {
 		for (int i = 0; ; i++) {
-			Collider[] tmp = Physics.OverlapSphere(transform.position + new Vector3(i == 0 ? 0 : (i % 2 == 1 ? 0.25f : -0.25f), -0.45f * i, 0), 0.15f);
+			Collider[] tmp = Physics.OverlapSphere(transform.position + new Vector3(i == 0 ? 0 : (i % 2 == 1 ? 0.25f : -0.25f), -0.45f * i, 0), 0.01f);
 			if (tmp.Length == 0 || tmp[0].tag != "bubble" || !tmp[0].GetComponent<DropTest>()) {
 				return;
 			}

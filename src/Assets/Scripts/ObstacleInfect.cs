@@ -17,7 +17,7 @@ public class ObstacleInfect : MonoBehaviour {
 			if (index < listOfChilds.Count && listOfChilds[index]) {
 				from = listOfChilds[index].transform;
 			}
-			Collider[] tmp = Physics.OverlapSphere(from.position + directions[Random.Range(0, 4)], 0.15f);
+			Collider[] tmp = Physics.OverlapSphere(from.position + directions[Random.Range(0, 4)], 0.01f);
 			if (tmp.Length > 0 && tmp[0].tag == "bubble" && tmp[0].GetComponent<DropTest>() && tmp[0].GetComponent<DropTest>().BUBLE_TYPE < 6 && !tmp[0].GetComponent<ObstacleInfectChild>()) {
 				Infect(tmp[0].gameObject);
 				return;
