@@ -73,6 +73,11 @@ namespace UnityEngine
 			return true;
 		}
 
+		internal static bool WaitingForWeb()
+		{
+			return running.Exists(c => !c.done && c._wait is WWW && !((WWW)c._wait).isDone);
+		}
+
 		// Resumes the coroutines whose wait is over: after Update, or at the end of the frame.
 		internal static void ResumeAll(bool endOfFrame)
 		{

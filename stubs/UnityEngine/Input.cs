@@ -29,6 +29,7 @@ namespace UnityEngine
 		static readonly Dictionary<KeyCode, int> _keyDown = new Dictionary<KeyCode, int>(), _keyUp = new Dictionary<KeyCode, int>();
 
 		public static Vector3 mousePosition { get; private set; }
+		internal static bool mouseFromTouch;
 
 		public static Touch[] touches { get { return _touchFrame == Time.frameCount ? _touches.ToArray() : new Touch[0]; } }
 		public static int touchCount { get { return touches.Length; } }
@@ -62,11 +63,18 @@ namespace UnityEngine
 			_lastTouch = position;
 			_touches.Add(new Touch { fingerId = _touches.Count, position = position, deltaPosition = delta, deltaTime = Time.deltaTime, tapCount = 1, phase = phase });
 			if (_touches.Count == 1)
-				Mouse(0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled, new Vector3(position.x, position.y, 0f));
+				Press(0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled, new Vector3(position.x, position.y, 0f));
 		}
 
 		internal static void Mouse(int button, bool down, Vector3 position)
 		{
+			Press(button, down, position);
+			mouseFromTouch = false;
+		}
+
+		static void Press(int button, bool down, Vector3 position)
+		{
+			mouseFromTouch = true;
 			mousePosition = position;
 			if (_buttons[button] == down) return;
 			_buttons[button] = down;
@@ -93,6 +101,7 @@ namespace UnityEngine
 			_keyDown.Clear();
 			_keyUp.Clear();
 			mousePosition = Vector3.zero;
+			mouseFromTouch = false;
 		}
 	}
 }
