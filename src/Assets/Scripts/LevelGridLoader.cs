@@ -48,10 +48,10 @@ public class LevelGridLoader : BaseBehaviour {
 		GetComponent<GamePlayUserData>().UpdateColumsToWin(topBubblesCounter);
 	}
 
-	// layout: bubble types row after row, max_columns a row, -1 for an empty slot
+	// layout: rows separated by ';', bubble types separated by ',', anything else ("-") an empty slot
 	void LoadLevel (string layout, GameConfigData gameConfig) {
-		string[] cells = layout.Split(new char[] {',', ';', ' ', '\n', '\r', '\t'}, StringSplitOptions.RemoveEmptyEntries);
-		int count = Mathf.Min(cells.Length, gameConfig.MaxRows * gameConfig.MaxColumns);
+		string[] rows = layout.Split(new char[] {';', '\n'}, StringSplitOptions.RemoveEmptyEntries);
+		int count = gameConfig.MaxRows * gameConfig.MaxColumns;
 		Transform layoutTransform = GameObject.Find("-BulletsLayout").transform;
 		List<ObstacleLock> locks = new List<ObstacleLock>();
 
@@ -63,60 +63,65 @@ public class LevelGridLoader : BaseBehaviour {
 		_grid_Contains_Bomb = false;
 		DISASTER_OBSTACLES = STATISTIC_BOMBS = STATISTIC_CTYSTAL = STATISTIC_HATHER = STATISTIC_INFECT = 0;
 
-		for (int i = 0; i < count; i++) {
-			int type = int.Parse(cells[i]);
-			if (type < 0) {
-				continue;
-			}
-			int row = i / gameConfig.MaxColumns;
-			Vector3 position = layoutTransform.position + new Vector3((i % gameConfig.MaxColumns) * 0.5f + (row % 2) * 0.25f, -0.5f - row * 0.45f, 0);
-			GameObject go = CreateBubble(type, position);
-			go.transform.parent = layoutTransform;
-			DropTest drop = go.GetComponent<DropTest>();
-			drop.BUBLE_TYPE = type;
-			drop.toDelete = true;
-			if (row == 0) {
-				drop.isMain = true;
-				topBubblesCounter++;
-			}
-			AddExistingColor(type);
-
-			if (go.GetComponent<ObstacleIce>()) {
-				drop.isIceParrent = true;
-				drop.haveIce = true;
-				go.GetComponent<ObstacleIceChild>().lastMaterial = STANDARD_BUBBLE_MATERIALS[type - 11];
-				go.GetComponent<ObstacleIceChild>().isActive = true;
-				ice[ObstacleIceCounter++] = go.GetComponent<ObstacleIce>();
-				STATISTIC_CTYSTAL++;
-			}
-			if (go.GetComponent<ObstacleBomb>()) {
-				go.GetComponent<ObstacleBomb>().timeCounter = gameConfig.BombTime;
-				ObstaclesBomb[ObstacleBombCounter++] = go.GetComponent<ObstacleBomb>();
-				_grid_Contains_Bomb = true;
-				STATISTIC_BOMBS++;
-			}
-			if (go.GetComponent<ObstacleRotate>()) {
-				ObstaclesRotate[ObstacleRoratrCounter++] = go.GetComponent<ObstacleRotate>();
-			}
-			if (go.GetComponent<ObstacleSpawn>()) {
-				spawn[ObstacleSpawnCounter++] = go.GetComponent<ObstacleSpawn>();
-				STATISTIC_HATHER++;
-			}
-			if (go.GetComponent<ObstacleInfect>()) {
-				ObstaclesInfect[ObstacleInfectCounter++] = go.GetComponent<ObstacleInfect>();
-			}
-			if (go.GetComponent<ObstacleInfectChild>()) {
-				STATISTIC_INFECT++;
-			}
-			if (go.GetComponent<ObstacleLock>()) {
-				locks.Add(go.GetComponent<ObstacleLock>());
-			}
-			if (go.name == "DisasterBubble(Clone)") {
-				DISASTER_OBSTACLES++;
+		for (int row = 0; row < rows.Length && row < gameConfig.MaxRows; row++) {
+			string[] cells = rows[row].Split(',');
+			for (int column = 0; column < cells.Length && column < gameConfig.MaxColumns; column++) {
+				int type;
+				if (int.TryParse(cells[column], out type) && type >= 0) {
+					Vector3 position = layoutTransform.position + new Vector3(column * 0.5f + (row % 2) * 0.25f, -0.5f - row * 0.45f, 0);
+					AddBubble(CreateBubble(type, position), type, row == 0, layoutTransform, gameConfig, locks);
+				}
 			}
 		}
 		foreach (ObstacleLock lockBubble in locks) {
 			lockBubble.LockNeightbors();
+		}
+	}
+
+	// fills the lists, counters and statistics the obstacle turn and the helpers read
+	void AddBubble (GameObject go, int type, bool isMain, Transform layoutTransform, GameConfigData gameConfig, List<ObstacleLock> locks) {
+		go.transform.parent = layoutTransform;
+		DropTest drop = go.GetComponent<DropTest>();
+		drop.BUBLE_TYPE = type;
+		drop.toDelete = true;
+		if (isMain) {
+			drop.isMain = true;
+			topBubblesCounter++;
+		}
+		AddExistingColor(type);
+
+		if (go.GetComponent<ObstacleIce>()) {
+			drop.isIceParrent = true;
+			drop.haveIce = true;
+			go.GetComponent<ObstacleIceChild>().lastMaterial = STANDARD_BUBBLE_MATERIALS[type - 11];
+			go.GetComponent<ObstacleIceChild>().isActive = true;
+			ice[ObstacleIceCounter++] = go.GetComponent<ObstacleIce>();
+			STATISTIC_CTYSTAL++;
+		}
+		if (go.GetComponent<ObstacleBomb>()) {
+			go.GetComponent<ObstacleBomb>().timeCounter = gameConfig.BombTime;
+			ObstaclesBomb[ObstacleBombCounter++] = go.GetComponent<ObstacleBomb>();
+			_grid_Contains_Bomb = true;
+			STATISTIC_BOMBS++;
+		}
+		if (go.GetComponent<ObstacleRotate>()) {
+			ObstaclesRotate[ObstacleRoratrCounter++] = go.GetComponent<ObstacleRotate>();
+		}
+		if (go.GetComponent<ObstacleSpawn>()) {
+			spawn[ObstacleSpawnCounter++] = go.GetComponent<ObstacleSpawn>();
+			STATISTIC_HATHER++;
+		}
+		if (go.GetComponent<ObstacleInfect>()) {
+			ObstaclesInfect[ObstacleInfectCounter++] = go.GetComponent<ObstacleInfect>();
+		}
+		if (go.GetComponent<ObstacleInfectChild>()) {
+			STATISTIC_INFECT++;
+		}
+		if (go.GetComponent<ObstacleLock>()) {
+			locks.Add(go.GetComponent<ObstacleLock>());
+		}
+		if (go.name == "DisasterBubble(Clone)") {
+			DISASTER_OBSTACLES++;
 		}
 	}
 
