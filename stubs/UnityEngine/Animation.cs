@@ -13,6 +13,12 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 		public float length { get { return 1f; } }
 
+		public float normalizedSpeed
+		{
+			get { return speed / length; }
+			set { speed = value * length; }
+		}
+
 		internal bool playing
 		{
 			get

@@ -69,6 +69,9 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return _values.ContainsKey(key); }
 		public static void SetString(string key, string value) { _values[key] = value; }
 		public static string GetString(string key) { string v; return _values.TryGetValue(key, out v) ? v : ""; }
+		public static void DeleteKey(string key) { _values.Remove(key); }
+		// Nothing to write: the values live for the run.
+		public static void Save() { }
 
 		internal static void DeleteAll() { _values.Clear(); }
 	}

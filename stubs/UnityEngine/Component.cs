@@ -12,6 +12,14 @@ namespace UnityEngine
 		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 
+		// The Unity 4 shortcuts: the object's component of that kind, or null.
+		public Renderer renderer { get { return _gameObject.renderer; } }
+		public Collider collider { get { return _gameObject.collider; } }
+		public Rigidbody rigidbody { get { return _gameObject.rigidbody; } }
+		public Animation animation { get { return _gameObject.animation; } }
+		public AudioSource audio { get { return _gameObject.audio; } }
+		public ParticleEmitter particleEmitter { get { return _gameObject.particleEmitter; } }
+
 		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }

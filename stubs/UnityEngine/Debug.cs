@@ -1,4 +1,4 @@
-// Part of the engine stand-in for Unity (UnityEngine.Debug): the log goes to standard output, not Unity's code.
+// Part of the engine stand-in for Unity (UnityEngine.Debug, Gizmos): the log goes to standard output, not Unity's code.
 using System;
 
 namespace UnityEngine
@@ -14,8 +14,12 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 
 		// Nothing is drawn.
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+	}
+
+	// Nothing is drawn.
+	public static class Gizmos
+	{
+		public static void DrawSphere(Vector3 center, float radius) { }
 	}
 }

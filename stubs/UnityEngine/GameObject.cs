@@ -40,6 +40,14 @@ namespace UnityEngine
 		public string tag { get { return _tag; } set { _tag = value; } }
 		public bool CompareTag(string tag) { return _tag == tag; }
 
+		// The Unity 4 shortcuts: this object's component of that kind, or null.
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy
 		{

@@ -12,6 +12,9 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> all = new List<MonoBehaviour>();
 		internal bool started;
 
+		// Nothing is drawn; kept as set.
+		public bool useGUILayout { get; set; } = true;
+
 		internal override void Message(string name) { Messages.Call(this, name, null); }
 		internal override void Deactivated() { StopAllCoroutines(); }
 
