@@ -110,8 +110,13 @@ namespace UnityEngine
 			List<Collider> colliders = Live(AllLayers);
 			int n = colliders.Count;
 			Rigidbody[] bodyOf = new Rigidbody[n];
+			bool[] moving = new bool[n], trigger = new bool[n];
 			for (int i = 0; i < n; i++)
+			{
 				bodyOf[i] = colliders[i].attachedRigidbody;
+				moving[i] = Dynamic(bodyOf[i]);
+				trigger[i] = colliders[i].isTrigger;
+			}
 
 			List<Rigidbody> bodies = new List<Rigidbody>();
 			foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody)))
@@ -129,7 +134,7 @@ namespace UnityEngine
 			// sub-steps short enough that no collider moves through another
 			int steps = 1;
 			for (int i = 0; i < n; i++)
-				if (Dynamic(bodyOf[i]))
+				if (moving[i])
 					steps = Math.Max(steps, (int)Math.Ceiling(bodyOf[i].velocity.magnitude * dt / Math.Max(colliders[i].thickness * 0.5f, 0.001f)));
 			steps = Math.Min(steps, 64);
 
@@ -141,30 +146,28 @@ namespace UnityEngine
 				Bounds[] box = new Bounds[n];
 				for (int i = 0; i < n; i++)
 					box[i] = colliders[i].bounds;
+				// a pair needs a moving body or a trigger on one side: it is found from that side
 				for (int i = 0; i < n; i++)
 				{
-					Rigidbody ra = bodyOf[i];
-					if (ReferenceEquals(ra, null))
-						continue;	// a pair needs a rigidbody on one side: it is found from that side
+					if (!moving[i] && !trigger[i])
+						continue;
 					for (int j = 0; j < n; j++)
 					{
-						Rigidbody rb = bodyOf[j];
-						if (i == j || ReferenceEquals(ra, rb) || (!ReferenceEquals(rb, null) && j < i))
+						if (i == j || ((moving[j] || trigger[j]) && j < i) || ReferenceEquals(bodyOf[i], bodyOf[j]) && !ReferenceEquals(bodyOf[i], null))
 							continue;
-						Collider a = colliders[i], b = colliders[j];
-						bool trigger = a.isTrigger || b.isTrigger;
-						if (!trigger && !Dynamic(ra) && !Dynamic(rb))
+						bool sensor = trigger[i] || trigger[j];
+						if (sensor ? ReferenceEquals(bodyOf[i], null) && ReferenceEquals(bodyOf[j], null) : !moving[i] && !moving[j])
 							continue;
 						Bounds grown = box[i];
 						grown.extents += Vector3.one * ContactSkin;
 						Contact contact;
-						if (!grown.Intersects(box[j]) || !Touch(a, b, out contact) || contact.depth < -ContactSkin)
+						if (!grown.Intersects(box[j]) || !Touch(colliders[i], colliders[j], out contact) || contact.depth < -ContactSkin)
 							continue;
-						Pair pair = new Pair { a = a, b = b };
+						Pair pair = new Pair { a = colliders[i], b = colliders[j] };
 						if (!touching.ContainsKey(pair))
 							touching[pair] = contact;
-						if (!trigger && contact.depth > 0f)
-							Separate(ra, rb, contact);
+						if (!sensor && contact.depth > 0f)
+							Separate(bodyOf[i], bodyOf[j], contact);
 					}
 				}
 			}

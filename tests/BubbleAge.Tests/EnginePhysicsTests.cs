@@ -48,7 +48,7 @@ public class EnginePhysicsTests
 		// turned 45 degrees about z, its face comes nearer, and its top no longer reaches y = 3.2
 		wall.transform.rotation = Quaternion.Euler(0, 0, 45);
 		Assert.True(Physics.Raycast(ray, out hit, 10, 1 << 9));
-		Assert.Equal(4f - Mathf.Sqrt(2), hit.distance, 3);
+		Assert.Equal(4f - (float)System.Math.Sqrt(2), hit.distance, 3);
 		Assert.False(Physics.SphereCast(new Ray(new Vector3(0, 3.2f, 0), Vector3.right), 0.25f, out hit, 10, 1 << 9));
 
 		Collider[] found = Physics.OverlapSphere(new Vector3(1.5f, 0, 0), 0.6f);
