@@ -14,5 +14,6 @@ namespace UnityEngine
 		public ContactPoint[] contacts;
 
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }
