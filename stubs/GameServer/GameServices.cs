@@ -13,7 +13,7 @@ namespace GameServerStub
 {
 	public class Player
 	{
-		public string Id, Password, Name;
+		public string Id, Name;
 		public bool Facebook;
 		public int Coins, Cash, MaxLevel = 1, CurrentLevel = 1, Treasures, Value, LifeSlots, BonusDay, ConsecutiveDays;
 		public double Lives, LivesTime, FreeLivesUntil;
@@ -42,7 +42,7 @@ namespace GameServerStub
 			_baseUrl = baseUrl;
 			foreach (JsonElement seed in _data.GetProperty("players").EnumerateArray())
 			{
-				Player player = newPlayer(seed.GetProperty("id").GetString(), md5(seed.GetProperty("id").GetString() + rule<string>("passwordSalt")));
+				Player player = newPlayer(seed.GetProperty("id").GetString());
 				player.Facebook = true;
 				player.Name = seed.GetProperty("name").GetString();
 				player.MaxLevel = player.CurrentLevel = seed.GetProperty("maxLevel").GetInt32();
@@ -106,9 +106,9 @@ namespace GameServerStub
 			switch (target)
 			{
 			case "UserService.createUser":
-				return account(newPlayer("m" + Guid.NewGuid().ToString("N").Substring(0, 12), Guid.NewGuid().ToString("N")));
+				return assoc("userId", newPlayer("m" + Guid.NewGuid().ToString("N").Substring(0, 12)).Id);
 			case "UserService.createFbUser":
-				return account(facebookPlayer(args[0] as Amf3Object));
+				return assoc("userId", facebookPlayer((Amf3Object)args[0]).Id);
 			}
 			Player player = find(auth);
 			switch (target)
@@ -303,7 +303,6 @@ namespace GameServerStub
 				_players.Remove(player.Id);
 				merged = player;
 				merged.Id = fbId;
-				merged.Password = md5(fbId + rule<string>("passwordSalt"));
 				merged.Facebook = true;
 				_players.Add(fbId, merged);
 			}
@@ -386,19 +385,21 @@ namespace GameServerStub
 			return true;
 		}
 
+		// The player of the "data" header, whose password is md5(id + salt) as the game makes it.
 		private Player find(Amf3Object auth)
 		{
 			Player player;
-			if (auth == null || !_players.TryGetValue(auth["fbId"] as string ?? string.Empty, out player) || player.Password != auth["password"] as string)
+			string id = (auth == null) ? null : auth["fbId"] as string;
+			if (id == null || !_players.TryGetValue(id, out player) || md5(id + rule<string>("passwordSalt")) != auth["password"] as string)
 			{
 				throw new UnauthorizedAccessException("Unknown player or wrong password");
 			}
 			return player;
 		}
 
-		private Player newPlayer(string id, string password)
+		private Player newPlayer(string id)
 		{
-			Player player = new Player { Id = id, Password = password, Coins = rule<int>("startCoins"), Cash = rule<int>("startCash") };
+			Player player = new Player { Id = id, Coins = rule<int>("startCoins"), Cash = rule<int>("startCash") };
 			player.LifeSlots = rule<int>("lifeSlots");
 			player.Lives = player.LifeSlots;
 			player.LivesTime = Now;
@@ -412,16 +413,11 @@ namespace GameServerStub
 			Player player;
 			if (!_players.TryGetValue(id, out player))
 			{
-				player = newPlayer(id, md5(id + rule<string>("passwordSalt")));
+				player = newPlayer(id);
 				player.Facebook = true;
 				player.Name = (string)fbUser["name"];
 			}
 			return player;
-		}
-
-		private Amf3Array account(Player player)
-		{
-			return assoc("fbId", player.Id, "password", player.Password);
 		}
 
 		// Lives refill one per free_life_time seconds up to the slots; the fraction tells the time to the next one.

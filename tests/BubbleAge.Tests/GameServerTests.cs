@@ -1,7 +1,10 @@
 extern alias server;
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Security.Cryptography;
+using System.Text;
 using Amf;
 using Xunit;
 using GameServer = server::GameServerStub.GameServer;
@@ -28,10 +31,10 @@ public class GameServerTests
 
 	private static Amf3Object createAccount(GameServer game)
 	{
-		AmfBody created = post(game, null, "UserService.createUser");
+		string id = (string)Resolver.Resolve(post(game, null, "UserService.createUser").Content, "userId");
 		Amf3Object account = new Amf3Object();
-		account["fbId"] = (string)Resolver.Resolve(created.Content, "fbId");
-		account["password"] = (string)Resolver.Resolve(created.Content, "password");
+		account["fbId"] = id;
+		account["password"] = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(id + "YOUR_PASSWORD_SALT"))).ToLowerInvariant();
 		return account;
 	}
 
