@@ -146,20 +146,18 @@ namespace GameServerStub
 			case "StoreService.updatePreLevelPowerups":
 			case "StoreService.updateInLevelPowerups":
 				// {name: 2} bought three and used one, {name: -1} used one; cost is paid in coins.
-				foreach (KeyValuePair<string, object> pair in entries(args[0]))
-				{
-					addItem(player, pair.Key, (int)pair.Value);
-				}
+				addItems(player, args[0]);
 				player.Coins -= (int)args[1];
 				return true;
 			case "StoreService.purchasePowerUp":
-				ItemSpec item = itemSpec((string)args[0]);
-				if (item == null || player.Cash < item.Price)
+				string name = (string)args[0];
+				JsonElement item = _data.GetProperty("items").EnumerateArray().FirstOrDefault(i => i.GetProperty("name").GetString() == name);
+				if (item.ValueKind == JsonValueKind.Undefined || player.Cash < item.GetProperty("price").GetInt32())
 				{
 					return false;
 				}
-				player.Cash -= item.Price;
-				player.Items[item.Name] = 1;
+				player.Cash -= item.GetProperty("price").GetInt32();
+				player.Items[name] = 1;
 				return true;
 			case "StoreService.purchaseValue":
 				if (player.Cash < rule<int>("valueStepPrice"))
@@ -174,10 +172,7 @@ namespace GameServerStub
 			case "StoreService.claimArea":
 				return claimArea(player, (int)args[0]);
 			case "StoreService.addItem":
-				foreach (KeyValuePair<string, object> pair in entries(args[0]))
-				{
-					addItem(player, pair.Key, (int)pair.Value);
-				}
+				addItems(player, args[0]);
 				return true;
 			case "GiftsService.acceptGift":
 				string gift = (string)args[0];
@@ -441,7 +436,7 @@ namespace GameServerStub
 			return assoc("lives", lives, "timestamp", now);
 		}
 
-		private void addItem(Player player, string name, int amount)
+		private static void addItem(Player player, string name, int amount)
 		{
 			int quantity;
 			player.Items.TryGetValue(name, out quantity);
@@ -469,24 +464,6 @@ namespace GameServerStub
 		private string photo(string id)
 		{
 			return _baseUrl + "/" + id + "/picture";
-		}
-
-		private class ItemSpec
-		{
-			public string Name;
-			public int Price;
-		}
-
-		private ItemSpec itemSpec(string name)
-		{
-			foreach (JsonElement item in _data.GetProperty("items").EnumerateArray())
-			{
-				if (item.GetProperty("name").GetString() == name)
-				{
-					return new ItemSpec { Name = name, Price = item.GetProperty("price").GetInt32() };
-				}
-			}
-			return null;
 		}
 
 		private JsonElement areaSpec(int areaId)
@@ -519,10 +496,13 @@ namespace GameServerStub
 			return content is System.Collections.IList ? ((System.Collections.IList)content).Cast<object>().ToList() : new List<object>();
 		}
 
-		// The pairs of an associative array or of an object's properties.
-		private static IEnumerable<KeyValuePair<string, object>> entries(object value)
+		// Adds the counts of {name: count}, an associative array or an object.
+		private static void addItems(Player player, object counts)
 		{
-			return value is Amf3Object ? ((Amf3Object)value).Properties : ((Amf3Array)value).AssociativeArray;
+			foreach (KeyValuePair<string, object> pair in counts is Amf3Object ? ((Amf3Object)counts).Properties : ((Amf3Array)counts).AssociativeArray)
+			{
+				addItem(player, pair.Key, (int)pair.Value);
+			}
 		}
 
 		private static Amf3Array assoc(params object[] pairs)
