@@ -1,4 +1,3 @@
-extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -7,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Amf;
 using Xunit;
-using GameServer = server::GameServerStub.GameServer;
+using GameServer = GameServerStub.GameServer;
 
 public class GameServerTests
 {
