@@ -48,6 +48,8 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
+		// Each copy plays its own states: Instantiate leaves them out.
+		[System.NonSerialized]
 		private Dictionary<string, AnimationState> _states;
 
 		public AnimationState this[string name]

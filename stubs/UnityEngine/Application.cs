@@ -7,9 +7,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		internal static string pendingLevel;
-		internal static bool pendingAdditive;
-		internal static bool quitRequested;
+		// Levels asked for this frame, in order, each with whether it loads additively.
+		static readonly List<KeyValuePair<string, bool>> _pending = new List<KeyValuePair<string, bool>>();
 
 		public static string loadedLevelName { get; private set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
@@ -23,39 +22,35 @@ namespace UnityEngine
 		public static void LoadLevelAdditive(string name) { Load(name, true); }
 		public static void LoadLevelAdditive(int index) { Load(index.ToString(), true); }
 
-		static void Load(string name, bool additive)
-		{
-			pendingLevel = name;
-			pendingAdditive = additive;
-		}
+		static void Load(string name, bool additive) { _pending.Add(new KeyValuePair<string, bool>(name, additive)); }
 
 		internal static void FinishLoad()
 		{
-			string name = pendingLevel;
-			if (name == null) return;
-			pendingLevel = null;
-			if (!pendingAdditive)
+			while (_pending.Count > 0)
 			{
-				foreach (GameObject go in GameObject.all.ToArray())
-					if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
-				loadedLevelName = name;
+				KeyValuePair<string, bool> level = _pending[0];
+				_pending.RemoveAt(0);
+				if (!level.Value)
+				{
+					foreach (GameObject go in GameObject.all.ToArray())
+						if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) go.DestroyNow();
+					loadedLevelName = level.Key;
+				}
+				if (Driver.SceneLoader != null) Driver.SceneLoader(level.Key);
+				foreach (MonoBehaviour b in MonoBehaviour.all.ToArray())
+					if (b.enabledState) Messages.Call(b, "OnLevelWasLoaded", 0);
 			}
-			if (Driver.SceneLoader != null) Driver.SceneLoader(name);
-			foreach (MonoBehaviour b in MonoBehaviour.all.ToArray())
-				if (b.enabledState) Messages.Call(b, "OnLevelWasLoaded", 0);
 		}
 
-		// OnApplicationQuit to every script; the host sees the request through Driver.
+		// OnApplicationQuit to every script; the host decides when its run ends.
 		public static void Quit()
 		{
-			quitRequested = true;
 			foreach (MonoBehaviour b in MonoBehaviour.all.ToArray()) Messages.Call(b, "OnApplicationQuit", null);
 		}
 
 		internal static void Reset()
 		{
-			pendingLevel = null;
-			quitRequested = false;
+			_pending.Clear();
 			loadedLevelName = "";
 			targetFrameRate = -1;
 		}

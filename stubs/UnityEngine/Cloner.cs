@@ -62,15 +62,24 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// The script's own fields and the engine component's state; not the engine's bookkeeping, nor event subscribers.
+		// The script's own fields and the engine component's state, of the kinds Unity copies (values, strings, objects,
+		// arrays and lists of them); not the engine's bookkeeping, [NonSerialized] fields, events or other classes
+		// (dictionaries...), which keep the copy's own starting value as in Unity.
 		static void CopyFields(object from, Object to, Dictionary<object, Object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				if (t != typeof(MonoBehaviour))
 					foreach (FieldInfo f in t.GetFields(Declared))
-						if (!f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+						if (!f.IsLiteral && !f.IsNotSerialized && Copied(f.FieldType))
 							f.SetValue(to, Remap(f.GetValue(from), map));
 			if (from is Behaviour) ((Behaviour)to)._enabled = ((Behaviour)from)._enabled;
+		}
+
+		static bool Copied(Type type)
+		{
+			if (type.IsArray) return Copied(type.GetElementType());
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Copied(type.GetGenericArguments()[0]);
+			return type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type);
 		}
 
 		static object Remap(object value, Dictionary<object, Object> map)
@@ -84,7 +93,7 @@ namespace UnityEngine
 					for (int i = 0; i < array.Length; i++) array.SetValue(Remap(array.GetValue(i), map), i);
 				return array;
 			}
-			if (value is IList && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			if (value is IList)
 			{
 				IList list = (IList)Activator.CreateInstance(value.GetType());
 				foreach (object item in (IList)value) list.Add(Remap(item, map));

@@ -1,4 +1,4 @@
-// Part of the engine stand-in for Unity (UnityEngine.Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame), not Unity's code.
+// Part of the engine stand-in for Unity (UnityEngine.Coroutine, YieldInstruction, WaitForSeconds), not Unity's code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,10 +13,6 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -63,10 +59,9 @@ namespace UnityEngine
 			if (current is WaitForSeconds) _until = Time.time + ((WaitForSeconds)current).seconds;
 		}
 
-		bool Ready(bool endOfFrame)
+		bool Ready()
 		{
-			if (_wait is WaitForEndOfFrame) return endOfFrame;
-			if (endOfFrame || Time.frameCount <= _frame) return false;
+			if (Time.frameCount <= _frame) return false;
 			if (_wait is WaitForSeconds) return Time.time >= _until;
 			if (_wait is Coroutine) return ((Coroutine)_wait).done;
 			if (_wait is WWW) return ((WWW)_wait).isDone;
@@ -78,14 +73,14 @@ namespace UnityEngine
 			return running.Exists(c => !c.done && c._wait is WWW && !((WWW)c._wait).isDone);
 		}
 
-		// Resumes the coroutines whose wait is over: after Update, or at the end of the frame.
-		internal static void ResumeAll(bool endOfFrame)
+		// Resumes the coroutines whose wait is over.
+		internal static void ResumeAll()
 		{
 			foreach (Coroutine c in running.ToArray())
 			{
 				if (c.done) continue;
 				if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) c.done = true;
-				else if (c.Ready(endOfFrame)) c.Advance();
+				else if (c.Ready()) c.Advance();
 			}
 			running.RemoveAll(c => c.done);
 		}

@@ -14,12 +14,12 @@ namespace UnityEngine
 		static float _fixedTime;
 
 		// One frame: Start for new scripts, fixed steps (FixedUpdate, physics), OnMouse*, Update, Invoke, coroutines,
-		// LateUpdate, end-of-frame coroutines, then the Destroy calls and a level load that are due.
+		// LateUpdate, then the Destroy calls and a level load that are due.
 		public static void Step(float dt = 1f / 30f)
 		{
 			if (Coroutine.WaitingForWeb()) Thread.Sleep((int)(Math.Min(dt, 0.05f) * 1000));
 			Time.frameCount++;
-			float delta = dt * Time.timeScale;
+			float delta = dt;
 			Time.smoothDeltaTime = Time.frameCount == 1 ? delta : Time.smoothDeltaTime + (delta - Time.smoothDeltaTime) * 0.2f;
 			Time.time += delta;
 			MonoBehaviour.StartNew();
@@ -33,9 +33,8 @@ namespace UnityEngine
 			Pointer.Events();
 			MonoBehaviour.Each("Update");
 			MonoBehaviour.RunInvokes();
-			Coroutine.ResumeAll(false);
+			Coroutine.ResumeAll();
 			MonoBehaviour.Each("LateUpdate");
-			Coroutine.ResumeAll(true);
 			Object.FlushDestroyed();
 			Application.FinishLoad();
 		}

@@ -38,7 +38,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 
 		public string tag { get { return _tag; } set { _tag = value; } }
-		public bool CompareTag(string tag) { return _tag == tag; }
 
 		// The Unity 4 shortcuts: this object's component of that kind, or null.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -53,19 +52,11 @@ namespace UnityEngine
 		{
 			get { return _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
 			if (_activeSelf == value) return;
 			_activeSelf = value;
-			RefreshTree();
-		}
-
-		public void SetActiveRecursively(bool state)
-		{
-			_activeSelf = state;
-			foreach (Transform child in _transform.children.ToArray()) child.gameObject.SetActiveRecursively(state);
 			RefreshTree();
 		}
 
@@ -178,8 +169,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			GameObject[] found = FindGameObjectsWithTag(tag);
 			return found.Length > 0 ? found[0] : null;

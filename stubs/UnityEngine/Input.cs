@@ -10,11 +10,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
 		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -24,9 +21,9 @@ namespace UnityEngine
 		static int _touchFrame = -1;
 		static Vector2 _lastTouch;
 		static readonly bool[] _buttons = new bool[3];
-		static readonly int[] _buttonDown = new int[3], _buttonUp = new int[3];
+		static readonly int[] _buttonDown = { -1, -1, -1 }, _buttonUp = { -1, -1, -1 };
 		static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
-		static readonly Dictionary<KeyCode, int> _keyDown = new Dictionary<KeyCode, int>(), _keyUp = new Dictionary<KeyCode, int>();
+		static readonly Dictionary<KeyCode, int> _keyDown = new Dictionary<KeyCode, int>();
 
 		public static Vector3 mousePosition { get; private set; }
 		internal static bool mouseFromTouch;
@@ -40,18 +37,11 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return _buttonUp[button] == Time.frameCount; }
 
 		public static bool GetKey(KeyCode key) { return _keys.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(Key(name)); }
 		public static bool GetKeyDown(KeyCode key) { int f; return _keyDown.TryGetValue(key, out f) && f == Time.frameCount; }
 		public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
-		public static bool GetKeyUp(KeyCode key) { int f; return _keyUp.TryGetValue(key, out f) && f == Time.frameCount; }
 
-		// Key names as Unity writes them: "1", "w", "space", "left alt".
-		static KeyCode Key(string name)
-		{
-			if (name.Length == 1 && char.IsDigit(name[0])) return (KeyCode)name[0];
-			if (name.Length == 1) return (KeyCode)char.ToLowerInvariant(name[0]);
-			return name == "space" ? KeyCode.Space : name == "left alt" ? KeyCode.LeftAlt : KeyCode.None;
-		}
+		// Key names as Unity writes them: "1", "w".
+		static KeyCode Key(string name) { return name.Length == 1 ? (KeyCode)char.ToLowerInvariant(name[0]) : KeyCode.None; }
 
 		// The host's feed, for the next frame.
 		internal static void Touch(Vector2 position, TouchPhase phase)
@@ -61,7 +51,7 @@ namespace UnityEngine
 			_touchFrame = next;
 			Vector2 delta = phase == TouchPhase.Began ? Vector2.zero : position - _lastTouch;
 			_lastTouch = position;
-			_touches.Add(new Touch { fingerId = _touches.Count, position = position, deltaPosition = delta, deltaTime = Time.deltaTime, tapCount = 1, phase = phase });
+			_touches.Add(new Touch { position = position, deltaPosition = delta, phase = phase });
 			if (_touches.Count == 1)
 				Press(0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled, new Vector3(position.x, position.y, 0f));
 		}
@@ -84,8 +74,8 @@ namespace UnityEngine
 
 		internal static void Key(KeyCode key, bool down)
 		{
-			if (down ? !_keys.Add(key) : !_keys.Remove(key)) return;
-			(down ? _keyDown : _keyUp)[key] = Time.frameCount + 1;
+			if (!down) _keys.Remove(key);
+			else if (_keys.Add(key)) _keyDown[key] = Time.frameCount + 1;
 		}
 
 		internal static void Reset()
@@ -99,7 +89,6 @@ namespace UnityEngine
 			}
 			_keys.Clear();
 			_keyDown.Clear();
-			_keyUp.Clear();
 			mousePosition = Vector3.zero;
 			mouseFromTouch = false;
 		}

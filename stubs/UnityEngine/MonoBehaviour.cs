@@ -22,7 +22,7 @@ namespace UnityEngine
 		{
 			if (awoken) Messages.Call(this, "OnDestroy", null);
 			StopAllCoroutines();
-			CancelInvoke();
+			_invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
 			destroyed = true;
 			RemoveRef(all, this);
 		}
@@ -96,29 +96,20 @@ namespace UnityEngine
 		{
 			internal MonoBehaviour owner;
 			internal string methodName;
-			internal float time, rate;
+			internal float time;
 		}
 		static readonly List<Invocation> _invokes = new List<Invocation>();
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		public void Invoke(string methodName, float time)
 		{
-			_invokes.Add(new Invocation { owner = this, methodName = methodName, time = Time.time + time, rate = repeatRate });
+			_invokes.Add(new Invocation { owner = this, methodName = methodName, time = Time.time + time });
 		}
-		public void CancelInvoke() { _invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-		public void CancelInvoke(string methodName) { _invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.methodName == methodName); }
-		public bool IsInvoking(string methodName) { return _invokes.Exists(i => ReferenceEquals(i.owner, this) && i.methodName == methodName); }
 
-		// Calls the Invoke and InvokeRepeating that are due.
+		// Calls the Invoke that are due.
 		internal static void RunInvokes()
 		{
 			foreach (Invocation i in _invokes.ToArray())
-			{
-				if (i.time > Time.time || !_invokes.Contains(i)) continue;
-				if (i.rate > 0f) i.time += i.rate;
-				else _invokes.Remove(i);
-				if (!i.owner.destroyed) Messages.Call(i.owner, i.methodName, null);
-			}
+				if (i.time <= Time.time && _invokes.Remove(i) && !i.owner.destroyed) Messages.Call(i.owner, i.methodName, null);
 		}
 
 		internal static void ClearAll()

@@ -20,8 +20,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if (c != null && c.gameObject != null) c.gameObject.name = value; else _name = value; }
 		}
 
-		public int GetInstanceID() { return _id; }
-
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -60,8 +58,6 @@ namespace UnityEngine
 			if (t <= 0f) Destroy(obj);
 			else if (!IsNull(obj)) timedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
-
 		// Unloads the object for good: components get OnDisable and OnDestroy, children go with their parent.
 		internal virtual void DestroyNow() { destroyed = true; }
 
@@ -94,12 +90,6 @@ namespace UnityEngine
 			GameObject go = target as GameObject;
 			if (go == null && target is Component) go = ((Component)target).gameObject;
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] found = FindObjectsOfType(type);
-			return found.Length > 0 ? found[0] : null;
 		}
 
 		// Active scene objects (or their components) of the type, in an array of that type.
