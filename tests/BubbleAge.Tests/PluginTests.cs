@@ -6,6 +6,12 @@ using Xunit;
 
 public class PluginTests
 {
+	class FadeReceiver : MonoBehaviour
+	{
+		public GameObject got;
+		void done(GameObject faded) { got = faded; }
+	}
+
 	[Fact]
 	public void MiniJsonGivesTheTypesTheGameCastsTo()
 	{
@@ -99,15 +105,5 @@ public class PluginTests
 		Driver.Run(20);
 		Assert.Same(target, receiver.got);
 		Assert.Equal(0f, target.renderer.material.color.a);
-	}
-}
-
-public class FadeReceiver : MonoBehaviour
-{
-	public GameObject got;
-
-	private void done(GameObject faded)
-	{
-		got = faded;
 	}
 }
