@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace MiniJSON
@@ -34,7 +35,7 @@ namespace MiniJSON
 		{
 			using (MemoryStream stream = new MemoryStream())
 			{
-				using (Utf8JsonWriter writer = new Utf8JsonWriter(stream))
+				using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
 				{
 					write(writer, obj);
 				}

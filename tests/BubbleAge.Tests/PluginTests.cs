@@ -22,7 +22,7 @@ public class PluginTests
 		Assert.Equal(true, frame["on"]);
 		Assert.Null(frame["n"]);
 		Assert.Equal("s", ((List<object>)atlas["list"])[0]);
-		Assert.Equal("{\"a\":[1,2.5,\"x\"]}", MiniJSON.Json.Serialize(new Dictionary<string, object> { { "a", new List<object> { 1, 2.5, "x" } } }));
+		Assert.Equal("{\"a\":[1,2.5,\"\\\"é\"]}", MiniJSON.Json.Serialize(new Dictionary<string, object> { { "a", new List<object> { 1, 2.5, "\"é" } } }));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", MiniMD5Extensions.toMD5("abc"));
 	}
 
