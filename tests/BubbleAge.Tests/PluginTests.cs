@@ -6,6 +6,12 @@ using Xunit;
 
 public class PluginTests
 {
+	class FadeReceiver : MonoBehaviour
+	{
+		public GameObject got;
+		void done(GameObject faded) { got = faded; }
+	}
+
 	[Fact]
 	public void MiniJsonGivesTheTypesTheGameCastsTo()
 	{
@@ -16,7 +22,7 @@ public class PluginTests
 		Assert.Equal(true, frame["on"]);
 		Assert.Null(frame["n"]);
 		Assert.Equal("s", ((List<object>)atlas["list"])[0]);
-		Assert.Equal("{\"a\":[1,2.5,\"x\"]}", MiniJSON.Json.Serialize(new Dictionary<string, object> { { "a", new List<object> { 1, 2.5, "x" } } }));
+		Assert.Equal("{\"a\":[1,2.5,\"\\\"é\"]}", MiniJSON.Json.Serialize(new Dictionary<string, object> { { "a", new List<object> { 1, 2.5, "\"é" } } }));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", MiniMD5Extensions.toMD5("abc"));
 	}
 
@@ -99,15 +105,5 @@ public class PluginTests
 		Driver.Run(20);
 		Assert.Same(target, receiver.got);
 		Assert.Equal(0f, target.renderer.material.color.a);
-	}
-}
-
-public class FadeReceiver : MonoBehaviour
-{
-	public GameObject got;
-
-	private void done(GameObject faded)
-	{
-		got = faded;
 	}
 }
