@@ -203,7 +203,7 @@ public class PreLevelPopup : BaseBehaviour
 			powerUpArray[i - ITEM_INDEX_START].Level				= currentItem.level;
 			powerUpArray[i - ITEM_INDEX_START].id  					= currentItem.id;
 			powerUpArray[i - ITEM_INDEX_START].description			= currentItem.description;
-			powerUpArray[i - ITEM_INDEX_START].Price				= currentItem.price;
+			powerUpArray[i - ITEM_INDEX_START].price				= currentItem.price;
 
 			if (currentItem.quantity > 0)
 			{

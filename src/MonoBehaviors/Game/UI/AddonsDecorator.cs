@@ -72,10 +72,10 @@ public class AddonsDecorator : MonoBehaviour {
 	}
 	
 	private void updateCash(){
-		Singleton<EventManager>.Instance.DispatchEvent(new CoinsEvent(0));
+		Singleton<EventManager>.Instance.DispatchEvent(new CashEvent(0));
 	}
 	
 	private void updateCoins(){
-		Singleton<EventManager>.Instance.DispatchEvent(new CashEvent(0));
+		Singleton<EventManager>.Instance.DispatchEvent(new CoinsEvent(0));
 	}
 }
