@@ -34,7 +34,7 @@ public class LangDetermination : BaseBehaviour, ITask {
 
 	public void Execute() {
 		Debug.Log("Lang: " + Application.systemLanguage);
-		object preferedLang = _deviceData.GetProperty("current_lang");
+		object preferedLang = _deviceData.GetProperty("language");
 
 		if(preferedLang == null) {
 			if(_langMapper.ContainsKey(Application.systemLanguage)) {
