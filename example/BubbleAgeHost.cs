@@ -1,0 +1,77 @@
+// The host's part of the start, shared by Program and the tests: what Unity and the game's first scene would do.
+// It starts the game server stand-in and points the game at it, makes every scene a blank one, builds the main camera,
+// the main object and the Bootstrap object, and tells when the boot chain has run.
+using System;
+using System.Collections.Generic;
+using GameServerStub;
+using UnityEngine;
+
+public class BubbleAgeHost : IDisposable
+{
+	public GameServer Server { get; private set; }
+	public GameObject MainObject { get; private set; }
+	public List<string> LoadedScenes { get; private set; }
+
+	public BubbleAgeHost()
+	{
+		Server = GameServer.Start();
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
+		LoadedScenes = new List<string>();
+	}
+
+	// The first scene: its main camera, the main object (all its components on before they wake, as in a scene), Bootstrap.
+	public void StartGame()
+	{
+		Driver.SceneLoader = BlankScene;
+		BlankScene("Bootstrap");
+
+		MainObject = new GameObject("MainObject");
+		MainObject.SetActive(false);
+		MainObject.AddComponent<BubbleAgeManager>();
+		MainObject.AddComponent<RemoteManager>();
+		MainObject.AddComponent<SceneManager>();
+		MainObject.AddComponent<TaskManager>();
+		MainObject.AddComponent<PopupManager>();
+		MainObject.AddComponent<AtlasManager>();
+		MainObject.AddComponent<EventManager>();
+		MainObject.AddComponent<ButtonManager>();
+		MainObject.AddComponent<SoundKeeper>();
+		MainObject.SetActive(true);
+
+		new GameObject("Bootstrap").AddComponent<Bootstrap>().loadLevel = "Loader";
+	}
+
+	// Scenes are not written: each is blank but for its main camera, carrying SceneCameraKeeper as every scene of the game does.
+	private void BlankScene(string name)
+	{
+		LoadedScenes.Add(name);
+		GameObject camera = new GameObject(name + " Camera");
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		camera.AddComponent<Camera>().orthographic = true;
+		camera.AddComponent<SceneCameraKeeper>();
+	}
+
+	// The boot chain has run once the map is loaded and StartPopups has done its part.
+	public bool BootChainRun
+	{
+		get { return LoadedScenes.Contains("Map") && MainObject.GetComponent<StartPopups>() == null; }
+	}
+
+	public bool RunBootChain(float seconds)
+	{
+		return Driver.RunUntil(() => BootChainRun, seconds);
+	}
+
+	// A finger on the object as the player sees it through the main camera.
+	public void Tap(GameObject target)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
+		Driver.Tap(new Vector2(screen.x, screen.y));
+	}
+
+	public void Dispose()
+	{
+		Server.Dispose();
+	}
+}
