@@ -1,6 +1,4 @@
 // Part of the engine stand-in for Unity (UnityEngine.Component), not Unity's code.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object

@@ -1,5 +1,4 @@
 // Part of the engine stand-in for Unity (UnityEngine.MonoBehaviour: messages, coroutines, Invoke), not Unity's code.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
