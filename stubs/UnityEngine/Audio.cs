@@ -13,7 +13,10 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
+		// A copy starts silent: Instantiate leaves these out.
+		[System.NonSerialized]
 		private float _startTime;
+		[System.NonSerialized]
 		private bool _started;
 
 		public AudioClip clip { get; set; }
