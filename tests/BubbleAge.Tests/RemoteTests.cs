@@ -1,0 +1,98 @@
+using System;
+using System.Reflection;
+using Amf;
+using UnityEngine;
+using Xunit;
+using GameServer = GameServerStub.GameServer;
+
+public class RemoteTests
+{
+	private static GameObject startMain(string apiConfigUrl)
+	{
+		Driver.Reset();
+		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", apiConfigUrl);
+		GameObject main = new GameObject("main");
+		main.SetActive(false);
+		main.AddComponent<BubbleAgeManager>();
+		main.AddComponent<RemoteManager>();
+		main.AddComponent<TaskManager>();
+		main.AddComponent<PopupManager>();
+		main.AddComponent<EventManager>();
+		main.SetActive(true);
+		return main;
+	}
+
+	private static void runTasks(GameObject main, params ITask[] tasks)
+	{
+		TaskManager taskManager = main.GetComponent<TaskManager>();
+		for (int i = 0; i < tasks.Length; i++)
+		{
+			taskManager.AddTask(tasks[i], i);
+		}
+		taskManager.StartTasks();
+	}
+
+	[Fact]
+	public void FirstRunCreatesTheMobileAccountAndLaterRunsReuseIt()
+	{
+		using (GameServer server = GameServer.Start())
+		{
+			GameObject main = startMain(server.ApiConfigUrl);
+			PersistentData device = main.GetComponent<PersistentData>();
+			GameModel game = main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel;
+			runTasks(main, main.AddComponent<APIConfigRemote>(), main.AddComponent<CheckUserRemote>(), main.AddComponent<GetLivesRemote>());
+
+			Assert.True(Driver.RunUntil(() => GameObject.Find("mobileBtn") != null, 10f));
+			Driver.Step();
+			GameObject.Find("mobileBtn").GetComponent<Button>().onTouchEnded(true);
+			Assert.True(Driver.RunUntil(() => main.GetComponent<GetLivesRemote>() == null, 10f));
+
+			string mobileId = (string)device.GetProperty("mobile_id");
+			Assert.NotNull(mobileId);
+			Assert.Equal(true, device.GetProperty("installed"));
+			Assert.Equal(server.GatewayUrl, main.GetComponent<RemoteManager>().url);
+			Assert.Equal(5, game.maxLives);
+			Assert.Equal(5.0, game.lives, 3);
+
+			game.maxLives = 0;
+			runTasks(main, main.AddComponent<CheckUserRemote>(), main.AddComponent<GetLivesRemote>());
+			Assert.True(Driver.RunUntil(() => main.GetComponent<GetLivesRemote>() == null, 10f));
+
+			Assert.Null(GameObject.Find("mobileBtn"));
+			Assert.Equal(mobileId, device.GetProperty("mobile_id"));
+			Assert.Equal(5, game.maxLives);
+		}
+	}
+
+	[Fact]
+	public void RefusedAndUnreachableCallsReachTheFailHandlerAndConnectionProblemEvent()
+	{
+		using (GameServer server = GameServer.Start())
+		{
+			GameObject main = startMain(server.ApiConfigUrl);
+			string problem = null;
+			main.GetComponent<EventManager>().AddHandler("ConnectionProblemEvent", evt => problem = ((ConnectionProblemEvent)evt).messageToSend);
+			Amf3Object stranger = new Amf3Object();
+			stranger["fbId"] = "nobody";
+			AMFRequest.addGlobalHeader("data", false, stranger);
+			main.GetComponent<RemoteManager>().url = server.GatewayUrl;
+			runTasks(main, main.AddComponent<GetLivesRemote>());
+
+			Assert.True(Driver.RunUntil(() => problem != null, 10f));
+			Assert.Contains("Unknown player", problem);
+
+			problem = null;
+			main.GetComponent<RemoteManager>().url = "https://127.0.0.1:1/gateway.php";
+			runTasks(main, main.AddComponent<GetLivesRemote>());
+			Assert.True(Driver.RunUntil(() => problem != null, 10f));
+
+			problem = null;
+			Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", "https://127.0.0.1:1/bubbleage_json.php");
+			runTasks(main, main.AddComponent<APIConfigRemote>(), main.AddComponent<GetLivesRemote>());
+			Assert.True(Driver.RunUntil(() => problem != null, 10f));
+			Driver.Step();
+			Assert.Null(main.GetComponent<GetLivesRemote>());
+		}
+	}
+}
