@@ -288,14 +288,11 @@ public class GameplayTests : IDisposable
 		return Grid().FirstOrDefault(d => Vector3.Distance(d.transform.position, p) < 0.05f);
 	}
 
-	// waits until the shooter is loaded and may shoot, moves it under x (from the layout's left) and taps to shoot straight up
-	void Shoot(float x)
+	// waits until the shooter is loaded and may shoot, then taps: the shot goes straight up from x 3.75 of the layout
+	void Shoot()
 	{
 		Assert.True(Driver.RunUntil(() => !PlayerControler.freezeShoot && GameObject.Find("-Player_Prefab").GetComponent<PlayerControler>().actualBall != null, 10f));
 		Driver.Run(40);
-		Transform shooter = GameObject.Find("TargetShooter").transform;
-		shooter.position = new Vector3(GameObject.Find("-BulletsLayout").transform.position.x + x, shooter.position.y, 0);
-		Driver.Step();
 		Driver.Tap(Camera.mainCamera.WorldToScreenPoint(new Vector3(5, -3, 0)));
 	}
 
@@ -327,7 +324,7 @@ public class GameplayTests : IDisposable
 		GamePlayUserData user = GameObject.Find("-MainComponents").GetComponent<GamePlayUserData>();
 		DropTest left = At(7, 0), right = At(8, 0);
 		int score = user.playerScore;
-		Shoot(3.75f);
+		Shoot();
 		Assert.True(Driver.RunUntil(() => left == null && right == null, 5f));
 		Assert.True(user.playerScore >= score + 15);
 		Assert.Null(At(7, 1));
@@ -340,7 +337,7 @@ public class GameplayTests : IDisposable
 		Play(1, HANGING);
 		GamePlayUserData user = GameObject.Find("-MainComponents").GetComponent<GamePlayUserData>();
 		DropTest stone = At(6, 1);
-		Shoot(3.75f);
+		Shoot();
 		Assert.True(Driver.RunUntil(() => stone.tag == "bubbledroped", 5f));
 		int score = user.playerScore;
 		Assert.True(Driver.RunUntil(() => stone == null, 5f));
@@ -353,8 +350,8 @@ public class GameplayTests : IDisposable
 	{
 		Play(1, OBSTACLES);
 		DropTest frozen = At(2, 1);
-		Shoot(4.25f);
-		Assert.True(Driver.RunUntil(() => At(8, 1) != null || At(7, 1) != null, 5f));
+		Shoot();
+		Assert.True(Driver.RunUntil(() => At(7, 1) != null, 5f));
 		Driver.Run(10);
 		Assert.Equal("29", At(6, 0).transform.FindChild("New Text").GetComponent<TextMesh>().text);
 		Assert.Equal("-Ice_f", frozen.renderer.sharedMaterial.name);
@@ -367,7 +364,7 @@ public class GameplayTests : IDisposable
 	{
 		// five bubbles left in the top row of level 1 (columnsToWin 14): two more holes win it
 		Play(1, "7,7,7,-,-,-,-,0,0");
-		Shoot(3.75f);
+		Shoot();
 		Assert.True(Driver.RunUntil(() => GameObject.Find("Result_popup(Clone)") != null, 40f));
 		ResultData result = GameObject.Find("Result_popup(Clone)").GetComponent<ResultPopup>().resultData;
 		Assert.True(result.result);
