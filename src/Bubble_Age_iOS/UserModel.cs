@@ -41,7 +41,7 @@ public class UserModel : BaseModel {
 	
 	public string PhotoPath{
 		get{
-			return "https://graph.facebook.com/"+_user.userId+"/picture";
+			return _user.photoPath;
 		}
 	}
 

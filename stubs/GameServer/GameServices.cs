@@ -62,7 +62,8 @@ namespace GameServerStub
 				{ "FACEBOOK_API_URL", _baseUrl + GameServer.FACEBOOK_GATEWAY_PATH },
 				{ "FACEBOOK_RANDOM_FRIENDS_URL", _baseUrl + GameServer.RANDOM_FRIENDS_PATH },
 				{ "FACEBOOK_FRIENDS_URL", _baseUrl + GameServer.RANDOM_FRIENDS_PATH },
-				{ "FACEBOOK_APPREQUESTS_URL", _baseUrl + "/appreqi.php" } });
+				{ "FACEBOOK_APPREQUESTS_URL", _baseUrl + "/appreqi.php" },
+				{ "FACEBOOK_GRAPH_URL", _baseUrl + "/" } });
 		}
 
 		// Up to five Facebook players in random order, as "name|photo|id#...".

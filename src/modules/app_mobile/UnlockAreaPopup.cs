@@ -66,6 +66,7 @@ public class UnlockAreaPopup : BaseBehaviour {
 		_title.text = _gameModel.GetText("label_unlockArea");
 		
 		CheckIfFacebook();
+		if (isFacebook) CreateFriendsList();
 		CheckActualStatus();
     }
 	

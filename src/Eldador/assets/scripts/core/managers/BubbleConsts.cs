@@ -26,7 +26,8 @@ public class BubbleConsts {
 		{FACEBOOK_FRIENDS_URL_KEY, "https://www.game-server.example/return_fb_friends.php"},
 		{FACEBOOK_RANDOM_FRIENDS_URL_KEY, "https://www.game-server.example/return_friends.php"},
 		{MOBILE_API_URL_KEY, "https://game-server.example/bubbleAge/bubbleShooterMobi/public/gateway.php"},
-		{FACEBOOK_API_URL_KEY, "https://game-server.example/bubbleAge/bubbleShooter/public/gateway.php"}
+		{FACEBOOK_API_URL_KEY, "https://game-server.example/bubbleAge/bubbleShooter/public/gateway.php"},
+		{"FACEBOOK_GRAPH_URL", "https://graph.facebook.com/"}
 	};
 	
 	public const int REMOTE_MANAGER = 1;

@@ -159,6 +159,7 @@ public class MergeUserRemote : BaseBehaviour
 		else 
 		{
 			Debug.Log("MergeUserRemote:: Merge not succeed");
+			fail();
 		}
 		
 		Destroy(this);
