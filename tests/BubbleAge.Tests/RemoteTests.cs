@@ -34,34 +34,52 @@ public class RemoteTests
 	}
 
 	[Fact]
-	public void FirstRunCreatesTheMobileAccountAndLaterRunsReuseIt()
+	public void FirstRunCreatesTheAccountInitGameFillsTheModelsLaterRunsReuseIt()
 	{
 		using (GameServer server = GameServer.Start())
 		{
 			GameObject main = startMain(server.ApiConfigUrl);
+			BubbleAgeManager manager = main.GetComponent<BubbleAgeManager>();
 			PersistentData device = main.GetComponent<PersistentData>();
-			GameModel game = main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel;
-			runTasks(main, main.AddComponent<APIConfigRemote>(), main.AddComponent<CheckUserRemote>(), main.AddComponent<GetLivesRemote>());
+			ConfigModel config = manager.GetModel("Config") as ConfigModel;
+			UserModel user = manager.GetModel("User") as UserModel;
+			GameModel game = manager.GetModel("Game") as GameModel;
+			runTasks(main, main.AddComponent<APIConfigRemote>(), main.AddComponent<CheckUserRemote>(), main.AddComponent<InitGameRemote>());
 
 			Assert.True(Driver.RunUntil(() => GameObject.Find("mobileBtn") != null, 10f));
 			Driver.Step();
 			GameObject.Find("mobileBtn").GetComponent<Button>().onTouchEnded(true);
-			Assert.True(Driver.RunUntil(() => main.GetComponent<GetLivesRemote>() == null, 10f));
+			Assert.True(Driver.RunUntil(() => main.GetComponent<InitGameRemote>() == null, 10f));
 
 			string mobileId = (string)device.GetProperty("mobile_id");
 			Assert.NotNull(mobileId);
 			Assert.Equal(true, device.GetProperty("installed"));
 			Assert.Equal(server.GatewayUrl, main.GetComponent<RemoteManager>().url);
+			Assert.True(config.LevelsNumber > 1);
+			Assert.Equal(1, config.GetLevel(1).number);
+			Assert.NotNull(config.GetArea(0));
+			Assert.NotNull(config.appConfig);
+			Assert.NotNull(config.gameConfig);
+			Assert.NotNull(config.bubblesConfig);
+			Assert.NotNull(config.storeConfig);
+			Assert.Equal(mobileId, user.Id);
+			Assert.NotNull(game.getItem(32));
+			Assert.Equal("Connect", game.GetText("mobile_connect"));
 			Assert.Equal(5, game.maxLives);
 			Assert.Equal(5.0, game.lives, 3);
+			int coins = user.Coins;
 
+			UserCurrencyRemote spend = main.AddComponent<UserCurrencyRemote>();
+			spend.coins = 100;
+			spend.Execute();
 			game.maxLives = 0;
-			runTasks(main, main.AddComponent<CheckUserRemote>(), main.AddComponent<GetLivesRemote>());
-			Assert.True(Driver.RunUntil(() => main.GetComponent<GetLivesRemote>() == null, 10f));
+			runTasks(main, main.AddComponent<CheckUserRemote>(), main.AddComponent<GetLivesRemote>(), main.AddComponent<InitGameRemote>());
+			Assert.True(Driver.RunUntil(() => main.GetComponent<InitGameRemote>() == null, 10f));
 
 			Assert.Null(GameObject.Find("mobileBtn"));
 			Assert.Equal(mobileId, device.GetProperty("mobile_id"));
 			Assert.Equal(5, game.maxLives);
+			Assert.Equal(coins - 100, user.Coins);
 		}
 	}
 
