@@ -69,6 +69,13 @@ public class RemoteTests
 			Assert.Equal(5.0, game.lives, 3);
 			int coins = user.Coins;
 
+			bool? bought = null;
+			PurchasePowerUpRemote purchase = main.AddComponent<PurchasePowerUpRemote>();
+			purchase.powerUpName = game.getItem(10).name;
+			purchase.onComplete = result => bought = result;
+			purchase.Execute();
+			Assert.True(Driver.RunUntil(() => bought.HasValue, 10f));
+
 			UserCurrencyRemote spend = main.AddComponent<UserCurrencyRemote>();
 			spend.coins = 100;
 			spend.Execute();
