@@ -19,12 +19,9 @@ public class BubbleAgeHost : IDisposable
 		LoadedScenes = new List<string>();
 	}
 
-	// The first scene: its main camera, the main object (all its components on before they wake, as in a scene), Bootstrap.
+	// The first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
 	public void StartGame()
 	{
-		Driver.SceneLoader = BlankScene;
-		BlankScene("Bootstrap");
-
 		MainObject = new GameObject("MainObject");
 		MainObject.SetActive(false);
 		MainObject.AddComponent<BubbleAgeManager>();
@@ -35,8 +32,10 @@ public class BubbleAgeHost : IDisposable
 		MainObject.AddComponent<AtlasManager>();
 		MainObject.AddComponent<EventManager>();
 		MainObject.AddComponent<ButtonManager>();
-		MainObject.AddComponent<SoundKeeper>();
 		MainObject.SetActive(true);
+
+		Driver.SceneLoader = BlankScene;
+		BlankScene("Bootstrap");
 
 		new GameObject("Bootstrap").AddComponent<Bootstrap>().loadLevel = "Loader";
 	}
@@ -63,11 +62,17 @@ public class BubbleAgeHost : IDisposable
 		return Driver.RunUntil(() => BootChainRun, seconds);
 	}
 
+	// The first active script of that kind, or null.
+	public static T Find<T>() where T : Component
+	{
+		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
+		return found.Length > 0 ? (T)found[0] : null;
+	}
+
 	// A finger on the object as the player sees it through the main camera.
 	public void Tap(GameObject target)
 	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-		Driver.Tap(new Vector2(screen.x, screen.y));
+		Driver.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
 	}
 
 	public void Dispose()

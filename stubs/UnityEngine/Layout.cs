@@ -97,7 +97,8 @@ namespace UnityEngine
 			Debug.LogError("Layout " + root.name + ": " + target.GetType().Name + " has no field " + member);
 		}
 
-		// A number, string or boolean as written; an object or component by its path in the layout; a list separated by commas.
+		// A number, string or boolean as written; an object or component by its path in the layout; a list separated by commas;
+		// a Vector3 as x,y,z (Transform(localPosition=0,-1.5,0) places an object).
 		static object Value(Type type, string text, GameObject root)
 		{
 			if (text.Length >= 2 && text[0] == '"') return text.Substring(1, text.Length - 2);
@@ -118,6 +119,11 @@ namespace UnityEngine
 				return t == null ? null : type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.GetComponent(type);
 			}
 			if (type.IsEnum) return Enum.Parse(type, text);
+			if (type == typeof(Vector3))
+			{
+				List<string> xyz = Split(text, ',');
+				return new Vector3(float.Parse(xyz[0], CultureInfo.InvariantCulture), float.Parse(xyz[1], CultureInfo.InvariantCulture), float.Parse(xyz[2], CultureInfo.InvariantCulture));
+			}
 			if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 			MethodInfo fromInt = type.GetMethod("op_Implicit", new Type[] { typeof(int) });
 			return fromInt != null ? fromInt.Invoke(null, new object[] { int.Parse(text, CultureInfo.InvariantCulture) }) : null;
