@@ -3,6 +3,7 @@
 // the main object and the Bootstrap object, and tells when the boot chain has run.
 using System;
 using System.Collections.Generic;
+using Amf;
 using GameServerStub;
 using UnityEngine;
 
@@ -67,6 +68,23 @@ public class BubbleAgeHost : IDisposable
 	{
 		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
 		return found.Length > 0 ? (T)found[0] : null;
+	}
+
+	// What the server answers a call made through the game's RemoteManager (the reply's content, or the error's text).
+	public object AskServer(string service, string method, params object[] parameters)
+	{
+		Amf3Array arr = new Amf3Array();
+		foreach (object parameter in parameters)
+		{
+			arr.DenseArray.Add(parameter);
+		}
+		AMFRequest request = new AMFRequest(service, method, arr);
+		object answer = null;
+		request.successHandler += data => answer = (data as AMFResponse).body.Content;
+		request.failHandler += data => answer = data;
+		MainObject.GetComponent<RemoteManager>().Call(request);
+		Driver.RunUntil(() => answer != null, 10f);
+		return answer;
 	}
 
 	// A finger on the object as the player sees it through the main camera.

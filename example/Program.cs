@@ -24,7 +24,30 @@ public static class Program
 				return 1;
 			}
 			Console.WriteLine("== Boot chain done: scenes " + string.Join(", ", host.LoadedScenes));
+
+			Driver.Step();
+			DailyBonusPopup popup = BubbleAgeHost.Find<DailyBonusPopup>();
+			if (popup == null)
+			{
+				Console.WriteLine("== No daily bonus today");
+				return 0;
+			}
+			UserModel user = host.MainObject.GetComponent<BubbleAgeManager>().GetModel("User") as UserModel;
+			int coins = user.Coins;
+			Console.WriteLine("== Daily bonus popup, day " + popup.currentDay + ": " + text(popup, "bonusText") + " coins, "
+				+ text(popup, "freeBonusValue") + " of them free; player has " + coins + " coins");
+
+			host.Tap(popup.transform.FindChild("collectBtn").gameObject);
+			Driver.Run(30);
+			Console.WriteLine("== Collected: coins " + coins + " -> " + user.Coins + ", popup " + (popup == null ? "closed" : "open"));
+			object answer = host.AskServer("UserService", "saveUserCurrency", 0, 0, 0);
+			Console.WriteLine("== The server's balance: coins " + Amf.Resolver.Resolve(answer, "coins") + ", cash " + Amf.Resolver.Resolve(answer, "cash"));
 			return 0;
 		}
+	}
+
+	private static string text(DailyBonusPopup popup, string child)
+	{
+		return popup.transform.FindChild(child).GetComponent<TextMesh>().text;
 	}
 }

@@ -31,6 +31,7 @@ public class TaskManager : MonoBehaviour {
 		_tasks.RemoveAt(0);
 		_orders.RemoveAt(0);
 
+		Debug.Log("TaskManager:: task " + _currentTask.GetType().Name);
 		_currentTask.complete += taskComplete;
 		_currentTask.fail += taskFail;
 		_currentTask.Execute();
