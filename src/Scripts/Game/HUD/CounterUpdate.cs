@@ -19,7 +19,7 @@ public class CounterUpdate : MonoBehaviour {
 
     private void Update() {
         if(_shown != _total){
-            _shown = Mathf.MoveTowards(_shown, _total, _speed * Time.deltaTime);
+            _shown = _shown < _total ? Mathf.Min(_shown + _speed * Time.deltaTime, _total) : Mathf.Max(_shown - _speed * Time.deltaTime, _total);
             show((int)_shown);
         }
     }
