@@ -3,6 +3,7 @@
 // the main object and the Bootstrap object, and tells when the boot chain has run.
 using System;
 using System.Collections.Generic;
+using Amf;
 using GameServerStub;
 using UnityEngine;
 
@@ -19,12 +20,9 @@ public class BubbleAgeHost : IDisposable
 		LoadedScenes = new List<string>();
 	}
 
-	// The first scene: its main camera, the main object (all its components on before they wake, as in a scene), Bootstrap.
+	// The first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
 	public void StartGame()
 	{
-		Driver.SceneLoader = BlankScene;
-		BlankScene("Bootstrap");
-
 		MainObject = new GameObject("MainObject");
 		MainObject.SetActive(false);
 		MainObject.AddComponent<BubbleAgeManager>();
@@ -35,8 +33,10 @@ public class BubbleAgeHost : IDisposable
 		MainObject.AddComponent<AtlasManager>();
 		MainObject.AddComponent<EventManager>();
 		MainObject.AddComponent<ButtonManager>();
-		MainObject.AddComponent<SoundKeeper>();
 		MainObject.SetActive(true);
+
+		Driver.SceneLoader = BlankScene;
+		BlankScene("Bootstrap");
 
 		new GameObject("Bootstrap").AddComponent<Bootstrap>().loadLevel = "Loader";
 	}
@@ -63,11 +63,34 @@ public class BubbleAgeHost : IDisposable
 		return Driver.RunUntil(() => BootChainRun, seconds);
 	}
 
+	// The first active script of that kind, or null.
+	public static T Find<T>() where T : Component
+	{
+		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
+		return found.Length > 0 ? (T)found[0] : null;
+	}
+
+	// What the server answers a call made through the game's RemoteManager (the reply's content, or the error's text).
+	public object AskServer(string service, string method, params object[] parameters)
+	{
+		Amf3Array arr = new Amf3Array();
+		foreach (object parameter in parameters)
+		{
+			arr.DenseArray.Add(parameter);
+		}
+		AMFRequest request = new AMFRequest(service, method, arr);
+		object answer = null;
+		request.successHandler += data => answer = (data as AMFResponse).body.Content;
+		request.failHandler += data => answer = data;
+		MainObject.GetComponent<RemoteManager>().Call(request);
+		Driver.RunUntil(() => answer != null, 10f);
+		return answer;
+	}
+
 	// A finger on the object as the player sees it through the main camera.
 	public void Tap(GameObject target)
 	{
-		Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-		Driver.Tap(new Vector2(screen.x, screen.y));
+		Driver.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
 	}
 
 	public void Dispose()
