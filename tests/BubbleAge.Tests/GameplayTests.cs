@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using GameServer = GameServerStub.GameServer;
 
 // Gameplay on the engine stand-in: the game scene's objects as the scripts look them up, the level from the server stand-in.
 public class GameplayTests : IDisposable
@@ -18,42 +17,24 @@ public class GameplayTests : IDisposable
 	readonly List<GameObject> _scene = new List<GameObject>();
 	GameObject _main;
 
-	static GameServer _server;
+	readonly BubbleAgeHost _host = new BubbleAgeHost();
 
-	// the main object as the first scene holds it, signed in to the server stand-in as a returning player, the game data loaded
+	// a new player's start as the example runs it: the boot chain to the map, a mobile account chosen
 	public GameplayTests()
 	{
 		Driver.Reset();
 		typeof(ApplicationManager).GetField("_existance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		if (_server == null)
-		{
-			_server = GameServer.Start();
-		}
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", _server.ApiConfigUrl);
-		_main = new GameObject("Main");
-		_main.tag = "GameController";
-		_main.SetActive(false);
-		foreach (Type t in new Type[] { typeof(BubbleAgeManager), typeof(RemoteManager), typeof(SceneManager), typeof(TaskManager), typeof(PopupManager), typeof(AtlasManager), typeof(EventManager), typeof(ButtonManager), typeof(SoundKeeper) })
-		{
-			_main.AddComponent(t);
-		}
-		_main.SetActive(true);
-		PersistentData device = _main.GetComponent<PersistentData>();
-		device.SaveProperty("installed", true, true);
-		device.SaveProperty("mobile_id", "100001", true);
-		device.SaveProperty("mobile_pass", MiniMD5Extensions.toMD5("100001YOUR_PASSWORD_SALT"), true);
-		TaskManager tasks = _main.GetComponent<TaskManager>();
-		InitGameRemote init = _main.AddComponent<InitGameRemote>();
-		tasks.AddTask(_main.AddComponent<APIConfigRemote>(), 0);
-		tasks.AddTask(_main.AddComponent<CheckUserRemote>(), 1);
-		tasks.AddTask(init, 2);
-		tasks.StartTasks();
-		Assert.True(Driver.RunUntil(() => init == null, 20f));
+		_host.StartGame();
+		Assert.True(Driver.RunUntil(() => BubbleAgeHost.Find<UserTypeChoose>() != null, 10f));
+		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("mobileBtn").gameObject);
+		Assert.True(_host.RunBootChain(30f));
+		_main = _host.MainObject;
 	}
 
 	public void Dispose()
 	{
 		Driver.Reset();
+		_host.Dispose();
 	}
 
 	// an object of the scene, asleep (inactive) until the whole scene is built
@@ -89,9 +70,11 @@ public class GameplayTests : IDisposable
 		return (Material)Resources.Load("GameplayTests/Materials/" + name, typeof(Material));
 	}
 
-	// the game scene: level `level` of the server, its layout replaced when one is given
+	// the game scene, loaded as the map leaves for it: level `level` of the server, its layout replaced when one is given
 	LevelGridLoader Play(int level, string layout)
 	{
+		Application.LoadLevel("Game");
+		Driver.Step();
 		ConfigModel config = _main.GetComponent<BubbleAgeManager>().GetModel("Config") as ConfigModel;
 		(_main.GetComponent<BubbleAgeManager>().GetModel("User") as UserModel).CurrentLevel = level;
 		if (layout != null)
@@ -118,10 +101,6 @@ public class GameplayTests : IDisposable
 		}
 
 		Transform none = null;
-		GameObject camera = Make("Main Camera", none, 5, -2, typeof(Camera));
-		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(5, -2, -10);
-		camera.GetComponent<Camera>().orthographic = true;
 		GameObject area = Make("GamePlayArea", none, 5, -2, typeof(BoxCollider));
 		area.transform.position = new Vector3(5, -2, 1);
 		Set<BoxCollider>(area, "isTrigger", true).size = new Vector3(20, 20, 0.1f);
@@ -362,7 +341,7 @@ public class GameplayTests : IDisposable
 	[Fact]
 	public void WonLevelIsSavedOnTheServerAndTheResultShown()
 	{
-		// five bubbles left in the top row of level 1 (columnsToWin 14): two more holes win it
+		// five bubbles left in the top row of level 1 (columnsToWin 14): two more holes win it; the server opens level 2
 		Play(1, "7,7,7,-,-,-,-,0,0");
 		Shoot();
 		Assert.True(Driver.RunUntil(() => GameObject.Find("Result_popup(Clone)") != null, 40f));
@@ -370,5 +349,6 @@ public class GameplayTests : IDisposable
 		Assert.True(result.result);
 		Assert.True(result.stars > 0);
 		Assert.Equal(result.stars * 10, result.goldWon);
+		Assert.True((_main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel).levelComplete);
 	}
 }
