@@ -48,7 +48,7 @@ public class LevelGridLoader : BaseBehaviour {
 		GetComponent<GamePlayUserData>().UpdateColumsToWin(topBubblesCounter);
 	}
 
-	// layout: rows separated by ';', bubble types separated by ',', anything else ("-") an empty slot
+	// layout: rows separated by ';', bubble types separated by ',', -1 (or anything not a type) an empty slot
 	void LoadLevel (string layout, GameConfigData gameConfig) {
 		string[] rows = layout.Split(new char[] {';', '\n'}, StringSplitOptions.RemoveEmptyEntries);
 		int count = gameConfig.MaxRows * gameConfig.MaxColumns;
