@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Gameplay on the engine stand-in: the game scene's objects as the scripts look them up, the level from the server stand-in.
-public class GameplayTests : IDisposable
+public partial class GameplayTests : IDisposable
 {
 	// level 1 (columnsToWin 14) laid out anew: a yellow pair at the top, stones (type 7) around it and a stone hanging
 	// below it, beside where a shot up at x 3.75 lands; and a crystal (11), a bomb (8) and an infection (32) over plain bubbles
@@ -101,6 +101,8 @@ public class GameplayTests : IDisposable
 		}
 
 		Transform none = null;
+		// -MainComponents starts first (its Start reads the boosters that the other scripts' Start read) and wakes last (its bubbles look the others up)
+		GameObject main = Make("-MainComponents", none, 0, 0, typeof(LevelControl), typeof(LevelGridLoader), typeof(GamePlayUserData), typeof(GamePlayGUIControl), typeof(PetsMainContoller), typeof(SaveUserRemote));
 		GameObject area = Make("GamePlayArea", none, 5, -2, typeof(BoxCollider));
 		area.transform.position = new Vector3(5, -2, 1);
 		Set<BoxCollider>(area, "isTrigger", true).size = new Vector3(20, 20, 0.1f);
@@ -109,10 +111,12 @@ public class GameplayTests : IDisposable
 		{
 			Make("wall_collider", none, x, -2, typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(0.2f, 12, 1);
 		}
-		GameObject sounds = Make("-Sounds", none, 0, 0, typeof(GamePlaySoundCintroller), typeof(AudioSource));
+		GameObject sounds = Make("-Sounds", none, 0, 0, typeof(GamePlaySoundCintroller));
 		foreach (FieldInfo f in typeof(GamePlaySoundCintroller).GetFields())
 		{
-			f.SetValue(sounds.GetComponent<GamePlaySoundCintroller>(), sounds.GetComponent<AudioSource>());
+			AudioSource source = Make(f.Name, sounds.transform, 0, 0, typeof(AudioSource)).audio;
+			source.clip = (AudioClip)Resources.Load("Sounds/" + f.Name, typeof(AudioClip));
+			f.SetValue(sounds.GetComponent<GamePlaySoundCintroller>(), source);
 		}
 		Make("-Tutorial", none, 0, 0);
 		Make("HatherCollider", none, 5, -3);
@@ -130,15 +134,20 @@ public class GameplayTests : IDisposable
 			}
 		}
 
-		GameObject[] boosters = new GameObject[5];
-		string[] boosterNames = { "BuyColorBubble", "BuyEnergyBubble", "BuyLavaBubble", "BuyMeteorBubble", "buyAcidBtn" };
-		string[] items = { "paint", "shock", "lava", "meteor", "acid" };
+		GameObject[] boosters = new GameObject[5], specials = new GameObject[5];
+		string[] boosterNames = { "BuyColorBubble", "BuyEnergyBubble", "BuyLavaBubble", "buyAcidBtn", "BuyMeteorBubble" };
+		string[] items = { "paint", "shock", "lava", "acid", "meteor" };
 		for (int i = 0; i < 5; i++)
 		{
 			boosters[i] = Make(boosterNames[i], none, -2, -i, typeof(Button), typeof(HUDTooltip), typeof(TextMesh), typeof(UserCurrencyRemote), typeof(UpdatePowerUpInGame), typeof(SimplePurchasableManager));
 			Set<SimplePurchasableManager>(boosters[i], "objectName", items[i], "specialBubbleIndex", i, "priceTxt", boosters[i].GetComponent<TextMesh>(), "quantityText", boosters[i].GetComponent<TextMesh>());
+			boosters[i].layer = 15;
+			specials[i] = bubbles.transform.Find(new[] { "Color", "Energy", "Lava", "Acid", "Meteor" }[i] + "Bubble").gameObject;
+			specials[i].tag = "bubble";
+			specials[i].layer = 9;
+			specials[i].renderer.sharedMaterial = Mat("-special");
 		}
-		boosters[4].AddComponent<ButtonSprite>();
+		boosters[3].AddComponent<ButtonSprite>();
 
 		GameObject player = Make("-Player_Prefab", none, 0, 0, typeof(LineRenderer), typeof(Animation), typeof(PlayerControler), typeof(GameplazBubbleSwitcher), typeof(MultiRayCast), typeof(PlayerAnimationontroller));
 		GameObject shooter = Make("TargetShooter", player.transform, 4.75f, -5);
@@ -149,7 +158,6 @@ public class GameplayTests : IDisposable
 		switchPlane.layer = 13;
 		switchPlane.collider.isTrigger = true;
 
-		GameObject main = Make("-MainComponents", none, 0, 0, typeof(LevelControl), typeof(LevelGridLoader), typeof(GamePlayUserData), typeof(GamePlayGUIControl), typeof(PetsMainContoller), typeof(SaveUserRemote));
 		GamePlayUserData user = main.GetComponent<GamePlayUserData>();
 		LevelGridLoader grid = main.GetComponent<LevelGridLoader>();
 		LevelControl control = main.GetComponent<LevelControl>();
@@ -160,6 +168,7 @@ public class GameplayTests : IDisposable
 		for (int i = 0; i < 2; i++)
 		{
 			helperButtons[i] = Make("Helper" + i, helpers.transform, 12, -i, typeof(Button), typeof(HUDTooltip), typeof(MeshRenderer), typeof(UserCurrencyRemote), typeof(UpdatePowerUpInGame), typeof(SimplePurchasableManager));
+			helperButtons[i].layer = 15;
 			TextMesh text = Make("text", helperButtons[i].transform, 12, -i, typeof(TextMesh)).GetComponent<TextMesh>();
 			Set<SimplePurchasableManager>(helperButtons[i], "objectName", i == 0 ? "undo" : "lookUp", "priceTxt", text, "quantityText", text);
 		}
@@ -190,7 +199,7 @@ public class GameplayTests : IDisposable
 		GameObject getAcid = Make("BuyAcidBubble", acid.transform, -3, -4, typeof(BoxCollider), typeof(MeshRenderer));
 		getAcid.layer = 13;
 		getAcid.collider.isTrigger = true;
-		Set<GamePlayAcidController>(acid, "buyAcid", boosters[4], "openAcid", Make("open", acid.transform, -3, -5), "closeAcid", Make("close", acid.transform, -3, -5),
+		Set<GamePlayAcidController>(acid, "buyAcid", boosters[3], "openAcid", Make("open", acid.transform, -3, -5), "closeAcid", Make("close", acid.transform, -3, -5),
 			"GetAcidBubble", getAcid, "barGameObject", Make("bar", acid.transform, -3, -6));
 
 		GameObject girl = Make("Girl", none, 11, -5, typeof(GirlControler), typeof(AudioSource));
@@ -231,24 +240,26 @@ public class GameplayTests : IDisposable
 		Set<GamePlayGUIControl>(main, "_scoreText", gui.GetComponent<TextMesh>(), "_playerBubbles", Make("bubbles", gui.transform, 0, 3, typeof(TextMesh)).GetComponent<TextMesh>());
 		Set<LevelGridLoader>(main, "BubblesTemplate", templates, "BubblesMaterialsTemplate", materials, "balls", templates.Take(6).ToArray(), "STANDARD_BUBBLE_MATERIALS", colors);
 		Set<LevelControl>(main, "popup", popups.GetComponent<GamePlayPopUp>(), "_undo", undo.GetComponent<Undo>(), "_helpControll", help,
-			"_bulletsLayout", layoutObject, "_scrollUpRayLine", Make("scrollUp", none, 0, -4.6f).transform, "_scrollDownRayLine", Make("scrollDown", none, 0, -3.6f).transform,
+			"_bulletsLayout", layoutObject, "_scrollUpRayLine", Make("scrollUp", none, 0.8f, -4.6f).transform, "_scrollDownRayLine", Make("scrollDown", none, 0.8f, -3.6f).transform,
 			"downColliders", Make("downColliders", none, 5, -6), "acid", acid.GetComponent<GamePlayAcidController>(), "_playerControler", pc,
 			"_girlControl", girl.GetComponent<GirlControler>(), "MainSlots", slots);
 
 		Transform[] spiders = { Make("spider0", player.transform, 1, -5, typeof(Animation)).transform, Make("spider1", player.transform, 9, -5, typeof(Animation)).transform };
 		Set<PlayerControler>(player, "_switchBubbleAnimation", player.GetComponent<Animation>(), "SwithPlane", switchPlane.GetComponent<BoxCollider>(), "_undo", undo.GetComponent<Undo>(),
 			"_lvlControl", control, "_levelControl", control, "_mask", (LayerMask)((1 << 8) | (1 << 9) | (1 << 13) | (1 << 15)),
-			"_bullet_loading_time", 0.2f, "specialBalls", new GameObject[5], "NestDestroyFX", templates[33], "actualBallSlot", shooter.transform,
+			"_bullet_loading_time", 0.2f, "specialBalls", specials, "NestDestroyFX", templates[33], "actualBallSlot", shooter.transform,
 			"nextBallSlot", Make("nextSlot", player.transform, 6, -5.7f).transform, "firstBallSlot", Make("firstSlot", player.transform, 7, -5.7f).transform,
 			"playerData", user, "_userData", user, "_levelGrid", grid,
-			"_girlController", girl.GetComponent<GirlControler>(), "paintButton", boosters[0], "shockButton", boosters[1], "lavaButton", boosters[2], "meteorButton", boosters[3],
+			"_girlController", girl.GetComponent<GirlControler>(), "paintButton", boosters[0], "shockButton", boosters[1], "lavaButton", boosters[2], "meteorButton", boosters[4],
 			"acidController", acid.GetComponent<GamePlayAcidController>(), "_hellpers", help, "_spiderPositions", spiders, "LookUpCollider", new Collider[0]);
 		Set<MultiRayCast>(player, "goTransform", shooter.transform, "tmpPlane", Make("tmpPlane", player.transform, 0, 0, typeof(MeshRenderer)),
 			"extraLineRenderer", Make("extraLine", player.transform, 0, 0, typeof(LineRenderer)).GetComponent<LineRenderer>(), "DotMaterials", new Material[7], "DotMaterialsExtra", new Material[7],
-			"mask1", (LayerMask)((1 << 9) | (1 << 11)));
+			"mask1", (LayerMask)((1 << 0) | (1 << 9) | (1 << 11)), "RayCastCalulateMask", (LayerMask)((1 << 0) | (1 << 9) | (1 << 11)));
 		Set<PlayerAnimationontroller>(player, "_targetRotation", Make("aim", player.transform, 4.75f, -5).transform);
 
 		// the scene wakes as a loaded scene does: every object is in place before the first Awake
+		_scene.Remove(main);
+		_scene.Add(main);
 		foreach (GameObject go in _scene)
 		{
 			go.SetActive(true);
