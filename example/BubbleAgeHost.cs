@@ -9,14 +9,14 @@ using UnityEngine;
 
 public class BubbleAgeHost : IDisposable
 {
-	public GameServer Server { get; private set; }
+	private GameServer _server;
 	public GameObject MainObject { get; private set; }
 	public List<string> LoadedScenes { get; private set; }
 
 	public BubbleAgeHost()
 	{
-		Server = GameServer.Start();
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
+		_server = GameServer.Start();
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", _server.ApiConfigUrl);
 		LoadedScenes = new List<string>();
 	}
 
@@ -95,6 +95,6 @@ public class BubbleAgeHost : IDisposable
 
 	public void Dispose()
 	{
-		Server.Dispose();
+		_server.Dispose();
 	}
 }

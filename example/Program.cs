@@ -37,6 +37,8 @@ public static class Program
 			Console.WriteLine("== Daily bonus popup, day " + popup.currentDay + ": " + text(popup, "bonusText") + " coins, "
 				+ text(popup, "freeBonusValue") + " of them free; player has " + coins + " coins");
 
+			// the collect sends saveUserCurrency and leaves the answer unread: a second save spending nothing, once
+			// the first has landed, shows the balance the server keeps
 			host.Tap(popup.transform.FindChild("collectBtn").gameObject);
 			Driver.Run(30);
 			Console.WriteLine("== Collected: coins " + coins + " -> " + user.Coins + ", popup " + (popup == null ? "closed" : "open"));
