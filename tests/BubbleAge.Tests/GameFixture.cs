@@ -1,0 +1,89 @@
+// The game as a player finds it: the example's host set-up (server stand-in, main camera, main object, Bootstrap)
+// booted through its chain to the map, for the tests that open popups and the HUD.
+using System.Collections.Generic;
+using System.Reflection;
+using Amf;
+using UnityEngine;
+using Xunit;
+
+public static class GameFixture
+{
+	static BubbleAgeHost _host;
+
+	// A new player, who chooses a mobile or a Facebook account on the first run, as the example's player does.
+	public static BubbleAgeHost Boot(bool facebook = false)
+	{
+		Driver.Reset();
+		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		if (_host == null) _host = new BubbleAgeHost();
+		_host.LoadedScenes.Clear();
+		_host.StartGame();
+		Assert.True(Driver.RunUntil(() => BubbleAgeHost.Find<UserTypeChoose>() != null, 30f));
+		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild(facebook ? "facebookBtn" : "mobileBtn").gameObject);
+		Assert.True(_host.RunBootChain(60f));
+		return _host;
+	}
+
+	// Booted, and the daily bonus the first day brings closed.
+	public static BubbleAgeHost ToMap()
+	{
+		Boot();
+		Popups.HideLastPopup();
+		Driver.Step();
+		return _host;
+	}
+
+	public static GameModel Game { get { return Model("Game") as GameModel; } }
+	public static UserModel User { get { return Model("User") as UserModel; } }
+	public static ConfigModel Config { get { return Model("Config") as ConfigModel; } }
+	public static PopupManager Popups { get { return _host.MainObject.GetComponent<PopupManager>(); } }
+	public static EventManager Events { get { return _host.MainObject.GetComponent<EventManager>(); } }
+
+	static BaseModel Model(string name)
+	{
+		return _host.MainObject.GetComponent<BubbleAgeManager>().GetModel(name);
+	}
+
+	// A popup opened as its callers open it: created, given its data, shown.
+	public static GameObject Show(string name, object data = null)
+	{
+		GameObject popup = Popups.CreatePopup(name);
+		if (data != null) popup.AddComponent<PopupData>().data = data;
+		Popups.ShowPopup(popup);
+		Driver.Step();
+		return popup;
+	}
+
+	public static void Tap(GameObject root, string path)
+	{
+		_host.Tap(root.transform.Find(path).gameObject);
+	}
+
+	public static string Text(GameObject root, string path)
+	{
+		return root.transform.Find(path).GetComponent<TextMesh>().text;
+	}
+
+	// The events of these names that went out, as a handler of the game sees them.
+	public static List<IEvent> Listen(params string[] names)
+	{
+		List<IEvent> heard = new List<IEvent>();
+		foreach (string name in names) Events.AddHandler(name, evt => heard.Add(evt));
+		return heard;
+	}
+
+	// What the server holds of the player's coins and cash (a zero change answers them).
+	public static int[] ServerCurrency()
+	{
+		Amf3Array none = new Amf3Array();
+		none.DenseArray.Add(0);
+		none.DenseArray.Add(0);
+		none.DenseArray.Add(0);
+		AMFRequest call = new AMFRequest("UserService", "saveUserCurrency", none);
+		object reply = null;
+		call.successHandler += data => reply = ((AMFResponse)data).body.Content;
+		_host.MainObject.GetComponent<RemoteManager>().Call(call);
+		Assert.True(Driver.RunUntil(() => reply != null, 10f));
+		return new int[] { (int)Resolver.Resolve(reply, "coins"), (int)Resolver.Resolve(reply, "cash") };
+	}
+}
