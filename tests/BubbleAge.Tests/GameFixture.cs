@@ -10,6 +10,8 @@ public static class GameFixture
 {
 	static BubbleAgeHost _host;
 
+	public static BubbleAgeHost Host { get { return _host; } }
+
 	// A new player, who chooses a mobile or a Facebook account on the first run, as the example's player does.
 	public static BubbleAgeHost Boot(bool facebook = false)
 	{

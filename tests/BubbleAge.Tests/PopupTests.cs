@@ -66,3 +66,74 @@ public class PopupTests
 		Assert.NotNull(BubbleAgeHost.Find<BuyCashPopup>());
 	}
 }
+
+public class PreLevelTests
+{
+	// a player who has reached level 3: the first two pre-level power-ups (precision, girl) are open to them
+	static GameObject PreLevel(int level)
+	{
+		ToMap();
+		User.MaxLevel = 3;
+		return Show("PreLevel_popup", level);
+	}
+
+	static PowerUpSlot Slot(GameObject popup, int i)
+	{
+		return popup.transform.Find("slot_" + i).GetComponent<PowerUpSlot>();
+	}
+
+	[Fact]
+	public void PreLevelListsThePlayerAndTakesPowerUpsIntoSlotsForCoinsUntilTappedBack()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		var heard = Listen("CoinsUpdateEvent");
+		Assert.Equal("2", Text(popup, "levelNumberTxt"));
+		Assert.Equal("PLAYER", Text(popup, "friend_1/nameText"));
+		Assert.Equal(Game.GetText("mobile_cwfacebook"), Text(popup, "friend_6/nameText"));
+		Assert.Equal("6", Text(popup, "friend_6/positionText"));
+
+		Tap(popup, "precision");
+		Tap(popup, "girl");
+		Tap(popup, "holes");
+		Driver.Step();
+		Assert.Equal("precision", Slot(popup, 1).powerUpName);
+		Assert.Equal("girl", Slot(popup, 2).powerUpName);
+		Assert.True(Slot(popup, 3).isEmpty);
+		Assert.Equal(coins - Game.getItem("precision").price - Game.getItem("girl").price, User.Coins);
+		Assert.Equal(3, Game.getItem("precision").quantity);
+		Assert.Equal(2, heard.Count);
+
+		Tap(popup, "slot_1");
+		Assert.Equal("girl", Slot(popup, 1).powerUpName);
+		Assert.True(Slot(popup, 2).isEmpty);
+		Assert.Equal(0, Game.getItem("precision").quantity);
+	}
+
+	[Fact]
+	public void PreLevelExitGivesBackTheCoinsOfThePowerUpsTaken()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		Tap(popup, "precision");
+		Tap(popup, "exitBtn");
+		Driver.Step();
+		Assert.True(popup == null);
+		Assert.Equal(coins, User.Coins);
+		Assert.Equal(0, Game.getItem("precision").quantity);
+	}
+
+	[Fact]
+	public void PreLevelPlayPaysThePowerUpsOnTheServerAndStartsTheLevel()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		double lives = Game.lives;
+		Tap(popup, "precision");
+		Tap(popup, "playBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Game"), 10f));
+		Assert.Equal(2, User.CurrentLevel);
+		Assert.Equal(lives - 1, Game.lives, 2);
+		Assert.Equal(coins - Game.getItem("precision").price, ServerCurrency()[0]);
+	}
+}

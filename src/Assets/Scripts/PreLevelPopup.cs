@@ -224,7 +224,7 @@ public class PreLevelPopup : BaseBehaviour
    		{
 			if (!powerUpSlotArray[i].isLock || _gameModel.getItem ("aid").quantity > 0) 
 			{
-				if (!powerUpSlotArray[i].isEmpty) 
+				if (powerUpSlotArray[i].isEmpty) 
 				{
 					if (currentPowerUp.isBuy) 
 					{
