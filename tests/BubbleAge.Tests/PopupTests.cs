@@ -137,3 +137,38 @@ public class PreLevelTests
 		Assert.Equal(coins - Game.getItem("precision").price, ServerCurrency()[0]);
 	}
 }
+
+public class MessagePopupTests
+{
+	[Fact]
+	public void TutorialPagesThroughItsTextsOnTapsThenCloses()
+	{
+		ToMap();
+		int tutorial = Config.appConfig.chceckTutorialStatus(3);
+		GameObject popup = Show("Tutorial_popup", tutorial);
+		Assert.Equal(Game.GetText("tut_" + tutorial + "_1"), Text(popup, "tutorialText"));
+		Tap(popup, "tutorialText");
+		Assert.Equal(Game.GetText("tut_" + tutorial + "_2"), Text(popup, "tutorialText"));
+		Tap(popup, "tutorialText");
+		Tap(popup, "tutorialText");
+		Assert.True(popup == null);
+	}
+
+	[Fact]
+	public void StarsRewardTellsTheChestsAndUnlocksThemOnceClosed()
+	{
+		ToMap();
+		var heard = Listen("ChestUnlockEvent");
+		GameObject popup = Popups.CreatePopup("StarsReward_popup");
+		StarsRewardsPopup rewards = popup.GetComponent<StarsRewardsPopup>();
+		rewards.chestToOpen = 2;
+		rewards.starsNumber = 12;
+		Popups.ShowPopup(popup);
+		Driver.Step();
+		Assert.Contains("12", Text(popup, "descriptionText"));
+		Tap(popup, "closeBtn");
+		Driver.Step();
+		Assert.True(popup == null);
+		Assert.Equal(2, ((UnlockChestEvent)Assert.Single(heard)).chestToUnclock);
+	}
+}
