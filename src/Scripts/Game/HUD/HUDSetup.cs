@@ -115,7 +115,7 @@ public class HUDSetup : BaseBehaviour {
             _gameModel.freeLives -= Time.deltaTime;
         }else{
             int lives =(int)_gameModel.lives;
-            int leftLives = (int)(_toFullRefill / _refillTime);
+            int leftLives = (int)Math.Floor(_toFullRefill / _refillTime);
             _lifeBtnObject.SetActive(true);
             _unlimitedLifeObject.SetActive(false);
             lifeText.text = lives.ToString();
