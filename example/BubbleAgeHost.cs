@@ -9,20 +9,20 @@ using UnityEngine;
 
 public class BubbleAgeHost : IDisposable
 {
-	private GameServer _server;
+	public GameServer Server { get; private set; }
 	public GameObject MainObject { get; private set; }
 	public List<string> LoadedScenes { get; private set; }
 
 	public BubbleAgeHost()
 	{
-		_server = GameServer.Start();
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", _server.ApiConfigUrl);
+		Server = GameServer.Start();
 		LoadedScenes = new List<string>();
 	}
 
-	// The first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
+	// The game pointed at this server; the first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
 	public void StartGame()
 	{
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
 		MainObject = new GameObject("MainObject");
 		MainObject.SetActive(false);
 		MainObject.AddComponent<BubbleAgeManager>();
@@ -33,6 +33,7 @@ public class BubbleAgeHost : IDisposable
 		MainObject.AddComponent<AtlasManager>();
 		MainObject.AddComponent<EventManager>();
 		MainObject.AddComponent<ButtonManager>();
+		MainObject.AddComponent<SoundKeeper>();
 		MainObject.SetActive(true);
 
 		Driver.SceneLoader = BlankScene;
@@ -95,6 +96,6 @@ public class BubbleAgeHost : IDisposable
 
 	public void Dispose()
 	{
-		_server.Dispose();
+		Server.Dispose();
 	}
 }

@@ -12,7 +12,7 @@ public class BootTests
 	static readonly string[] CHAIN = { "APIConfigRemote", "InitStats", "LangDetermination", "FacebookInitalization", "CheckUserRemote",
 		"CheckFacebook", "UpdateRandomFriends", "CheckGifts", "InitGameRemote", "SetupGameRemote", "CheckPayments", "SceneChange", "StartPopups" };
 
-	// The example's start, up to the map, the new player choosing a Facebook account (and maybe a language before); returns the game's log.
+	// The example's start, up to the map, the new player choosing a Facebook account (maybe with a language saved by an earlier run); returns the game's log.
 	static string Boot(BubbleAgeHost host, string language = null)
 	{
 		Driver.Reset();
@@ -22,8 +22,8 @@ public class BootTests
 		Console.SetOut(log);
 		try
 		{
+			if (language != null) new GameObject("an earlier run").AddComponent<PersistentData>().SaveProperty("language", language, true);
 			host.StartGame();
-			if (language != null) host.MainObject.GetComponent<PersistentData>().SaveProperty("language", language, true);
 			Assert.True(Driver.RunUntil(() => BubbleAgeHost.Find<UserTypeChoose>() != null, 10f));
 			host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("facebookBtn").gameObject);
 			Assert.True(host.RunBootChain(30f), log.ToString());
