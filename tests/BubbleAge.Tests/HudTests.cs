@@ -30,31 +30,75 @@ public class HudTests
 		Assert.NotEqual(ConversionUtils.addSeparateCharToValue(User.Coins, ","), Text(hud, "coinsText"));
 		Assert.True(Driver.RunUntil(() => Text(hud, "coinsText") == ConversionUtils.addSeparateCharToValue(User.Coins, ","), 2f));
 
-		Game.lives = Game.maxLives - 1.5;
+		Game.lives = Game.maxLives - 1.01;
 		Events.DispatchEvent(new LifeEvent());
 		Driver.Step();
 		Assert.Equal((Game.maxLives - 2).ToString(), Text(hud, "lifeText"));
-		Assert.Equal("15:00", Text(hud, "lifeCounterText"));
-		Driver.Step(900f);
+		Assert.Equal("00:18", Text(hud, "lifeCounterText"));
+		Driver.Step(18f);
 		Driver.Run(2);
 		Assert.Equal((Game.maxLives - 1).ToString(), Text(hud, "lifeText"));
 	}
-}
 
-public class HudLastLifeTests
-{
 	[Fact]
 	public void TheLastMissingLifeComesBackWhenItsCountdownEnds()
 	{
 		Boot();
-		GameObject hud = Object.Instantiate(Resources.Load("Scenes/MapHUD")) as GameObject;
-		Game.lives = Game.maxLives - 0.5;
+		GameObject hud = Scene("MapHUD");
+		Game.lives = Game.maxLives - 0.01;
 		Events.DispatchEvent(new LifeEvent());
 		Driver.Step();
-		Assert.Equal("15:00", Text(hud, "lifeCounterText"));
-		Driver.Step(900f);
+		Assert.Equal("00:18", Text(hud, "lifeCounterText"));
+		Driver.Step(18f);
 		Driver.Run(2);
 		Assert.Equal(Game.maxLives.ToString(), Text(hud, "lifeText"));
 		Assert.Equal("-", Text(hud, "lifeCounterText"));
+	}
+
+	[Fact]
+	public void GameHudShowsTheUnlimitedLivesCountingDown()
+	{
+		Boot();
+		Game.freeLives = 20;
+		GameObject hud = Scene("GameHUD");
+		Assert.False(hud.transform.Find("lifeBtn").gameObject.activeSelf);
+		Assert.True(hud.transform.Find("unlimitedIcon").gameObject.activeSelf);
+		Assert.Equal(Game.GetText("text_unlimitedLives"), Text(hud, "nextText"));
+		Assert.Equal("00:00:19", Text(hud, "lifeCounterText"));
+		Assert.Equal(string.Empty, Text(hud, "scoreText"));
+		Driver.Step(20f);
+		Driver.Run(2);
+		Assert.True(hud.transform.Find("lifeBtn").gameObject.activeSelf);
+		Assert.Equal(Game.GetText("text_nextLifeIn"), Text(hud, "nextText"));
+	}
+
+	[Fact]
+	public void HudShopButtonsOpenTheShopsOrTellThatNoPurchaseCanBeMade()
+	{
+		ToMap();
+		GameObject hud = Scene("MapHUD");
+		Tap(hud, "coinsBtn");
+		GameObject shop = BubbleAgeHost.Find<BuyCoinsPopup>().gameObject;
+		Assert.Equal(Config.mobileProducts["com.norsalin.bubbleage.coins2"].price, Text(shop, "slot_3/priceText"));
+		Tap(shop, "slot_3");
+		Assert.True(shop.transform.Find("slot_3/greenCheckmark").gameObject.activeSelf);
+		Assert.False(shop.transform.Find("slot_1/greenCheckmark").gameObject.activeSelf);
+		Tap(shop, "closeBtn");
+		Driver.Step();
+		Assert.True(shop == null);
+
+		Tap(hud, "lifeBtn");
+		shop = BubbleAgeHost.Find<BuyLivesPopup>().gameObject;
+		Assert.Equal(ConversionUtils.lineWrap(Game.GetText("info_refill"), 19, true), Text(shop, "slot_4/titleText"));
+		Tap(shop, "closeBtn");
+		Driver.Step();
+
+		Config.isBillingSupported = false;
+		Tap(hud, "cashBtn");
+		InfoPopup info = BubbleAgeHost.Find<InfoPopup>();
+		Assert.Equal("Cannot make purchase right now. Try later", info.descriptionText.text);
+		Tap(info.gameObject, "closeBtn");
+		Driver.Step();
+		Assert.True(info == null);
 	}
 }
