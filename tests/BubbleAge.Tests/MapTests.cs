@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The map's jobs on the example's host set-up, against the server stand-in: the game boots to the Map scene as a new
+// mobile player, then each test builds the map objects as the Map scene holds them and plays through them.
+public class MapTests : IDisposable
+{
+	private BubbleAgeHost _host;
+	private GameObject _main;
+	private UserModel _user;
+	private GameModel _game;
+	private ConfigModel _config;
+	private List<string> _events = new List<string>();
+
+	public MapTests()
+	{
+		Driver.Reset();
+		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		_host = new BubbleAgeHost();
+		_host.StartGame();
+		Driver.RunUntil(() => _host.BootChainRun || BubbleAgeHost.Find<UserTypeChoose>() != null, 30f);
+		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("mobileBtn").gameObject);
+		Assert.True(_host.RunBootChain(60f));
+		_main = _host.MainObject;
+		_main.GetComponent<PopupManager>().RemoveAll();
+		BubbleAgeManager manager = _main.GetComponent<BubbleAgeManager>();
+		_user = manager.GetModel("User") as UserModel;
+		_game = manager.GetModel("Game") as GameModel;
+		_config = manager.GetModel("Config") as ConfigModel;
+		foreach (string name in new[] { "PernamenetBoosterUnlockEvent", "CashEvent", "CoinsEvent" })
+		{
+			_main.GetComponent<EventManager>().AddHandler(name, e => _events.Add(e.GetName()));
+		}
+	}
+
+	public void Dispose()
+	{
+		_host.Dispose();
+	}
+
+	// Levels won with their stars, as the server's reply to the level's end leaves them in the model.
+	private void won(params int[] stars)
+	{
+		for (int level = 1; level <= stars.Length; level++)
+		{
+			_user.UpdateLevelScore(1000, level);
+			_user.UpdateLevelStar(stars[level - 1], level);
+		}
+	}
+
+	private static GameObject child(GameObject parent, string name, float x, float y, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = new Vector3(x, y, 0);
+		foreach (Type type in components)
+		{
+			go.AddComponent(type);
+		}
+		return go;
+	}
+
+	// The Map scene: the root with its scripts, 8 level nodes, padlocks and parts of areas 2 and 3, 4 chests, sounds, prototypes.
+	private GameObject buildMap()
+	{
+		GameObject map = new GameObject("Map");
+		map.SetActive(false);
+		BoxCollider bounds = map.AddComponent<BoxCollider>();
+		bounds.size = new Vector3(40, 24, 1);
+		bounds.center = new Vector3(0, 0, 1);
+		GameObject star = child(map, "star", 0, -11, typeof(MeshRenderer));
+		AddonsDecorator decorator = map.AddComponent<AddonsDecorator>();
+		decorator.cashPrefab = child(map, "cash", 0, -11, typeof(MeshRenderer));
+		decorator.coinsPrefab = child(map, "coins", 0, -11, typeof(MeshRenderer));
+		decorator.boostersPrefabs = new[] { "bomb", "shock", "paint", "meteor" }.Select(b => child(map, "Booster_" + b, 0, -11, typeof(MeshRenderer))).ToArray();
+		for (int n = 1; n <= 8; n++)
+		{
+			GameObject node = child(map, "Level " + n, 2 * n - 9, n % 2, typeof(Button));
+			child(node, "levelId", 0, 0, typeof(TextMesh));
+			child(node, "icon", 0, 0);
+			child(node, "stars", 0, 0);
+			child(node, "padArrow", 0, 0).SetActive(false);
+			GameObject frame = child(node, "photoFrame", 0, 1);
+			child(frame, "getLive", 0, 0, typeof(Button));
+			child(frame, "photo", 0, 0, typeof(MeshRenderer)).SetActive(false);
+			frame.SetActive(false);
+			MapLevelSetup level = node.AddComponent<MapLevelSetup>();
+			level.level = n;
+			level.starPrototype = star;
+		}
+		for (int a = 1; a <= 3; a++)
+		{
+			child(map, "padLock_" + a, 6 * a - 12, -3, typeof(Button)).SetActive(false);
+			AreaSetup area = child(map, "areaPart_" + a, 6 * a - 12, -5).AddComponent<AreaSetup>();
+			area.obstacle = child(map, "obstacle_" + a, 6 * a - 12, -7);
+			area.decorator = decorator;
+		}
+		for (int c = 1; c <= 4; c++)
+		{
+			GameObject chest = child(map, "treasure_" + c, 3 * c - 7, 3, typeof(MeshRenderer), typeof(SingleSprite));
+			chest.GetComponent<SingleSprite>().assetName = "map_chest_closed";
+			child(chest, "chestText", 0, 0, typeof(TextMesh));
+			chest.AddComponent<TreasureSetup>().decorator = decorator;
+		}
+		MapSoundController sounds = map.AddComponent<MapSoundController>();
+		sounds.sounds = new[] { "locationClick", "locationUnlock" }.Select(s =>
+		{
+			AudioSource source = child(map, s, 0, 0).AddComponent<AudioSource>();
+			source.clip = Resources.Load("Sounds/" + s, typeof(AudioClip)) as AudioClip;
+			return source;
+		}).ToArray();
+		MapLevelsPath path = map.AddComponent<MapLevelsPath>();
+		path.pathElement = child(map, "dot", 0, -11, typeof(MeshRenderer));
+		MapGestures gestures = map.AddComponent<MapGestures>();
+		map.AddComponent<MapConstrains>().gestures = gestures;
+		map.AddComponent<MapBlock>().gestures = gestures;
+		MapSetup setup = map.AddComponent<MapSetup>();
+		setup.path = path;
+		setup.unlockAreaPopup = Resources.Load("Prefabs/UnlockArea") as GameObject;
+		setup._tutorialObject = child(map, "tutorial", 0, 0);
+		setup._tutorial = child(setup._tutorialObject, "text", 0, 0, typeof(TextMesh)).GetComponent<TextMesh>();
+		setup._tutorialObject.SetActive(false);
+		map.SetActive(true);
+		Driver.Step();
+		return map;
+	}
+
+	private static GameObject find(GameObject map, string path)
+	{
+		return map.transform.FindChild(path).gameObject;
+	}
+
+	[Fact]
+	public void EntryBuildsTheMapAndUnlocksTheLevelAfterAWin()
+	{
+		won(3);
+		GameObject map = buildMap();
+		Assert.True(find(map, "locationUnlock").GetComponent<AudioSource>().isPlaying);
+		Driver.Run(30);
+
+		Assert.Equal("1", find(map, "Level 1/levelId").GetComponent<TextMesh>().text);
+		Assert.Equal(3, find(map, "Level 1/stars").transform.childCount);
+		Assert.Equal(2, _user.MaxLevel);
+		Assert.Equal(2, _user.CurrentLevel);
+		Assert.True(find(map, "Level 2").activeSelf);
+		Assert.True(find(map, "Level 2/padArrow").activeSelf);
+		Assert.True(find(map, "Level 2/photoFrame/photo").activeSelf);
+		Assert.False(find(map, "Level 3").activeSelf);
+		Assert.True(map.transform.Cast<Transform>().Count(t => t.name == "dot(Clone)") > 1);
+		Assert.False(find(map, "areaPart_1").activeSelf);
+		Assert.True(find(map, "areaPart_2").activeSelf);
+		Assert.False(find(map, "padLock_2").activeSelf);
+		Assert.Contains("PernamenetBoosterUnlockEvent", _events);
+		Assert.Equal(find(map, "Level 2").transform.position.x, Camera.mainCamera.transform.position.x, 3);
+	}
+}
