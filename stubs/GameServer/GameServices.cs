@@ -318,7 +318,7 @@ namespace GameServerStub
 			}
 			player.Cash -= price;
 			player.Value = Math.Max(player.Value, value);
-			return true;
+			return claimArea(player, areaId);
 		}
 
 		private bool claimArea(Player player, int areaId)

@@ -31,7 +31,7 @@ public class MapTests : IDisposable
 		_user = manager.GetModel("User") as UserModel;
 		_game = manager.GetModel("Game") as GameModel;
 		_config = manager.GetModel("Config") as ConfigModel;
-		foreach (string name in new[] { "PernamenetBoosterUnlockEvent", "CashEvent", "CoinsEvent" })
+		foreach (string name in new[] { "PernamenetBoosterUnlockEvent", "CashUpdateEvent", "CoinsUpdateEvent" })
 		{
 			_main.GetComponent<EventManager>().AddHandler(name, e => _events.Add(e.GetName()));
 		}
@@ -64,9 +64,14 @@ public class MapTests : IDisposable
 		return go;
 	}
 
-	// The Map scene: the root with its scripts, 8 level nodes, padlocks and parts of areas 2 and 3, 4 chests, sounds, prototypes.
+	// The Map scene: the root with its scripts, 8 level nodes, padlocks and parts of areas 2 and 3, 3 chests, sounds, prototypes.
 	private GameObject buildMap()
 	{
+		// the player sees the map through the Map scene's camera; the Loader's, left under it, is off
+		foreach (Camera camera in Camera.allCameras)
+		{
+			camera.enabled = camera.name == "Map Camera";
+		}
 		GameObject map = new GameObject("Map");
 		map.SetActive(false);
 		BoxCollider bounds = map.AddComponent<BoxCollider>();
@@ -99,7 +104,7 @@ public class MapTests : IDisposable
 			area.obstacle = child(map, "obstacle_" + a, 6 * a - 12, -7);
 			area.decorator = decorator;
 		}
-		for (int c = 1; c <= 4; c++)
+		for (int c = 1; c <= 3; c++)
 		{
 			GameObject chest = child(map, "treasure_" + c, 3 * c - 7, 3, typeof(MeshRenderer), typeof(SingleSprite));
 			chest.GetComponent<SingleSprite>().assetName = "map_chest_closed";
@@ -156,5 +161,96 @@ public class MapTests : IDisposable
 		Assert.False(find(map, "padLock_2").activeSelf);
 		Assert.Contains("PernamenetBoosterUnlockEvent", _events);
 		Assert.Equal(find(map, "Level 2").transform.position.x, Camera.mainCamera.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void ATapOnALevelOpensPreLevelAndPlayLoadsTheGame()
+	{
+		GameObject map = buildMap();
+		double lives = _game.lives;
+		_host.Tap(find(map, "Level 1"));
+
+		PreLevelPopup preLevel = BubbleAgeHost.Find<PreLevelPopup>();
+		Assert.Equal(1, (int)preLevel.GetComponent<PopupData>().data);
+		Assert.True(find(map, "locationClick").GetComponent<AudioSource>().isPlaying);
+		_host.Tap(preLevel.playBtn);
+		Assert.True(Driver.RunUntil(() => _host.LoadedScenes.Last() == "Game" && _main.GetComponent<SceneChange>() == null, 30f));
+
+		Assert.Equal(new[] { "Loader", "Game" }, _host.LoadedScenes.Skip(3));
+		Assert.Equal(lives - 1, _game.lives);
+	}
+
+	[Fact]
+	public void WithoutLivesATapOnALevelOpensNoLive()
+	{
+		GameObject map = buildMap();
+		_game.lives = 0;
+		_game.freeLives = 0;
+		_host.Tap(find(map, "Level 1"));
+
+		Assert.NotNull(GameObject.Find("NoLive_popup(Clone)"));
+		Assert.Null(BubbleAgeHost.Find<PreLevelPopup>());
+	}
+
+	[Fact]
+	public void APadlockUnlocksTheAreaWhenTheSocialValueIsEnough()
+	{
+		won(3, 3, 3);
+		GameObject map = buildMap();
+		Driver.Run(30);
+		Assert.True(find(map, "padLock_2").activeSelf);
+		Assert.Equal(3, _user.MaxLevel);
+		_user.SocialValue = 200;
+		int cash = _user.Cash, coins = _user.Coins;
+		_host.Tap(find(map, "padLock_2"));
+		Driver.Run(90);
+
+		Assert.False(find(map, "padLock_2").activeSelf);
+		Assert.False(find(map, "areaPart_2").activeSelf);
+		Assert.False(find(map, "obstacle_2").activeSelf);
+		Assert.True(_config.GetArea(1).owned);
+		Assert.Equal(cash + 10, _user.Cash);
+		Assert.Equal(coins + 500, _user.Coins);
+		Assert.Equal(4, _user.MaxLevel);
+		Assert.True(find(map, "Level 4").activeSelf);
+		Assert.Contains("CashUpdateEvent", _events);
+		Assert.Contains("CoinsUpdateEvent", _events);
+		Assert.Null(_main.GetComponent<ClaimAreaRemote>());
+	}
+
+	[Fact]
+	public void TheUnlockPopupBuysFriendsAndTheAreaWithCash()
+	{
+		won(3, 3, 3);
+		GameObject map = buildMap();
+		Driver.Run(30);
+		_host.Tap(find(map, "padLock_2"));
+		UnlockAreaPopup popup = BubbleAgeHost.Find<UnlockAreaPopup>();
+		Driver.Step();
+		Assert.EndsWith(" 10", popup._priceText.text);
+		Assert.False(find(popup.gameObject, "slot_3/_image_disabled").activeSelf);
+		Assert.True(find(popup.gameObject, "slot_4/_image_disabled").activeSelf);
+
+		_host.Tap(find(popup.gameObject, "slot_5/_image_disabled/_buy"));
+		Driver.Run(15);
+		Assert.Equal(100, _user.SocialValue);
+		Assert.Equal(45, _user.Cash);
+		popup = BubbleAgeHost.Find<UnlockAreaPopup>();
+		Assert.EndsWith(" 5", popup._priceText.text);
+		_host.Tap(popup.buyAllBtn);
+		Driver.Run(15);
+		Assert.Null(BubbleAgeHost.Find<UnlockAreaPopup>());
+		Assert.False(find(map, "areaPart_2").activeSelf);
+		Assert.Equal(4, _user.MaxLevel);
+		Assert.Equal(50, _user.Cash);
+
+		InitGameRemote initGame = _main.AddComponent<InitGameRemote>();
+		bool done = false;
+		initGame.complete += task => done = true;
+		initGame.Execute();
+		Assert.True(Driver.RunUntil(() => done, 30f));
+		Assert.True(_config.GetArea(1).owned);
+		Assert.Equal(200, _user.SocialValue);
+		Assert.Equal(50 - 5 - 5 + 10, _user.Cash);
 	}
 }

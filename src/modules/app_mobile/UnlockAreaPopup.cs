@@ -166,6 +166,7 @@ public class UnlockAreaPopup : BaseBehaviour {
 			_popupManager.ShowPopup(popup);
 			close(exitBtn);
 		} else {
+			_userModel.Cash -= 5;
 			_purchaseRemote.Execute();
 			PurchaseUpdateAction(true);
 			DisablePopUp();
