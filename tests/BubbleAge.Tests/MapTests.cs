@@ -244,13 +244,92 @@ public class MapTests : IDisposable
 		Assert.Equal(4, _user.MaxLevel);
 		Assert.Equal(50, _user.Cash);
 
+		initGame();
+		Assert.True(_config.GetArea(1).owned);
+		Assert.Equal(200, _user.SocialValue);
+		Assert.Equal(50 - 5 - 5 + 10, _user.Cash);
+	}
+
+	private void initGame()
+	{
 		InitGameRemote initGame = _main.AddComponent<InitGameRemote>();
 		bool done = false;
 		initGame.complete += task => done = true;
 		initGame.Execute();
 		Assert.True(Driver.RunUntil(() => done, 30f));
-		Assert.True(_config.GetArea(1).owned);
-		Assert.Equal(200, _user.SocialValue);
-		Assert.Equal(50 - 5 - 5 + 10, _user.Cash);
+	}
+
+	[Fact]
+	public void StarsEarnedOpenTheChestThroughTheStarsRewardPopup()
+	{
+		won(3, 3);
+		GameObject map = buildMap();
+		StarsRewardsPopup reward = BubbleAgeHost.Find<StarsRewardsPopup>();
+		Assert.Equal(1, reward.chestToOpen);
+		Assert.Equal("6/6", find(map, "treasure_1/chestText").GetComponent<TextMesh>().text);
+		Driver.Run(30);
+		int cash = _user.Cash, coins = _user.Coins;
+		_host.Tap(find(reward.gameObject, "closeBtn"));
+		Driver.Run(60);
+
+		GameObject chest = find(map, "treasure_1");
+		Assert.Equal("map_chest_opened", chest.renderer.material.mainTexture.name);
+		Assert.Equal(1, _user.Treasuers);
+		Assert.Equal(cash + 10, _user.Cash);
+		Assert.Equal(coins + 500, _user.Coins);
+		Assert.Equal(1, _game.getItem("bomb").quantity);
+		Assert.Equal(chest.transform.position.x, Camera.mainCamera.transform.position.x, 3);
+		Assert.True(BubbleAgeHost.Find<MapGestures>().enabled);
+
+		initGame();
+		Assert.Equal(1, _user.Treasuers);
+		Assert.Equal(cash + 10, _user.Cash);
+		Assert.Equal(coins + 500, _user.Coins);
+		Assert.Equal(1, _game.getItem("bomb").quantity);
+	}
+
+	private static void touches(TouchPhase phase, params float[] xs)
+	{
+		foreach (float x in xs)
+		{
+			Driver.Touch(new Vector2(x, 320), phase);
+		}
+		Driver.Step();
+	}
+
+	[Fact]
+	public void FingersPanWithInertiaInsideTheMapAndPinchZooms()
+	{
+		GameObject map = buildMap();
+		Driver.Run(10);
+		Transform camera = Camera.mainCamera.transform;
+		Assert.Equal(-7f, camera.position.x, 3);
+		touches(TouchPhase.Began, 480);
+		touches(TouchPhase.Moved, 400);
+		Assert.Equal(-7f + 1.4f, camera.position.x, 3);
+		touches(TouchPhase.Moved, 320);
+		touches(TouchPhase.Ended, 320);
+		Driver.Run(60);
+		Assert.InRange(camera.position.x, 12f, 20f * 1.05f - 7.5f);
+		Assert.Equal(Vector3.zero, BubbleAgeHost.Find<MapGestures>().swipeAcceleration);
+
+		touches(TouchPhase.Began, 300, 660);
+		touches(TouchPhase.Moved, 400, 560);
+		Assert.Equal(7f, Camera.mainCamera.orthographicSize, 3);
+		Assert.Equal(1.4f, camera.localScale.x, 3);
+		touches(TouchPhase.Moved, 0, 960);
+		Assert.Equal(7f, Camera.mainCamera.orthographicSize, 3);
+		touches(TouchPhase.Ended, 0, 960);
+
+		GameObject hud = new GameObject("hud");
+		hud.layer = 8;
+		hud.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		hud.transform.position = camera.position + new Vector3(0, 0, 5);
+		BubbleAgeHost.Find<MapBlock>().disableLayers = 1 << 8;
+		float x = camera.position.x;
+		touches(TouchPhase.Began, 480);
+		touches(TouchPhase.Moved, 400);
+		Assert.False(BubbleAgeHost.Find<MapGestures>().enabled);
+		Assert.InRange(camera.position.x, x - 0.1f, x + 0.1f);
 	}
 }
