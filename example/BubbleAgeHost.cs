@@ -3,19 +3,20 @@
 // the main object and the Bootstrap object, and tells when the boot chain has run.
 using System;
 using System.Collections.Generic;
+using Amf;
 using GameServerStub;
 using UnityEngine;
 
 public class BubbleAgeHost : IDisposable
 {
-	public GameServer Server { get; private set; }
+	private GameServer _server;
 	public GameObject MainObject { get; private set; }
 	public List<string> LoadedScenes { get; private set; }
 
 	public BubbleAgeHost()
 	{
-		Server = GameServer.Start();
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
+		_server = GameServer.Start();
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", _server.ApiConfigUrl);
 		LoadedScenes = new List<string>();
 	}
 
@@ -69,6 +70,23 @@ public class BubbleAgeHost : IDisposable
 		return found.Length > 0 ? (T)found[0] : null;
 	}
 
+	// What the server answers a call made through the game's RemoteManager (the reply's content, or the error's text).
+	public object AskServer(string service, string method, params object[] parameters)
+	{
+		Amf3Array arr = new Amf3Array();
+		foreach (object parameter in parameters)
+		{
+			arr.DenseArray.Add(parameter);
+		}
+		AMFRequest request = new AMFRequest(service, method, arr);
+		object answer = null;
+		request.successHandler += data => answer = (data as AMFResponse).body.Content;
+		request.failHandler += data => answer = data;
+		MainObject.GetComponent<RemoteManager>().Call(request);
+		Driver.RunUntil(() => answer != null, 10f);
+		return answer;
+	}
+
 	// A finger on the object as the player sees it through the main camera.
 	public void Tap(GameObject target)
 	{
@@ -77,6 +95,6 @@ public class BubbleAgeHost : IDisposable
 
 	public void Dispose()
 	{
-		Server.Dispose();
+		_server.Dispose();
 	}
 }
