@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Amf;
@@ -110,5 +111,73 @@ public class PurchaseTests
 			Assert.True(game.freeLives > 6 * 86400);
 			Assert.Equal(4, seen.Count);
 		}
+	}
+
+	[Fact]
+	public void TheStoresProductsPriceTheSlotsAndASlotWithoutItsProductIsHidden()
+	{
+		using (BubbleAgeHost host = new BubbleAgeHost())
+		{
+			Boot(host);
+			Dictionary<string, GoogleSkuInfo> products = Config(host).mobileProducts;
+			Assert.Equal(BubbleConsts.ANDROID_PRODUCTS_IDS, products.Keys);
+			products.Remove("com.norsalin.bubbleage.cash4");
+
+			GameObject popup = Open(host, "BuyCash_popup");
+			Transform slot = popup.transform.FindChild("slot_2");
+			Assert.Equal(products["com.norsalin.bubbleage.cash1"].price, slot.FindChild("priceText").GetComponent<TextMesh>().text);
+			Assert.Equal("120", slot.FindChild("cashText").GetComponent<TextMesh>().text);
+			Assert.True(slot.gameObject.activeSelf);
+			Assert.False(popup.transform.FindChild("slot_5").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ABoosterIsBoughtWithCashOnTheServerAndShortOfCashLeadsToBuyingCash()
+	{
+		using (BubbleAgeHost host = new BubbleAgeHost())
+		{
+			Boot(host);
+			UserModel user = Model<UserModel>(host, "User");
+			GameModel game = Model<GameModel>(host, "Game");
+			List<string> seen = Follow(host);
+			host.MainObject.GetComponent<EventManager>().AddHandler("PernamenetBoosterBoughtEvent", evt => seen.Add(((PernamentBoosterEvent)evt).boosterName));
+			int cash = user.Cash;
+			ItemData booster = game.getItem("rotateStone");
+
+			GameObject popup = Booster(host, "rotateStone");
+			host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+			Assert.True(Driver.RunUntil(() => popup == null, 10f));
+			Driver.Run(2);
+			Assert.Equal(1, booster.quantity);
+			Assert.Equal(cash - booster.price, user.Cash);
+			Assert.Equal(user.Cash, ServerCash(host, "cash"));
+			Assert.Equal(new[] { "cash " + -booster.price, "rotateStone" }, seen);
+
+			popup = Booster(host, "dinoStone");
+			host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+			Driver.Run(2);
+			Assert.True(popup == null);
+			GameObject info = BubbleAgeHost.Find<AddItemInfoPopup>().gameObject;
+			host.Tap(info.transform.FindChild("showBtn").gameObject);
+			Driver.Run(2);
+			Assert.NotNull(BubbleAgeHost.Find<BuyCashPopup>());
+			Assert.Equal(0, game.getItem("dinoStone").quantity);
+			Assert.Equal(user.Cash, ServerCash(host, "cash"));
+		}
+	}
+
+	// The booster popup as the map's booster buttons open it.
+	static GameObject Booster(BubbleAgeHost host, string name)
+	{
+		PopupManager popups = host.MainObject.GetComponent<PopupManager>();
+		GameObject popup = popups.CreatePopup("BuyBooster_popup");
+		Hashtable data = new Hashtable();
+		data.Add("booster", name);
+		data.Add("bought", false);
+		popup.AddComponent<PopupData>().data = data;
+		popups.ShowPopup(popup);
+		Driver.Run(2);
+		return popup;
 	}
 }
