@@ -40,8 +40,8 @@ public class GameplayTests : IDisposable
 		_main.SetActive(true);
 		PersistentData device = _main.GetComponent<PersistentData>();
 		device.SaveProperty("installed", true, true);
-		device.SaveProperty("mobile_id", "100001", true);
-		device.SaveProperty("mobile_pass", MiniMD5Extensions.toMD5("100001YOUR_PASSWORD_SALT"), true);
+		device.SaveProperty("mobile_id", "100000000000002", true);
+		device.SaveProperty("mobile_pass", MiniMD5Extensions.toMD5("100000000000002YOUR_PASSWORD_SALT"), true);
 		TaskManager tasks = _main.GetComponent<TaskManager>();
 		InitGameRemote init = _main.AddComponent<InitGameRemote>();
 		tasks.AddTask(_main.AddComponent<APIConfigRemote>(), 0);
