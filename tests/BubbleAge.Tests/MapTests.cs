@@ -1,45 +1,28 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The map's jobs on the example's host set-up, against the server stand-in: the game boots to the Map scene as a new
 // mobile player, then each test builds the map objects as the Map scene holds them and plays through them.
-public class MapTests : IDisposable
+public class MapTests
 {
 	private BubbleAgeHost _host;
 	private GameObject _main;
 	private UserModel _user;
 	private GameModel _game;
 	private ConfigModel _config;
-	private List<string> _events = new List<string>();
+	private IEnumerable<string> _events;
 
 	public MapTests()
 	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		_host = new BubbleAgeHost();
-		_host.StartGame();
-		Driver.RunUntil(() => _host.BootChainRun || BubbleAgeHost.Find<UserTypeChoose>() != null, 30f);
-		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("mobileBtn").gameObject);
-		Assert.True(_host.RunBootChain(60f));
+		_host = GameFixture.ToMap();
 		_main = _host.MainObject;
-		_main.GetComponent<PopupManager>().RemoveAll();
-		BubbleAgeManager manager = _main.GetComponent<BubbleAgeManager>();
-		_user = manager.GetModel("User") as UserModel;
-		_game = manager.GetModel("Game") as GameModel;
-		_config = manager.GetModel("Config") as ConfigModel;
-		foreach (string name in new[] { "PernamenetBoosterUnlockEvent", "CashUpdateEvent", "CoinsUpdateEvent" })
-		{
-			_main.GetComponent<EventManager>().AddHandler(name, e => _events.Add(e.GetName()));
-		}
-	}
-
-	public void Dispose()
-	{
-		_host.Dispose();
+		_user = GameFixture.User;
+		_game = GameFixture.Game;
+		_config = GameFixture.Config;
+		_events = GameFixture.Listen("PernamenetBoosterUnlockEvent", "CashUpdateEvent", "CoinsUpdateEvent").Select(e => e.GetName());
 	}
 
 	// Levels won with their stars, as the server's reply to the level's end leaves them in the model.
