@@ -33,6 +33,7 @@ public class BubbleAgeHost : IDisposable
 		MainObject.AddComponent<AtlasManager>();
 		MainObject.AddComponent<EventManager>();
 		MainObject.AddComponent<ButtonManager>();
+		MainObject.AddComponent<SoundKeeper>();
 		MainObject.SetActive(true);
 
 		Driver.SceneLoader = BlankScene;

@@ -315,4 +315,40 @@ public class MapTests
 		Assert.False(BubbleAgeHost.Find<MapGestures>().enabled);
 		Assert.InRange(camera.position.x, x - 0.1f, x + 0.1f);
 	}
+
+	[Fact]
+	public void AFlagChoosesTheLanguageAndTheGameStartsAgainInIt()
+	{
+		GameObject map = buildMap();
+		GameObject icon = child(map, "language", -6, -2, typeof(BoxCollider), typeof(MeshRenderer));
+		LanguageSettings settings = icon.AddComponent<LanguageSettings>();
+		settings.Flags = Enumerable.Range(0, 9).Select(i => new Texture2D(8, 8)).ToArray();
+		settings._icon = icon.renderer as MeshRenderer;
+		settings._reInit = icon.AddComponent<ReInitGame>();
+		settings.PopUp = child(map, "flags", -3, -3, typeof(LanguagePopUp));
+		settings.PopUp.AddComponent<BoxCollider>().size = new Vector3(4, 2, 1);
+		foreach (string language in new[] { "en", "de", "fr" })
+		{
+			child(settings.PopUp, language, settings.PopUp.transform.childCount - 1, 1, typeof(BoxCollider), typeof(LanguageFlag)).GetComponent<LanguageFlag>()._languageSettings = settings;
+			settings.PopUp.transform.FindChild(language).localPosition += new Vector3(0, 0, -1);
+		}
+		settings.PopUp.SetActive(false);
+		Driver.Step();
+		Assert.Same(settings.Flags[0], settings._icon.sharedMaterial.mainTexture);
+
+		_host.Tap(icon);
+		Assert.True(settings.PopUp.activeSelf);
+		_host.Tap(settings.PopUp);
+		Assert.False(settings.PopUp.activeSelf);
+		_host.Tap(icon);
+		_user.Cash = 0;
+		_host.Tap(find(settings.PopUp, "de"));
+
+		Assert.Equal("de", LanguageSettings.CURRENT_LANGUAGE);
+		Assert.Same(settings.Flags[1], settings._icon.sharedMaterial.mainTexture);
+		Assert.Equal("de", _main.GetComponent<PersistentData>().GetProperty("language"));
+		Assert.True(_host.RunBootChain(30f));
+		Assert.Equal(new[] { "Loader", "Map" }, _host.LoadedScenes.Skip(3));
+		Assert.Equal(50, GameFixture.User.Cash);
+	}
 }
