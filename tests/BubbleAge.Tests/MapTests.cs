@@ -351,4 +351,61 @@ public class MapTests
 		Assert.Equal(new[] { "Loader", "Map" }, _host.LoadedScenes.Skip(3));
 		Assert.Equal(50, GameFixture.User.Cash);
 	}
+
+	// The level's tooltips as the Game scene holds them: "-Tutorial" with nine tooltips and the collider that hides them.
+	private TitorialToolTips tutorial(int level)
+	{
+		_user.CurrentLevel = level;
+		GameObject root = new GameObject("-Tutorial");
+		root.SetActive(false);
+		TitorialToolTips tips = root.AddComponent<TitorialToolTips>();
+		tips.Tooltips = Enumerable.Range(0, 9).Select(i => child(root, "tooltip_" + i, 0, 0)).ToArray();
+		foreach (GameObject tip in tips.Tooltips)
+		{
+			child(child(tip, "1", 0, 0), "text1", 0, 0, typeof(TextMesh));
+			child(child(tip, "2", 0, 0), "text2", 0, 0, typeof(TextMesh));
+			tip.SetActive(false);
+		}
+		tips.Collid = child(root, "collider", 0, 0);
+		tips.Collid.AddComponent<BoxCollider>().enabled = false;
+		tips.Collid.AddComponent<dusableTutorialToolTop>()._tooltip = tips;
+		tips.Collid.transform.position = Camera.mainCamera.transform.position + new Vector3(0, 0, 1);
+		root.SetActive(true);
+		Driver.Step();
+		return tips;
+	}
+
+	private string tip(string key, int width)
+	{
+		return ConversionUtils.lineWrap(_game.GetText(key), width, true);
+	}
+
+	[Fact]
+	public void TooltipsOfTheLevelShowOnceAndATapHidesThem()
+	{
+		TitorialToolTips tips = tutorial(1);
+		Assert.True(tips.Tooltips[0].activeSelf);
+		Assert.True(tips.Collid.collider.enabled);
+		Assert.Equal(tip("arrow_tut_1_2", 25), find(tips.Tooltips[0], "2/text2").GetComponent<TextMesh>().text);
+		GameObject.Find("-Tutorial").SendMessage("CheckAcidTutorial");
+		GameObject.Find("-Tutorial").SendMessage("CheckFirstStarTutorial");
+		Assert.False(tips.Tooltips[6].activeSelf);
+		Assert.True(tips.Tooltips[8].activeSelf);
+
+		_host.Tap(tips.Collid);
+		Assert.False(tips.Collid.collider.enabled);
+		Assert.True(tips.Tooltips.All(t => !t.activeSelf));
+		GameObject.Find("-Tutorial").SendMessage("CheckFirstStarTutorial");
+		Assert.False(tips.Tooltips[8].activeSelf);
+		UnityEngine.Object.Destroy(tips.gameObject);
+		Driver.Step();
+
+		tips = tutorial(8);
+		Assert.Equal(tip("arrow_tut_11", 20), find(tips.Tooltips[4], "1/text1").GetComponent<TextMesh>().text);
+		GameObject.Find("-Tutorial").SendMessage("CheckAcidTutorial");
+		GameObject.Find("-Tutorial").SendMessage("CheckGirlTutorial");
+		Assert.Equal(tip("arrow_tut_7", 20), find(tips.Tooltips[6], "1/text1").GetComponent<TextMesh>().text);
+		Assert.Equal(tip("arrow_tut_8", 20), find(tips.Tooltips[7], "1/text1").GetComponent<TextMesh>().text);
+		Assert.False(tips.Tooltips[8].activeSelf);
+	}
 }
