@@ -408,4 +408,42 @@ public class MapTests
 		Assert.Equal(tip("arrow_tut_8", 20), find(tips.Tooltips[7], "1/text1").GetComponent<TextMesh>().text);
 		Assert.False(tips.Tooltips[8].activeSelf);
 	}
+
+	// A scene flow launched as its callers launch it, run until its tasks are done: the scenes it loaded.
+	private string[] flow<T>() where T : BaseBehaviour
+	{
+		Func<ITask[]> tasks = () => _main.GetComponents<MonoBehaviour>().OfType<ITask>().ToArray();
+		ITask[] before = tasks();
+		int scenes = _host.LoadedScenes.Count;
+		_main.AddComponent<T>().GetType().GetMethod("Launch").Invoke(_main.GetComponent<T>(), null);
+		Assert.True(Driver.RunUntil(() => tasks().Except(before).Count() == 0 && _host.LoadedScenes.Count > scenes, 30f));
+		Driver.Run(15);
+		Assert.Empty(tasks().Except(before));
+		return _host.LoadedScenes.Skip(scenes).ToArray();
+	}
+
+	[Fact]
+	public void SceneFlowsRunTheirTasksToTheLast()
+	{
+		_game.freeLives = 1;
+		Assert.Equal(new[] { "Loader", "Game" }, flow<LevelToGame>());
+		Assert.Equal(5, _game.lives);
+		Assert.Equal(0, _game.freeLives);
+
+		_game.lives = 0;
+		Assert.Equal(new[] { "Loader", "Map" }, flow<GameToMap>());
+		Assert.Equal(5, _game.lives);
+		_user.MaxLevel = 6;
+		Assert.Equal(new[] { "Promo" }, flow<GameToMap>());
+		_game.lives = 0;
+		Assert.Equal(new[] { "Loader", "Map" }, flow<PromoToMap>());
+		Assert.Equal(5, _game.lives);
+		Assert.Equal(new[] { "Promo" }, flow<MapToPromo>());
+		Assert.Equal(new[] { "Promo" }, flow<GameToPromo>());
+
+		_user.Cash = 0;
+		Assert.Equal(new[] { "Loader", "Map" }, flow<ReInitGame2>());
+		Assert.Equal(50, GameFixture.User.Cash);
+		Assert.Null(_main.GetComponent<StartPopups>());
+	}
 }
