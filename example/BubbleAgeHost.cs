@@ -16,13 +16,13 @@ public class BubbleAgeHost : IDisposable
 	public BubbleAgeHost()
 	{
 		_server = GameServer.Start();
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", _server.ApiConfigUrl);
 		LoadedScenes = new List<string>();
 	}
 
 	// The first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
 	public void StartGame()
 	{
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", _server.ApiConfigUrl);
 		MainObject = new GameObject("MainObject");
 		MainObject.SetActive(false);
 		MainObject.AddComponent<BubbleAgeManager>();
