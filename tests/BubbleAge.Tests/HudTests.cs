@@ -101,4 +101,55 @@ public class HudTests
 		Driver.Step();
 		Assert.True(info == null);
 	}
+
+	static Vector3 OnScreen(GameObject target)
+	{
+		return Camera.main.WorldToScreenPoint(target.transform.position);
+	}
+
+	[Fact]
+	public void BoosterBarLocksBoostersAboveThePlayersLevelAndSellsTheOthersWithATooltipOnHold()
+	{
+		ToMap();
+		GameObject hud = Scene("MapHUD");
+		GameObject paint = hud.transform.Find("boosters/booster_paint").gameObject;
+		GameObject coins = hud.transform.Find("boosters/booster_coins").gameObject;
+		Assert.True(paint.transform.Find("lock").gameObject.activeSelf);
+		Assert.Equal(ConversionUtils.addValueToString(Game.GetText("text_unlock"), new string[] { "2" }), paint.GetComponent<HUDTooltip>().description);
+		Assert.False(coins.transform.Find("lock").gameObject.activeSelf);
+		Assert.True(coins.transform.Find("button").gameObject.activeSelf);
+
+		Driver.Touch(OnScreen(coins), TouchPhase.Began);
+		Driver.Run(8);
+		Assert.Equal(Game.GetText("powerup_coins"), Text(coins, "tooltip(Clone)/title"));
+		Driver.Touch(OnScreen(coins), TouchPhase.Ended);
+		Driver.Run(10);
+		Assert.Null(coins.transform.Find("tooltip(Clone)"));
+		GameObject offer = BubbleAgeHost.Find<BuyBoosterPopup>().gameObject;
+		Assert.Equal(Game.GetText("powerup_coins"), Text(offer, "boosterNameText"));
+
+		Tap(offer, "buyBtn");
+		Assert.True(Driver.RunUntil(() => offer == null, 10f));
+		Driver.Step();
+		Assert.False(coins.transform.Find("button").gameObject.activeSelf);
+
+		Events.DispatchEvent(new UnlockBoosterEvent("paint"));
+		Driver.Run(2);
+		Assert.False(paint.transform.Find("lock").gameObject.activeSelf);
+		Assert.Equal(Game.GetText("powerup_paint"), Text(BubbleAgeHost.Find<BuyBoosterPopup>().gameObject, "boosterNameText"));
+	}
+
+	[Fact]
+	public void RemoteTooltipShowsItsBoostersTooltipWhilePressed()
+	{
+		ToMap();
+		GameObject hud = Scene("MapHUD");
+		GameObject info = hud.transform.Find("boosterInfo").gameObject;
+		Driver.Mouse(0, true, OnScreen(info));
+		Driver.Run(8);
+		Assert.Equal(hud.transform.Find("boosters/booster_paint").GetComponent<HUDTooltip>().description, Text(hud, "boosters/booster_paint/tooltip(Clone)/description"));
+		Driver.Mouse(0, false, OnScreen(info));
+		Driver.Run(10);
+		Assert.Null(hud.transform.Find("boosters/booster_paint/tooltip(Clone)"));
+	}
 }
