@@ -152,4 +152,103 @@ public class HudTests
 		Driver.Run(10);
 		Assert.Null(hud.transform.Find("boosters/booster_paint/tooltip(Clone)"));
 	}
+
+	class QuitProbe : MonoBehaviour
+	{
+		public bool quit;
+		void OnApplicationQuit() { quit = true; }
+	}
+
+	[Fact]
+	public void ErrorPopupShowsWhenTheServerCannotBeReachedAndItsButtonQuits()
+	{
+		ToMap();
+		GameObject error = Scene("ErrorTerminate");
+		QuitProbe probe = new GameObject("probe").AddComponent<QuitProbe>();
+		Assert.False(error.activeSelf);
+		Host.MainObject.GetComponent<RemoteManager>().url = "https://127.0.0.1:9/gateway.php";
+		Hashtable booster = new Hashtable();
+		booster.Add("booster", "coins");
+		booster.Add("bought", false);
+		Tap(Show("BuyBooster_popup", booster), "buyBtn");
+
+		Assert.True(Driver.RunUntil(() => error.activeSelf, 10f));
+		Assert.Equal("Connection Error", error.GetComponent<ErrorTerminatePopup>().titleText.text);
+		Tap(error, "closeBtn2");
+		Assert.True(probe.quit);
+	}
+
+	[Fact]
+	public void LoaderIndicatorAddsADotEachRefresh()
+	{
+		Driver.Reset();
+		GameObject loader = new GameObject("loader");
+		TextMesh text = loader.AddComponent<TextMesh>();
+		loader.AddComponent<LoaderIndicator>();
+		List<string> shown = new List<string>();
+		for (int i = 0; i < 5; i++)
+		{
+			Driver.Step(0.6f);
+			shown.Add(text.text);
+		}
+		Assert.Equal(new[] { "Loading.", "Loading..", "Loading...", "Loading", "Loading." }, shown);
+	}
+
+	static string Texture(GameObject widgets, string path)
+	{
+		return widgets.transform.Find(path).renderer.material.mainTexture.name;
+	}
+
+	[Fact]
+	public void GuiWidgetsChangeTheirLookOnTapsAndPlaceAndFitThemselves()
+	{
+		ToMap();
+		GameObject widgets = Scene("Widgets");
+		GameObject sprite = widgets.transform.Find("sprite").gameObject;
+		Driver.Touch(OnScreen(sprite), TouchPhase.Began);
+		Driver.Step();
+		Assert.Equal("green_button_click", Texture(widgets, "sprite"));
+		Driver.Touch(OnScreen(sprite), TouchPhase.Ended);
+		Driver.Step();
+		Assert.Equal("green_button_idle", Texture(widgets, "sprite"));
+		sprite.GetComponent<ButtonSprite>().InactiveButton = true;
+		Assert.Equal("green_button_disable", Texture(widgets, "sprite"));
+
+		GameObject shader = widgets.transform.Find("shader").gameObject;
+		Driver.Touch(OnScreen(shader), TouchPhase.Began);
+		Driver.Step();
+		Assert.Equal(new Color(0.7f, 0.7f, 0.7f, 1f), shader.renderer.material.GetColor("_Color"));
+		Driver.Touch(OnScreen(shader), TouchPhase.Ended);
+		Driver.Step();
+		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), shader.renderer.material.GetColor("_Color"));
+		ButtonSpriteShader disabled = shader.GetComponent<ButtonSpriteShader>();
+		disabled.disableShader = new Shader();
+		disabled.isDisable = true;
+		Assert.Same(disabled.disableShader, shader.renderer.material.shader);
+
+		Assert.Equal("on_idle", Texture(widgets, "sound"));
+		Tap(widgets, "sound");
+		Assert.Equal("off_idle", Texture(widgets, "sound"));
+		widgets.transform.Find("sound").GetComponent<ButtonSoundSprite>().isMute = true;
+		Assert.Equal("off_idle", Texture(widgets, "sound"));
+
+		Assert.Equal("map_chest_closed", Texture(widgets, "icon"));
+		Assert.Equal(new Vector3(6.5f, 4f, 0f), widgets.transform.Find("corner").position);
+
+		TextMesh label = widgets.transform.Find("label").GetComponent<TextMesh>();
+		Assert.True(label.renderer.bounds.size.x <= 5f && label.fontSize < 40);
+		label.text = "ok";
+		Driver.Step();
+		Assert.Equal(40, label.fontSize);
+	}
+
+	[Fact]
+	public void AtlasSpriteGetsItsCornersFromTheAtlas()
+	{
+		ToMap();
+		Mesh mesh = new Mesh();
+		AtlasManager.Instance.ApplySprite("Atlases/hud", "cash", mesh);
+		Assert.Equal(new[] { new Vector2(0.25f, -0.5f), new Vector2(0.75f, -0.5f), new Vector2(0.25f, -0.75f), new Vector2(0.75f, -0.75f) }, mesh.uv);
+		Assert.Throws<UnityException>(() => AtlasManager.Instance.ApplySprite("Atlases/hud", "lives", mesh));
+	}
 }
