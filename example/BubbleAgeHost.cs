@@ -3,6 +3,7 @@
 // the main object and the Bootstrap object, and tells when the boot chain has run.
 using System;
 using System.Collections.Generic;
+using Amf;
 using GameServerStub;
 using UnityEngine;
 
@@ -15,13 +16,13 @@ public class BubbleAgeHost : IDisposable
 	public BubbleAgeHost()
 	{
 		Server = GameServer.Start();
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
 		LoadedScenes = new List<string>();
 	}
 
-	// The first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
+	// The game pointed at this server; the first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
 	public void StartGame()
 	{
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
 		MainObject = new GameObject("MainObject");
 		MainObject.SetActive(false);
 		MainObject.AddComponent<BubbleAgeManager>();
@@ -32,6 +33,7 @@ public class BubbleAgeHost : IDisposable
 		MainObject.AddComponent<AtlasManager>();
 		MainObject.AddComponent<EventManager>();
 		MainObject.AddComponent<ButtonManager>();
+		MainObject.AddComponent<SoundKeeper>();
 		MainObject.SetActive(true);
 
 		Driver.SceneLoader = BlankScene;
@@ -67,6 +69,23 @@ public class BubbleAgeHost : IDisposable
 	{
 		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
 		return found.Length > 0 ? (T)found[0] : null;
+	}
+
+	// What the server answers a call made through the game's RemoteManager (the reply's content, or the error's text).
+	public object AskServer(string service, string method, params object[] parameters)
+	{
+		Amf3Array arr = new Amf3Array();
+		foreach (object parameter in parameters)
+		{
+			arr.DenseArray.Add(parameter);
+		}
+		AMFRequest request = new AMFRequest(service, method, arr);
+		object answer = null;
+		request.successHandler += data => answer = (data as AMFResponse).body.Content;
+		request.failHandler += data => answer = data;
+		MainObject.GetComponent<RemoteManager>().Call(request);
+		Driver.RunUntil(() => answer != null, 10f);
+		return answer;
 	}
 
 	// A finger on the object as the player sees it through the main camera.

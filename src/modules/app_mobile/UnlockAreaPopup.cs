@@ -66,6 +66,7 @@ public class UnlockAreaPopup : BaseBehaviour {
 		_title.text = _gameModel.GetText("label_unlockArea");
 		
 		CheckIfFacebook();
+		if (isFacebook) CreateFriendsList();
 		CheckActualStatus();
     }
 	
@@ -165,6 +166,7 @@ public class UnlockAreaPopup : BaseBehaviour {
 			_popupManager.ShowPopup(popup);
 			close(exitBtn);
 		} else {
+			_userModel.Cash -= 5;
 			_purchaseRemote.Execute();
 			PurchaseUpdateAction(true);
 			DisablePopUp();
