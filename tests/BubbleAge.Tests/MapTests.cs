@@ -1,45 +1,28 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The map's jobs on the example's host set-up, against the server stand-in: the game boots to the Map scene as a new
 // mobile player, then each test builds the map objects as the Map scene holds them and plays through them.
-public class MapTests : IDisposable
+public class MapTests
 {
 	private BubbleAgeHost _host;
 	private GameObject _main;
 	private UserModel _user;
 	private GameModel _game;
 	private ConfigModel _config;
-	private List<string> _events = new List<string>();
+	private IEnumerable<string> _events;
 
 	public MapTests()
 	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		_host = new BubbleAgeHost();
-		_host.StartGame();
-		Driver.RunUntil(() => _host.BootChainRun || BubbleAgeHost.Find<UserTypeChoose>() != null, 30f);
-		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("mobileBtn").gameObject);
-		Assert.True(_host.RunBootChain(60f));
+		_host = GameFixture.ToMap();
 		_main = _host.MainObject;
-		_main.GetComponent<PopupManager>().RemoveAll();
-		BubbleAgeManager manager = _main.GetComponent<BubbleAgeManager>();
-		_user = manager.GetModel("User") as UserModel;
-		_game = manager.GetModel("Game") as GameModel;
-		_config = manager.GetModel("Config") as ConfigModel;
-		foreach (string name in new[] { "PernamenetBoosterUnlockEvent", "CashUpdateEvent", "CoinsUpdateEvent" })
-		{
-			_main.GetComponent<EventManager>().AddHandler(name, e => _events.Add(e.GetName()));
-		}
-	}
-
-	public void Dispose()
-	{
-		_host.Dispose();
+		_user = GameFixture.User;
+		_game = GameFixture.Game;
+		_config = GameFixture.Config;
+		_events = GameFixture.Listen("PernamenetBoosterUnlockEvent", "CashUpdateEvent", "CoinsUpdateEvent").Select(e => e.GetName());
 	}
 
 	// Levels won with their stars, as the server's reply to the level's end leaves them in the model.
@@ -331,5 +314,136 @@ public class MapTests : IDisposable
 		touches(TouchPhase.Moved, 400);
 		Assert.False(BubbleAgeHost.Find<MapGestures>().enabled);
 		Assert.InRange(camera.position.x, x - 0.1f, x + 0.1f);
+	}
+
+	[Fact]
+	public void AFlagChoosesTheLanguageAndTheGameStartsAgainInIt()
+	{
+		GameObject map = buildMap();
+		GameObject icon = child(map, "language", -6, -2, typeof(BoxCollider), typeof(MeshRenderer));
+		LanguageSettings settings = icon.AddComponent<LanguageSettings>();
+		settings.Flags = Enumerable.Range(0, 9).Select(i => new Texture2D(8, 8)).ToArray();
+		settings._icon = icon.renderer as MeshRenderer;
+		settings._reInit = icon.AddComponent<ReInitGame>();
+		settings.PopUp = child(map, "flags", -3, -3, typeof(LanguagePopUp));
+		settings.PopUp.AddComponent<BoxCollider>().size = new Vector3(4, 2, 1);
+		foreach (string language in new[] { "en", "de", "fr" })
+		{
+			child(settings.PopUp, language, settings.PopUp.transform.childCount - 1, 1, typeof(BoxCollider), typeof(LanguageFlag)).GetComponent<LanguageFlag>()._languageSettings = settings;
+			settings.PopUp.transform.FindChild(language).localPosition += new Vector3(0, 0, -1);
+		}
+		settings.PopUp.SetActive(false);
+		Driver.Step();
+		Assert.Same(settings.Flags[0], settings._icon.sharedMaterial.mainTexture);
+
+		_host.Tap(icon);
+		Assert.True(settings.PopUp.activeSelf);
+		_host.Tap(settings.PopUp);
+		Assert.False(settings.PopUp.activeSelf);
+		_host.Tap(icon);
+		_user.Cash = 0;
+		_host.Tap(find(settings.PopUp, "de"));
+
+		Assert.Equal("de", LanguageSettings.CURRENT_LANGUAGE);
+		Assert.Same(settings.Flags[1], settings._icon.sharedMaterial.mainTexture);
+		Assert.Equal("de", _main.GetComponent<PersistentData>().GetProperty("language"));
+		Assert.True(_host.RunBootChain(30f));
+		Assert.Equal(new[] { "Loader", "Map" }, _host.LoadedScenes.Skip(3));
+		Assert.Equal(50, GameFixture.User.Cash);
+	}
+
+	// The level's tooltips as the Game scene holds them: "-Tutorial" with nine tooltips and the collider that hides them.
+	private TitorialToolTips tutorial(int level)
+	{
+		_user.CurrentLevel = level;
+		GameObject root = new GameObject("-Tutorial");
+		root.SetActive(false);
+		TitorialToolTips tips = root.AddComponent<TitorialToolTips>();
+		tips.Tooltips = Enumerable.Range(0, 9).Select(i => child(root, "tooltip_" + i, 0, 0)).ToArray();
+		foreach (GameObject tip in tips.Tooltips)
+		{
+			child(child(tip, "1", 0, 0), "text1", 0, 0, typeof(TextMesh));
+			child(child(tip, "2", 0, 0), "text2", 0, 0, typeof(TextMesh));
+			tip.SetActive(false);
+		}
+		tips.Collid = child(root, "collider", 0, 0);
+		tips.Collid.AddComponent<BoxCollider>().enabled = false;
+		tips.Collid.AddComponent<dusableTutorialToolTop>()._tooltip = tips;
+		tips.Collid.transform.position = Camera.mainCamera.transform.position + new Vector3(0, 0, 1);
+		root.SetActive(true);
+		Driver.Step();
+		return tips;
+	}
+
+	private string tip(string key, int width)
+	{
+		return ConversionUtils.lineWrap(_game.GetText(key), width, true);
+	}
+
+	[Fact]
+	public void TooltipsOfTheLevelShowOnceAndATapHidesThem()
+	{
+		TitorialToolTips tips = tutorial(1);
+		Assert.True(tips.Tooltips[0].activeSelf);
+		Assert.True(tips.Collid.collider.enabled);
+		Assert.Equal(tip("arrow_tut_1_2", 25), find(tips.Tooltips[0], "2/text2").GetComponent<TextMesh>().text);
+		GameObject.Find("-Tutorial").SendMessage("CheckAcidTutorial");
+		GameObject.Find("-Tutorial").SendMessage("CheckFirstStarTutorial");
+		Assert.False(tips.Tooltips[6].activeSelf);
+		Assert.True(tips.Tooltips[8].activeSelf);
+
+		_host.Tap(tips.Collid);
+		Assert.False(tips.Collid.collider.enabled);
+		Assert.True(tips.Tooltips.All(t => !t.activeSelf));
+		GameObject.Find("-Tutorial").SendMessage("CheckFirstStarTutorial");
+		Assert.False(tips.Tooltips[8].activeSelf);
+		UnityEngine.Object.Destroy(tips.gameObject);
+		Driver.Step();
+
+		tips = tutorial(8);
+		Assert.Equal(tip("arrow_tut_11", 20), find(tips.Tooltips[4], "1/text1").GetComponent<TextMesh>().text);
+		GameObject.Find("-Tutorial").SendMessage("CheckAcidTutorial");
+		GameObject.Find("-Tutorial").SendMessage("CheckGirlTutorial");
+		Assert.Equal(tip("arrow_tut_7", 20), find(tips.Tooltips[6], "1/text1").GetComponent<TextMesh>().text);
+		Assert.Equal(tip("arrow_tut_8", 20), find(tips.Tooltips[7], "1/text1").GetComponent<TextMesh>().text);
+		Assert.False(tips.Tooltips[8].activeSelf);
+	}
+
+	// A scene flow launched as its callers launch it, run until its tasks are done: the scenes it loaded.
+	private string[] flow<T>() where T : BaseBehaviour
+	{
+		Func<ITask[]> tasks = () => _main.GetComponents<MonoBehaviour>().OfType<ITask>().ToArray();
+		ITask[] before = tasks();
+		int scenes = _host.LoadedScenes.Count;
+		_main.AddComponent<T>().GetType().GetMethod("Launch").Invoke(_main.GetComponent<T>(), null);
+		Assert.True(Driver.RunUntil(() => tasks().Except(before).Count() == 0 && _host.LoadedScenes.Count > scenes, 30f));
+		Driver.Run(15);
+		Assert.Empty(tasks().Except(before));
+		return _host.LoadedScenes.Skip(scenes).ToArray();
+	}
+
+	[Fact]
+	public void SceneFlowsRunTheirTasksToTheLast()
+	{
+		_game.freeLives = 1;
+		Assert.Equal(new[] { "Loader", "Game" }, flow<LevelToGame>());
+		Assert.Equal(5, _game.lives);
+		Assert.Equal(0, _game.freeLives);
+
+		_game.lives = 0;
+		Assert.Equal(new[] { "Loader", "Map" }, flow<GameToMap>());
+		Assert.Equal(5, _game.lives);
+		_user.MaxLevel = 6;
+		Assert.Equal(new[] { "Promo" }, flow<GameToMap>());
+		_game.lives = 0;
+		Assert.Equal(new[] { "Loader", "Map" }, flow<PromoToMap>());
+		Assert.Equal(5, _game.lives);
+		Assert.Equal(new[] { "Promo" }, flow<MapToPromo>());
+		Assert.Equal(new[] { "Promo" }, flow<GameToPromo>());
+
+		_user.Cash = 0;
+		Assert.Equal(new[] { "Loader", "Map" }, flow<ReInitGame2>());
+		Assert.Equal(50, GameFixture.User.Cash);
+		Assert.Null(_main.GetComponent<StartPopups>());
 	}
 }
