@@ -16,13 +16,13 @@ public class BubbleAgeHost : IDisposable
 	public BubbleAgeHost()
 	{
 		Server = GameServer.Start();
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
 		LoadedScenes = new List<string>();
 	}
 
-	// The first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
+	// The game pointed at this server; the first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
 	public void StartGame()
 	{
+		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
 		MainObject = new GameObject("MainObject");
 		MainObject.SetActive(false);
 		MainObject.AddComponent<BubbleAgeManager>();
@@ -33,6 +33,7 @@ public class BubbleAgeHost : IDisposable
 		MainObject.AddComponent<AtlasManager>();
 		MainObject.AddComponent<EventManager>();
 		MainObject.AddComponent<ButtonManager>();
+		MainObject.AddComponent<SoundKeeper>();
 		MainObject.SetActive(true);
 
 		Driver.SceneLoader = BlankScene;

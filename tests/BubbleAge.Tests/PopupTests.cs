@@ -1,0 +1,174 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+using static GameFixture;
+
+public class PopupTests
+{
+	static Hashtable Booster(string name, bool bought)
+	{
+		Hashtable data = new Hashtable();
+		data.Add("booster", name);
+		data.Add("bought", bought);
+		return data;
+	}
+
+	[Fact]
+	public void DailyBonusBuyBoosterCollectsTheBonusThenOffersTheCoinsBooster()
+	{
+		Boot();
+		int coins = User.Coins;
+		GameObject bonus = BubbleAgeHost.Find<DailyBonusPopup>().gameObject;
+		Tap(bonus, "buyBtn");
+		Driver.Step();
+
+		BuyBoosterPopup offer = BubbleAgeHost.Find<BuyBoosterPopup>();
+		Assert.True(bonus == null);
+		Assert.Equal(coins + Config.appConfig.DailyBonus + Config.appConfig.CoinsForDay, User.Coins);
+		Assert.Equal(Game.GetText("powerup_coins"), Text(offer.gameObject, "boosterNameText"));
+		Assert.Equal(Game.getItem("coins").price.ToString(), Text(offer.gameObject, "boosterPrizeText"));
+	}
+
+	[Fact]
+	public void BuyBoosterPaysItsPriceInCashOnTheServerAndOwnsTheBooster()
+	{
+		ToMap();
+		int cash = User.Cash;
+		ItemData coins = Game.getItem("coins");
+		var heard = Listen("CashUpdateEvent", "PernamenetBoosterBoughtEvent");
+		GameObject popup = Show("BuyBooster_popup", Booster("coins", false));
+		Tap(popup, "buyBtn");
+		Assert.NotNull(popup.transform.Find("loader(Clone)"));
+
+		Assert.True(Driver.RunUntil(() => popup == null, 10f));
+		Driver.Step();
+		Assert.Equal(1, coins.quantity);
+		Assert.Equal(cash - coins.price, User.Cash);
+		Assert.Equal(-coins.price, ((CashEvent)heard[0]).cashToAdd);
+		Assert.Equal("coins", ((PernamentBoosterEvent)heard[1]).boosterName);
+		Assert.Equal(User.Cash, ServerCurrency()[1]);
+	}
+
+	[Fact]
+	public void BuyBoosterShortOfCashTellsWhatIsMissingAndOffersCash()
+	{
+		ToMap();
+		GameObject popup = Show("BuyBooster_popup", Booster("disasterStone", false));
+		Tap(popup, "buyBtn");
+		Driver.Step();
+
+		GameObject info = BubbleAgeHost.Find<AddItemInfoPopup>().gameObject;
+		Assert.True(popup == null);
+		Assert.Equal(Game.GetText("label_noCash"), Text(info, "popupNameText"));
+		Tap(info, "showBtn");
+		Driver.Step();
+		Assert.True(info == null);
+		Assert.NotNull(BubbleAgeHost.Find<BuyCashPopup>());
+	}
+}
+
+public class PreLevelTests
+{
+	// a player who has reached level 3: the first two pre-level power-ups (precision, girl) are open to them
+	static GameObject PreLevel(int level)
+	{
+		ToMap();
+		User.MaxLevel = 3;
+		return Show("PreLevel_popup", level);
+	}
+
+	static PowerUpSlot Slot(GameObject popup, int i)
+	{
+		return popup.transform.Find("slot_" + i).GetComponent<PowerUpSlot>();
+	}
+
+	[Fact]
+	public void PreLevelListsThePlayerAndTakesPowerUpsIntoSlotsForCoinsUntilTappedBack()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		var heard = Listen("CoinsUpdateEvent");
+		Assert.Equal("2", Text(popup, "levelNumberTxt"));
+		Assert.Equal("PLAYER", Text(popup, "friend_1/nameText"));
+		Assert.Equal(Game.GetText("mobile_cwfacebook"), Text(popup, "friend_6/nameText"));
+		Assert.Equal("6", Text(popup, "friend_6/positionText"));
+
+		Tap(popup, "precision");
+		Tap(popup, "girl");
+		Tap(popup, "holes");
+		Driver.Step();
+		Assert.Equal("precision", Slot(popup, 1).powerUpName);
+		Assert.Equal("girl", Slot(popup, 2).powerUpName);
+		Assert.True(Slot(popup, 3).isEmpty);
+		Assert.Equal(coins - Game.getItem("precision").price - Game.getItem("girl").price, User.Coins);
+		Assert.Equal(3, Game.getItem("precision").quantity);
+		Assert.Equal(2, heard.Count);
+
+		Tap(popup, "slot_1");
+		Assert.Equal("girl", Slot(popup, 1).powerUpName);
+		Assert.True(Slot(popup, 2).isEmpty);
+		Assert.Equal(0, Game.getItem("precision").quantity);
+	}
+
+	[Fact]
+	public void PreLevelExitGivesBackTheCoinsOfThePowerUpsTaken()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		Tap(popup, "precision");
+		Tap(popup, "exitBtn");
+		Driver.Step();
+		Assert.True(popup == null);
+		Assert.Equal(coins, User.Coins);
+		Assert.Equal(0, Game.getItem("precision").quantity);
+	}
+
+	[Fact]
+	public void PreLevelPlayPaysThePowerUpsOnTheServerAndStartsTheLevel()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		double lives = Game.lives;
+		Tap(popup, "precision");
+		Tap(popup, "playBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Game"), 10f));
+		Assert.Equal(2, User.CurrentLevel);
+		Assert.Equal(lives - 1, Game.lives, 2);
+		Assert.Equal(coins - Game.getItem("precision").price, ServerCurrency()[0]);
+	}
+}
+
+public class MessagePopupTests
+{
+	[Fact]
+	public void TutorialPagesThroughItsTextsOnTapsThenCloses()
+	{
+		ToMap();
+		int tutorial = Config.appConfig.chceckTutorialStatus(3);
+		GameObject popup = Show("Tutorial_popup", tutorial);
+		Assert.Equal(Game.GetText("tut_" + tutorial + "_1"), Text(popup, "tutorialText"));
+		Tap(popup, "tutorialText");
+		Assert.Equal(Game.GetText("tut_" + tutorial + "_2"), Text(popup, "tutorialText"));
+		Tap(popup, "tutorialText");
+		Tap(popup, "tutorialText");
+		Assert.True(popup == null);
+	}
+
+	[Fact]
+	public void StarsRewardTellsTheChestsAndUnlocksThemOnceClosed()
+	{
+		ToMap();
+		var heard = Listen("ChestUnlockEvent");
+		GameObject popup = Popups.CreatePopup("StarsReward_popup");
+		StarsRewardsPopup rewards = popup.GetComponent<StarsRewardsPopup>();
+		rewards.chestToOpen = 2;
+		rewards.starsNumber = 12;
+		Popups.ShowPopup(popup);
+		Driver.Step();
+		Assert.Contains("12", Text(popup, "descriptionText"));
+		Tap(popup, "closeBtn");
+		Driver.Step();
+		Assert.True(popup == null);
+		Assert.Equal(2, ((UnlockChestEvent)Assert.Single(heard)).chestToUnclock);
+	}
+}
