@@ -55,6 +55,14 @@ public partial class GameplayTests : IDisposable
 		return go;
 	}
 
+	// a button of the HUD, on the layer a tap on the field does not shoot through
+	GameObject Hud(string name, Transform parent, float x, float y, params Type[] types)
+	{
+		GameObject go = Make(name, parent, x, y, types);
+		go.layer = 15;
+		return go;
+	}
+
 	static T Set<T>(GameObject go, params object[] fields) where T : Component
 	{
 		T c = go.GetComponent<T>();
@@ -70,9 +78,10 @@ public partial class GameplayTests : IDisposable
 		return (Material)Resources.Load("GameplayTests/Materials/" + name, typeof(Material));
 	}
 
-	// the game scene, loaded as the map leaves for it: level `level` of the server, its layout replaced when one is given
+	// the game scene, loaded as the map leaves for it (the first day's daily bonus closed): level `level` of the server, its layout replaced when one is given
 	LevelGridLoader Play(int level, string layout)
 	{
+		_main.GetComponent<PopupManager>().HideLastPopup();
 		Application.LoadLevel("Game");
 		Driver.Step();
 		ConfigModel config = _main.GetComponent<BubbleAgeManager>().GetModel("Config") as ConfigModel;
@@ -86,10 +95,10 @@ public partial class GameplayTests : IDisposable
 		Material[] colors = Colors.Select(Mat).ToArray();
 		GameObject[] templates = new GameObject[40];
 		Material[] materials = new Material[40];
-		string[] names = { "YelowBubble", "RedBubble", "LightblueBubble", "GreenBubble", "BlueBubble", "OrangeBubble", null, "StoneBubble", "BombBubble", "SwitchBubble" };
+		string[] names = { "YelowBubble", "RedBubble", "LightblueBubble", "GreenBubble", "BlueBubble", "OrangeBubble", "DisasterBubble", "StoneBubble", "BombBubble", "SwitchBubble" };
 		for (int i = 0; i < 40; i++)
 		{
-			string name = i < 10 ? names[i] : i < 17 ? "IceBubble" : i < 23 ? "LockBubble" : i > 23 && i < 30 ? "SpawnBubble" : i == 32 ? "InffectBubbleFull" : i == 33 ? "InffectBubbleBegin" : null;
+			string name = i < 10 ? names[i] : i < 17 ? "IceBubble" : i < 23 ? "LockBubble" : i > 23 && i < 30 ? "SpawnBubbleRed" : i == 32 ? "InffectBubbleFull" : i == 33 ? "InffectBubbleBegin" : null;
 			templates[i] = name == null ? null : bubbles.transform.Find(name).gameObject;
 			materials[i] = i < 6 ? colors[i] : i > 10 && i < 17 ? Mat("-Ice_f") : i > 16 && i < 30 ? colors[(i - 17) % 6] : Mat("-obstacle");
 			if (templates[i] != null && name != "InffectBubbleBegin")
@@ -102,14 +111,16 @@ public partial class GameplayTests : IDisposable
 
 		Transform none = null;
 		// -MainComponents starts first (its Start reads the boosters that the other scripts' Start read) and wakes last (its bubbles look the others up)
-		GameObject main = Make("-MainComponents", none, 0, 0, typeof(LevelControl), typeof(LevelGridLoader), typeof(GamePlayUserData), typeof(GamePlayGUIControl), typeof(PetsMainContoller), typeof(SaveUserRemote));
+		GameObject main = Make("-MainComponents", none, 0, 0, typeof(LevelControl), typeof(LevelGridLoader), typeof(GamePlayUserData), typeof(GamePlayGUIControl), typeof(PetsMainContoller), typeof(SaveUserRemote), typeof(GamePlayDeviceControll));
 		GameObject area = Make("GamePlayArea", none, 5, -2, typeof(BoxCollider));
 		area.transform.position = new Vector3(5, -2, 1);
 		Set<BoxCollider>(area, "isTrigger", true).size = new Vector3(20, 20, 0.1f);
 		area.layer = 8;
 		foreach (float x in new float[] { 0.6f, 9.65f })
 		{
-			Make("wall_collider", none, x, -2, typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(0.2f, 12, 1);
+			GameObject wall = Make("wall_collider", none, x, -2, typeof(BoxCollider));
+			wall.GetComponent<BoxCollider>().size = new Vector3(0.2f, 12, 1);
+			wall.layer = 14;
 		}
 		GameObject sounds = Make("-Sounds", none, 0, 0, typeof(GamePlaySoundCintroller));
 		foreach (FieldInfo f in typeof(GamePlaySoundCintroller).GetFields())
@@ -139,9 +150,8 @@ public partial class GameplayTests : IDisposable
 		string[] items = { "paint", "shock", "lava", "acid", "meteor" };
 		for (int i = 0; i < 5; i++)
 		{
-			boosters[i] = Make(boosterNames[i], none, -2, -i, typeof(Button), typeof(HUDTooltip), typeof(TextMesh), typeof(UserCurrencyRemote), typeof(UpdatePowerUpInGame), typeof(SimplePurchasableManager));
+			boosters[i] = Hud(boosterNames[i], none, -2, -i, typeof(Button), typeof(HUDTooltip), typeof(TextMesh), typeof(UserCurrencyRemote), typeof(UpdatePowerUpInGame), typeof(SimplePurchasableManager));
 			Set<SimplePurchasableManager>(boosters[i], "objectName", items[i], "specialBubbleIndex", i, "priceTxt", boosters[i].GetComponent<TextMesh>(), "quantityText", boosters[i].GetComponent<TextMesh>());
-			boosters[i].layer = 15;
 			specials[i] = bubbles.transform.Find(new[] { "Color", "Energy", "Lava", "Acid", "Meteor" }[i] + "Bubble").gameObject;
 			specials[i].tag = "bubble";
 			specials[i].layer = 9;
@@ -167,12 +177,19 @@ public partial class GameplayTests : IDisposable
 		GameObject[] helperButtons = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
-			helperButtons[i] = Make("Helper" + i, helpers.transform, 12, -i, typeof(Button), typeof(HUDTooltip), typeof(MeshRenderer), typeof(UserCurrencyRemote), typeof(UpdatePowerUpInGame), typeof(SimplePurchasableManager));
-			helperButtons[i].layer = 15;
+			helperButtons[i] = Hud("Helper" + i, helpers.transform, 12, -i, typeof(Button), typeof(HUDTooltip), typeof(MeshRenderer), typeof(UserCurrencyRemote), typeof(UpdatePowerUpInGame), typeof(SimplePurchasableManager));
 			TextMesh text = Make("text", helperButtons[i].transform, 12, -i, typeof(TextMesh)).GetComponent<TextMesh>();
 			Set<SimplePurchasableManager>(helperButtons[i], "objectName", i == 0 ? "undo" : "lookUp", "priceTxt", text, "quantityText", text);
 		}
-		HellpersController help = Set<HellpersController>(helpers, "_plerControler", pc, "buttonsArray", helperButtons, "CollidersToDisable", new Collider[0]);
+		HellpersController help = Set<HellpersController>(helpers, "_plerControler", pc, "buttonsArray", helperButtons, "CollidersToDisable", new Collider[0],
+			"EnabledMAterial", Mat("helper"), "DisabledMaterial", Mat("-helper"));
+		// the paid helpers beside them, whose icons the HUD switches on and off
+		string[] icons = { "HatherIco", "DiffuseIco", "ImmprtalIco", "BurstIco", "CureIco" };
+		Type[] paid = { typeof(Unhatch), typeof(Diffuse), typeof(Immortal), typeof(Burst), typeof(Cure) };
+		for (int i = 0; i < 5; i++)
+		{
+			Set<HellpersController>(helpers, icons[i], Hud(paid[i].Name, helpers.transform, 14, -i, typeof(BoxCollider), typeof(MeshRenderer), typeof(UserCurrencyRemote), paid[i]));
+		}
 
 		GameObject undo = Make("Undo", none, 0, 0, typeof(Undo), typeof(StarsControler));
 		GameObject[] stars = new GameObject[4];
@@ -203,12 +220,17 @@ public partial class GameplayTests : IDisposable
 			"GetAcidBubble", getAcid, "barGameObject", Make("bar", acid.transform, -3, -6));
 
 		GameObject girl = Make("Girl", none, 11, -5, typeof(GirlControler), typeof(AudioSource));
-		GameObject getFree = Make("GetFreeBubble", girl.transform, 11, -4, typeof(BoxCollider), typeof(GirlControllerGetBubble));
+		// she holds her bubble out, to be tapped, only when she has one
+		GameObject girlBubble = Make("girlBubble", girl.transform, 11, -5), bubble = Make("bubble", girl.transform, 11, -4, typeof(MeshRenderer));
+		GameObject getFree = Make("GetFreeBubble", girlBubble.transform, 11, -4, typeof(BoxCollider));
 		getFree.layer = 13;
 		getFree.collider.isTrigger = true;
-		Set<GirlControler>(girl, "haamakObject", Make("hammock", girl.transform, 11, -5), "_girlSleep", Make("sleep", girl.transform, 11, -5), "_girlBubble", Make("girlBubble", girl.transform, 11, -5),
-			"_bubble", Make("bubble", girl.transform, 11, -4, typeof(MeshRenderer)), "_playerController", pc, "_levelGrid", grid, "_userData", user);
+		girlBubble.SetActive(false);
+		bubble.SetActive(false);
+		Set<GirlControler>(girl, "haamakObject", Make("hammock", girl.transform, 11, -5), "_girlSleep", Make("sleep", girl.transform, 11, -5), "_girlBubble", girlBubble,
+			"_bubble", bubble, "_playerController", pc, "_levelGrid", grid, "_userData", user);
 
+		Make("Shield", none, 7.75f, -3.5f, typeof(BoxCollider), typeof(GamePlayShieldCotrol)).GetComponent<BoxCollider>().size = new Vector3(2, 0.2f, 1);
 		GameObject ground = Make("Ground", none, 5, -8, typeof(BoxCollider), typeof(TriggerControler));
 		Set<BoxCollider>(ground, "isTrigger", true).size = new Vector3(40, 1, 2);
 		Set<TriggerControler>(ground, "acid", acid.GetComponent<GamePlayAcidController>(), "_sounds", sounds.GetComponent<GamePlaySoundCintroller>(), "_userData", user, "DestroyEffect", templates[33]);
@@ -231,10 +253,12 @@ public partial class GameplayTests : IDisposable
 		Set<GamePlayEndMessageController>(end, "fadePlane", Make("fade", end.transform, 5, 0), "noBubblesObject", Make("noBubbles", end.transform, 5, 0),
 			"disasterObject", Make("disaster", end.transform, 5, 0), "noStarsObject", Make("noStars", end.transform, 5, 0));
 		GameObject gui = Make("Gui", none, 0, 3, typeof(TextMesh), typeof(BoxCollider));
+		GameObject extra = Hud("buyExtraBubbles", gui.transform, -2, 2, typeof(Button), typeof(TextMesh), typeof(UserCurrencyRemote), typeof(BuyExtraBubbles));
+		Set<BuyExtraBubbles>(extra, "headText", extra.GetComponent<TextMesh>(), "priceText", extra.GetComponent<TextMesh>());
 		GameObject top = Make("TopCollider", none, 5, 3, typeof(BoxCollider));
 		top.GetComponent<BoxCollider>().enabled = false;
 		Set<GamePlayUserData>(main, "SettingsCollider", gui.GetComponent<BoxCollider>(), "_grid", grid, "_LevelControl", control,
-			"buyExtraBubbles", Make("buyExtraBubbles", gui.transform, 0, 3), "levelInfo", Make("levelInfo", gui.transform, 0, 3, typeof(TextMesh)).GetComponent<TextMesh>(),
+			"buyExtraBubbles", extra, "levelInfo", Make("levelInfo", gui.transform, 0, 3, typeof(TextMesh)).GetComponent<TextMesh>(),
 			"endMessage", end.GetComponent<GamePlayEndMessageController>(), "_gameplayPopup", popups.GetComponent<GamePlayPopUp>(), "endGameCollider", Make("endGame", gui.transform, 0, 3),
 			"_playerControler", pc, "TopCollider", top.GetComponent<BoxCollider>(), "TopBubblecCollider", Make("topBubbles", gui.transform, 0, 3));
 		Set<GamePlayGUIControl>(main, "_scoreText", gui.GetComponent<TextMesh>(), "_playerBubbles", Make("bubbles", gui.transform, 0, 3, typeof(TextMesh)).GetComponent<TextMesh>());
@@ -252,10 +276,14 @@ public partial class GameplayTests : IDisposable
 			"playerData", user, "_userData", user, "_levelGrid", grid,
 			"_girlController", girl.GetComponent<GirlControler>(), "paintButton", boosters[0], "shockButton", boosters[1], "lavaButton", boosters[2], "meteorButton", boosters[4],
 			"acidController", acid.GetComponent<GamePlayAcidController>(), "_hellpers", help, "_spiderPositions", spiders, "LookUpCollider", new Collider[0]);
+		LayerMask aimed = (1 << 9) | (1 << 11) | (1 << 14);
 		Set<MultiRayCast>(player, "goTransform", shooter.transform, "tmpPlane", Make("tmpPlane", player.transform, 0, 0, typeof(MeshRenderer)),
 			"extraLineRenderer", Make("extraLine", player.transform, 0, 0, typeof(LineRenderer)).GetComponent<LineRenderer>(), "DotMaterials", new Material[7], "DotMaterialsExtra", new Material[7],
-			"mask1", (LayerMask)((1 << 0) | (1 << 9) | (1 << 11)), "RayCastCalulateMask", (LayerMask)((1 << 0) | (1 << 9) | (1 << 11)));
+			"mask1", aimed, "RayCastCalulateMask", aimed);
 		Set<PlayerAnimationontroller>(player, "_targetRotation", Make("aim", player.transform, 4.75f, -5).transform);
+		Set<GamePlayDeviceControll>(main, "_aimSpeed", player.GetComponent<PlayerAnimationontroller>());
+		GameObject sensivity = Hud("Sensivity", none, 12, 2, typeof(BoxCollider), typeof(TextMesh), typeof(SensivitySettings));
+		Set<SensivitySettings>(sensivity, "_text", sensivity.GetComponent<TextMesh>());
 
 		// the scene wakes as a loaded scene does: every object is in place before the first Awake
 		_scene.Remove(main);
@@ -281,9 +309,19 @@ public partial class GameplayTests : IDisposable
 	// waits until the shooter is loaded and may shoot, then taps: the shot goes straight up from x 3.75 of the layout
 	void Shoot()
 	{
+		Ready();
+		Fire();
+	}
+
+	static void Fire()
+	{
+		Driver.Tap(Camera.mainCamera.WorldToScreenPoint(new Vector3(5, -3, 0)));
+	}
+
+	void Ready()
+	{
 		Assert.True(Driver.RunUntil(() => !PlayerControler.freezeShoot && GameObject.Find("-Player_Prefab").GetComponent<PlayerControler>().actualBall != null, 10f));
 		Driver.Run(40);
-		Driver.Tap(Camera.mainCamera.WorldToScreenPoint(new Vector3(5, -3, 0)));
 	}
 
 	[Fact]

@@ -137,6 +137,7 @@ public class StarsControler : MonoBehaviour
 				line2.SetPosition(1, new Vector3(StarRegion[1].By,starsPoints[1].position.y,starsPoints[0].position.z));
 				
 				GameObject.Find("-Sounds").SendMessage("PlayStarGetSound");
+				starsRender[0].material.mainTexture = newStar;
 				starsRender[1].material.mainTexture = newStar;
 				Instantiate(starEffect, starsRender[1].transform.position + new Vector3(0.2f,0,-0.2f), starsRender[1].transform.rotation);
 				
@@ -163,6 +164,7 @@ public class StarsControler : MonoBehaviour
 				line3.SetPosition(1, new Vector3(StarRegion[2].By,starsPoints[2].position.y,starsPoints[0].position.z));
 				
 				GameObject.Find("-Sounds").SendMessage("PlayStarGetSound");
+				starsRender[0].material.mainTexture = newStar;
 				starsRender[1].material.mainTexture = newStar;
 				starsRender[2].material.mainTexture = newStar;
 				

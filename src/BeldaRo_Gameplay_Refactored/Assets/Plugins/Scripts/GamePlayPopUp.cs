@@ -12,10 +12,10 @@ public class GamePlayPopUp : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         isActivate = true;
-        popup[0].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_drop_1");
-        popup[1].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_pop_1");
-        popup[2].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_drop_2");
-        popup[3].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_pop_2");
+        popup[0].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_pop_1");
+        popup[1].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_drop_1");
+        popup[2].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_pop_2");
+        popup[3].GetComponent<TextMesh>().text = _helpers.GetTextFromGameModel("text_drop_2");
         popup[4].GetComponent<TextMesh>().text = "1 "+_helpers.GetTextFromGameModel("text_hole").Remove(0, 7);
         popup[5].GetComponent<TextMesh>().text = "2 " + _helpers.GetTextFromGameModel("text_holes").Remove(0, 7);
         popup[6].GetComponent<TextMesh>().text = "3 " + _helpers.GetTextFromGameModel("text_holes").Remove(0, 7);
