@@ -1,6 +1,7 @@
 // Part of the engine stand-in for Unity (UnityEngine.Camera): renders nothing; maps screen points (Screen.width x Screen.height)
 // to the world through the camera's position and rotation, orthographic or perspective.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -24,7 +25,8 @@ namespace UnityEngine
 			get { return (float)Screen.width / Screen.height; }
 		}
 
-		// The enabled cameras of active objects, lowest depth first.
+		// The enabled cameras of active objects, lowest depth first; of equal depth, the one made last first (the
+		// camera of the scene loaded last, as SceneCameraKeeper and SceneFadeTranstion expect).
 		public static Camera[] allCameras
 		{
 			get
@@ -34,10 +36,9 @@ namespace UnityEngine
 				{
 					Camera camera = (Camera)found;
 					if (camera.enabled && camera.gameObject.activeInHierarchy)
-						cameras.Add(camera);
+						cameras.Insert(0, camera);
 				}
-				cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
-				return cameras.ToArray();
+				return cameras.OrderBy(c => c.depth).ToArray();
 			}
 		}
 
