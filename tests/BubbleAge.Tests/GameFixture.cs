@@ -77,15 +77,7 @@ public static class GameFixture
 	// What the server holds of the player's coins and cash (a zero change answers them).
 	public static int[] ServerCurrency()
 	{
-		Amf3Array none = new Amf3Array();
-		none.DenseArray.Add(0);
-		none.DenseArray.Add(0);
-		none.DenseArray.Add(0);
-		AMFRequest call = new AMFRequest("UserService", "saveUserCurrency", none);
-		object reply = null;
-		call.successHandler += data => reply = ((AMFResponse)data).body.Content;
-		_host.MainObject.GetComponent<RemoteManager>().Call(call);
-		Assert.True(Driver.RunUntil(() => reply != null, 10f));
+		object reply = _host.AskServer("UserService", "saveUserCurrency", 0, 0, 0);
 		return new int[] { (int)Resolver.Resolve(reply, "coins"), (int)Resolver.Resolve(reply, "cash") };
 	}
 }
