@@ -1,5 +1,6 @@
 // The game as a player finds it: the example's host set-up (server stand-in, main camera, main object, Bootstrap)
 // booted through its chain to the map, for the tests that open popups and the HUD.
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Amf;
@@ -54,6 +55,23 @@ public static class GameFixture
 		Popups.ShowPopup(popup);
 		Driver.Step();
 		return popup;
+	}
+
+	// The data the booster bar and the daily bonus give the booster popup.
+	public static Hashtable Booster(string name, bool bought)
+	{
+		Hashtable data = new Hashtable();
+		data.Add("booster", name);
+		data.Add("bought", bought);
+		return data;
+	}
+
+	// A scene object as the scene would hold it (scenes are not written: the tests' layouts stand for them).
+	public static GameObject Scene(string name)
+	{
+		GameObject scene = Object.Instantiate(Resources.Load("Scenes/" + name)) as GameObject;
+		Driver.Step();
+		return scene;
 	}
 
 	public static void Tap(GameObject root, string path)

@@ -6,14 +6,6 @@ using static GameFixture;
 
 public class HudTests
 {
-	// a scene object as the scene would hold it
-	static GameObject Scene(string name)
-	{
-		GameObject scene = Object.Instantiate(Resources.Load("Scenes/" + name)) as GameObject;
-		Driver.Step();
-		return scene;
-	}
-
 	[Fact]
 	public void MapHudShowsTheModelsAndFollowsTheirEvents()
 	{
@@ -167,10 +159,7 @@ public class HudTests
 		QuitProbe probe = new GameObject("probe").AddComponent<QuitProbe>();
 		Assert.False(error.activeSelf);
 		Host.MainObject.GetComponent<RemoteManager>().url = "https://127.0.0.1:9/gateway.php";
-		Hashtable booster = new Hashtable();
-		booster.Add("booster", "coins");
-		booster.Add("bought", false);
-		Tap(Show("BuyBooster_popup", booster), "buyBtn");
+		Tap(Show("BuyBooster_popup", Booster("coins", false)), "buyBtn");
 
 		Assert.True(Driver.RunUntil(() => error.activeSelf, 10f));
 		Assert.Equal("Connection Error", error.GetComponent<ErrorTerminatePopup>().titleText.text);

@@ -5,14 +5,6 @@ using static GameFixture;
 
 public class PopupTests
 {
-	static Hashtable Booster(string name, bool bought)
-	{
-		Hashtable data = new Hashtable();
-		data.Add("booster", name);
-		data.Add("bought", bought);
-		return data;
-	}
-
 	[Fact]
 	public void DailyBonusBuyBoosterCollectsTheBonusThenOffersTheCoinsBooster()
 	{
@@ -170,5 +162,87 @@ public class MessagePopupTests
 		Driver.Step();
 		Assert.True(popup == null);
 		Assert.Equal(2, ((UnlockChestEvent)Assert.Single(heard)).chestToUnclock);
+	}
+}
+
+public class SettingsTests
+{
+	// the level's sounds and the background music on the scene's camera, as the map and game scenes hold them
+	static AudioSource[] Sounds()
+	{
+		AudioSource music = Camera.main.gameObject.AddComponent<AudioSource>();
+		AudioSource click = new GameObject("click").AddComponent<AudioSource>();
+		Camera.main.gameObject.AddComponent<SoundsArray>().LvlSounds = new AudioSource[] { click };
+		return new AudioSource[] { music, click };
+	}
+
+	[Fact]
+	public void MapSettingsTurnSoundsAndMusicOffAndOnAndMailTheFeedback()
+	{
+		ToMap();
+		AudioSource[] sounds = Sounds();
+		Tap(Scene("MapHUD"), "settingsBtn");
+		Driver.Step();
+		GameObject popup = BubbleAgeHost.Find<GameSettingsPopup>().gameObject;
+		PersistentData device = Host.MainObject.GetComponent<PersistentData>();
+		Assert.Equal("Id: " + User.Id, Text(popup, "idText"));
+
+		Tap(popup, "soundsBtn");
+		Assert.True(SoundsArray.isMute);
+		Assert.False(sounds[1].enabled);
+		Assert.True(popup.transform.Find("soundsBtn").GetComponent<ButtonSoundSprite>().isMute);
+		Assert.Equal(false, device.GetProperty("sounds_status"));
+		Tap(popup, "MusicBtn");
+		Assert.False(sounds[0].enabled);
+		Assert.Equal(false, device.GetProperty("music_status"));
+		Tap(popup, "soundsBtn");
+		Assert.True(sounds[1].enabled);
+		Assert.Equal(true, device.GetProperty("sounds_status"));
+
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		Tap(popup, "feedbackBtn");
+		System.Console.SetOut(console);
+		Assert.Contains("Feedback - Bubble Age - Android - Mobile - ", log.ToString());
+
+		Tap(popup, "closeBtn");
+		Driver.Step();
+		Assert.True(popup == null);
+	}
+
+	[Fact]
+	public void GameSettingsExitAsksFirstThenLeavesTheLevelForTheMap()
+	{
+		ToMap();
+		Sounds();
+		GameObject hud = Scene("GameHUD");
+		Tap(hud, "settingsBtn");
+		Tap(BubbleAgeHost.Find<GameSettingsPopup>().gameObject, "exitBtn");
+		Driver.Step();
+		GameObject exit = BubbleAgeHost.Find<ExitLevelPopup>().gameObject;
+		Assert.Equal(Game.GetText("info_exit"), Text(exit, "descriptionText"));
+		Tap(exit, "resumeBtn");
+		Driver.Step();
+		Assert.True(exit == null);
+
+		Tap(hud, "settingsBtn");
+		Tap(BubbleAgeHost.Find<GameSettingsPopup>().gameObject, "exitBtn");
+		Driver.Step();
+		Host.LoadedScenes.Clear();
+		Tap(BubbleAgeHost.Find<ExitLevelPopup>().gameObject, "exitBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Map"), 10f));
+		Assert.Equal(new[] { "Loader", "Map" }, Host.LoadedScenes);
+	}
+
+	[Fact]
+	public void GameSettingsPromoLeavesTheLevelForThePromotion()
+	{
+		ToMap();
+		Sounds();
+		Tap(Scene("GameHUD"), "settingsBtn");
+		Host.LoadedScenes.Clear();
+		Tap(BubbleAgeHost.Find<GameSettingsPopup>().gameObject, "promoBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Promo"), 10f));
 	}
 }
