@@ -246,3 +246,64 @@ public class SettingsTests
 		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Promo"), 10f));
 	}
 }
+
+public class ResultTests
+{
+	// as the level's end shows it: the result in the place of Win_popup (shown while the result is saved) or of NoBubbles_popup
+	static GameObject Result(bool won)
+	{
+		ToMap();
+		User.CurrentLevel = 2;
+		Popups.ShowPopup(Popups.CreatePopup(won ? "Win_popup" : "NoBubbles_popup"));
+		GameObject popup = Popups.CreatePopup("Result_popup");
+		ResultData data = new ResultData();
+		data.result = won;
+		data.stars = 2;
+		data.goldWon = 30;
+		data.currentLevelScore = 1234;
+		popup.GetComponent<ResultPopup>().resultData = data;
+		Popups.ShowPopup(popup);
+		Popups.HideLastPopup();
+		Driver.Step();
+		Host.LoadedScenes.Clear();
+		return popup;
+	}
+
+	static bool Shown(GameObject popup, string path)
+	{
+		return popup.transform.Find(path).gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void WonLevelShowsItsScoreCoinsAndStarsThenGoesToTheMap()
+	{
+		GameObject popup = Result(true);
+		Assert.Null(GameObject.Find("Win_popup(Clone)"));
+		Assert.True(popup.activeSelf);
+		Assert.Equal("2", Text(popup, "levelNumberTxt"));
+		Assert.Equal("1,234", Text(popup, "levelSuccesBar/scoreValue"));
+		Assert.Equal("30", Text(popup, "levelSuccesBar/coinsValue"));
+		Assert.True(Shown(popup, "star_2") && !Shown(popup, "star_3"));
+		Assert.False(Shown(popup, "levelFailBar"));
+		Assert.Equal("PLAYER", Text(popup, "friend_1/nameText"));
+		Tap(popup, "mainBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Map"), 10f));
+	}
+
+	[Fact]
+	public void LostLevelPlaysAgainWhileLivesLastElseGoesToTheMap()
+	{
+		GameObject popup = Result(false);
+		double lives = Game.lives;
+		Assert.False(Shown(popup, "levelSuccesBar") || Shown(popup, "star_1"));
+		Assert.Equal(Game.GetText("btn_finish"), Text(popup, "buttonText"));
+		Tap(popup, "mainBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Game"), 10f));
+		Assert.Equal(lives - 1, Game.lives, 2);
+
+		popup = Result(false);
+		Game.lives = 0;
+		Tap(popup, "mainBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Map"), 10f));
+	}
+}
