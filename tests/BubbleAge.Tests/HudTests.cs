@@ -16,6 +16,7 @@ public class HudTests
 		Assert.Equal(Game.maxLives.ToString(), Text(hud, "lifeText"));
 		Assert.Equal("-", Text(hud, "lifeCounterText"));
 		Assert.Equal(Game.GetText("text_totalScore"), Text(hud, "totalText"));
+		Assert.Equal(ConversionUtils.addSeparateCharToValue(User.Score, ","), Text(hud, "scoreText"));
 
 		Tap(BubbleAgeHost.Find<DailyBonusPopup>().gameObject, "collectBtn");
 		Driver.Step();
@@ -30,6 +31,13 @@ public class HudTests
 		Driver.Step(18f);
 		Driver.Run(2);
 		Assert.Equal((Game.maxLives - 1).ToString(), Text(hud, "lifeText"));
+
+		Dictionary<string, string> german = new Dictionary<string, string>();
+		german.Add("text_totalScore", "Gesamtpunkte");
+		Game.Language = german;
+		Events.DispatchEvent(new LangEvent("de"));
+		Driver.Step();
+		Assert.Equal("Gesamtpunkte", Text(hud, "totalText"));
 	}
 
 	[Fact]
