@@ -1,5 +1,6 @@
 // The game as a player finds it: the example's host set-up (server stand-in, main camera, main object, Bootstrap)
 // booted through its chain to the map, for the tests that open popups and the HUD.
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Amf;
@@ -56,6 +57,23 @@ public static class GameFixture
 		return popup;
 	}
 
+	// The data the booster bar and the daily bonus give the booster popup.
+	public static Hashtable Booster(string name, bool bought)
+	{
+		Hashtable data = new Hashtable();
+		data.Add("booster", name);
+		data.Add("bought", bought);
+		return data;
+	}
+
+	// A scene object as the scene would hold it (scenes are not written: the tests' layouts stand for them).
+	public static GameObject Scene(string name)
+	{
+		GameObject scene = Object.Instantiate(Resources.Load("Scenes/" + name)) as GameObject;
+		Driver.Step();
+		return scene;
+	}
+
 	public static void Tap(GameObject root, string path)
 	{
 		_host.Tap(root.transform.Find(path).gameObject);
@@ -77,15 +95,7 @@ public static class GameFixture
 	// What the server holds of the player's coins and cash (a zero change answers them).
 	public static int[] ServerCurrency()
 	{
-		Amf3Array none = new Amf3Array();
-		none.DenseArray.Add(0);
-		none.DenseArray.Add(0);
-		none.DenseArray.Add(0);
-		AMFRequest call = new AMFRequest("UserService", "saveUserCurrency", none);
-		object reply = null;
-		call.successHandler += data => reply = ((AMFResponse)data).body.Content;
-		_host.MainObject.GetComponent<RemoteManager>().Call(call);
-		Assert.True(Driver.RunUntil(() => reply != null, 10f));
+		object reply = _host.AskServer("UserService", "saveUserCurrency", 0, 0, 0);
 		return new int[] { (int)Resolver.Resolve(reply, "coins"), (int)Resolver.Resolve(reply, "cash") };
 	}
 }

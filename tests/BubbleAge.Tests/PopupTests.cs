@@ -1,18 +1,9 @@
-using System.Collections;
 using UnityEngine;
 using Xunit;
 using static GameFixture;
 
 public class PopupTests
 {
-	static Hashtable Booster(string name, bool bought)
-	{
-		Hashtable data = new Hashtable();
-		data.Add("booster", name);
-		data.Add("bought", bought);
-		return data;
-	}
-
 	[Fact]
 	public void DailyBonusBuyBoosterCollectsTheBonusThenOffersTheCoinsBooster()
 	{
@@ -170,5 +161,148 @@ public class MessagePopupTests
 		Driver.Step();
 		Assert.True(popup == null);
 		Assert.Equal(2, ((UnlockChestEvent)Assert.Single(heard)).chestToUnclock);
+	}
+}
+
+public class SettingsTests
+{
+	// the level's sounds and the background music on the scene's camera, as the map and game scenes hold them
+	static AudioSource[] Sounds()
+	{
+		AudioSource music = Camera.main.gameObject.AddComponent<AudioSource>();
+		AudioSource click = new GameObject("click").AddComponent<AudioSource>();
+		Camera.main.gameObject.AddComponent<SoundsArray>().LvlSounds = new AudioSource[] { click };
+		return new AudioSource[] { music, click };
+	}
+
+	[Fact]
+	public void MapSettingsTurnSoundsAndMusicOffAndOnAndMailTheFeedback()
+	{
+		ToMap();
+		AudioSource[] sounds = Sounds();
+		Tap(Scene("MapHUD"), "settingsBtn");
+		Driver.Step();
+		GameObject popup = BubbleAgeHost.Find<GameSettingsPopup>().gameObject;
+		PersistentData device = Host.MainObject.GetComponent<PersistentData>();
+		Assert.Equal("Id: " + User.Id, Text(popup, "idText"));
+
+		Tap(popup, "soundsBtn");
+		Assert.True(SoundsArray.isMute);
+		Assert.False(sounds[1].enabled);
+		Assert.True(popup.transform.Find("soundsBtn").GetComponent<ButtonSoundSprite>().isMute);
+		Assert.Equal(false, device.GetProperty("sounds_status"));
+		Tap(popup, "MusicBtn");
+		Assert.False(sounds[0].enabled);
+		Assert.Equal(false, device.GetProperty("music_status"));
+		Tap(popup, "soundsBtn");
+		Assert.True(sounds[1].enabled);
+		Assert.Equal(true, device.GetProperty("sounds_status"));
+
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		Tap(popup, "feedbackBtn");
+		System.Console.SetOut(console);
+		Assert.Contains("Feedback - Bubble Age - Android - Mobile - ", log.ToString());
+
+		Tap(popup, "closeBtn");
+		Driver.Step();
+		Assert.True(popup == null);
+	}
+
+	[Fact]
+	public void GameSettingsExitAsksFirstThenLeavesTheLevelForTheMap()
+	{
+		ToMap();
+		Sounds();
+		GameObject hud = Scene("GameHUD");
+		Tap(hud, "settingsBtn");
+		Tap(BubbleAgeHost.Find<GameSettingsPopup>().gameObject, "exitBtn");
+		Driver.Step();
+		GameObject exit = BubbleAgeHost.Find<ExitLevelPopup>().gameObject;
+		Assert.Equal(Game.GetText("info_exit"), Text(exit, "descriptionText"));
+		Tap(exit, "resumeBtn");
+		Driver.Step();
+		Assert.True(exit == null);
+
+		Tap(hud, "settingsBtn");
+		Tap(BubbleAgeHost.Find<GameSettingsPopup>().gameObject, "exitBtn");
+		Driver.Step();
+		Host.LoadedScenes.Clear();
+		Tap(BubbleAgeHost.Find<ExitLevelPopup>().gameObject, "exitBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Map"), 10f));
+		Assert.Equal(new[] { "Loader", "Map" }, Host.LoadedScenes);
+	}
+
+	[Fact]
+	public void GameSettingsPromoLeavesTheLevelForThePromotion()
+	{
+		ToMap();
+		Sounds();
+		Tap(Scene("GameHUD"), "settingsBtn");
+		Host.LoadedScenes.Clear();
+		Tap(BubbleAgeHost.Find<GameSettingsPopup>().gameObject, "promoBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Promo"), 10f));
+	}
+}
+
+public class ResultTests
+{
+	// as the level's end shows it: the result in the place of Win_popup (shown while the result is saved) or of NoBubbles_popup
+	static GameObject Result(bool won)
+	{
+		ToMap();
+		User.CurrentLevel = 2;
+		Popups.ShowPopup(Popups.CreatePopup(won ? "Win_popup" : "NoBubbles_popup"));
+		GameObject popup = Popups.CreatePopup("Result_popup");
+		ResultData data = new ResultData();
+		data.result = won;
+		data.stars = 2;
+		data.goldWon = 30;
+		data.currentLevelScore = 1234;
+		popup.GetComponent<ResultPopup>().resultData = data;
+		Popups.ShowPopup(popup);
+		Popups.HideLastPopup();
+		Driver.Step();
+		Host.LoadedScenes.Clear();
+		return popup;
+	}
+
+	static bool Shown(GameObject popup, string path)
+	{
+		return popup.transform.Find(path).gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void WonLevelShowsItsScoreCoinsAndStarsThenGoesToTheMap()
+	{
+		GameObject popup = Result(true);
+		Assert.Null(GameObject.Find("Win_popup(Clone)"));
+		Assert.True(popup.activeSelf);
+		Assert.Equal("2", Text(popup, "levelNumberTxt"));
+		Assert.Equal("1,234", Text(popup, "levelSuccesBar/scoreValue"));
+		Assert.Equal("30", Text(popup, "levelSuccesBar/coinsValue"));
+		Assert.True(Shown(popup, "star_2") && !Shown(popup, "star_3"));
+		Assert.False(Shown(popup, "levelFailBar"));
+		Assert.Equal("PLAYER", Text(popup, "friend_1/nameText"));
+		Tap(popup, "mainBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Map"), 10f));
+	}
+
+	[Fact]
+	public void LostLevelPlaysAgainWhileLivesLastElseGoesToTheMap()
+	{
+		GameObject popup = Result(false);
+		double lives = Game.lives;
+		Assert.False(Shown(popup, "levelSuccesBar") || Shown(popup, "star_1"));
+		Assert.Equal(Game.GetText("btn_finish"), Text(popup, "buttonText"));
+		Tap(popup, "mainBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Game"), 10f));
+		Assert.Equal(lives - 1, Game.lives, 2);
+
+		popup = Result(false);
+		Game.lives = 0;
+		Tap(popup, "mainBtn");
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Map"), 10f));
 	}
 }
