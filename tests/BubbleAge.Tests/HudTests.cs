@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -6,14 +5,6 @@ using static GameFixture;
 
 public class HudTests
 {
-	// a scene object as the scene would hold it
-	static GameObject Scene(string name)
-	{
-		GameObject scene = Object.Instantiate(Resources.Load("Scenes/" + name)) as GameObject;
-		Driver.Step();
-		return scene;
-	}
-
 	[Fact]
 	public void MapHudShowsTheModelsAndFollowsTheirEvents()
 	{
@@ -24,6 +15,7 @@ public class HudTests
 		Assert.Equal(Game.maxLives.ToString(), Text(hud, "lifeText"));
 		Assert.Equal("-", Text(hud, "lifeCounterText"));
 		Assert.Equal(Game.GetText("text_totalScore"), Text(hud, "totalText"));
+		Assert.Equal(ConversionUtils.addSeparateCharToValue(User.Score, ","), Text(hud, "scoreText"));
 
 		Tap(BubbleAgeHost.Find<DailyBonusPopup>().gameObject, "collectBtn");
 		Driver.Step();
@@ -38,6 +30,13 @@ public class HudTests
 		Driver.Step(18f);
 		Driver.Run(2);
 		Assert.Equal((Game.maxLives - 1).ToString(), Text(hud, "lifeText"));
+
+		Dictionary<string, string> german = new Dictionary<string, string>();
+		german.Add("text_totalScore", "Gesamtpunkte");
+		Game.Language = german;
+		Events.DispatchEvent(new LangEvent("de"));
+		Driver.Step();
+		Assert.Equal("Gesamtpunkte", Text(hud, "totalText"));
 	}
 
 	[Fact]
@@ -167,10 +166,7 @@ public class HudTests
 		QuitProbe probe = new GameObject("probe").AddComponent<QuitProbe>();
 		Assert.False(error.activeSelf);
 		Host.MainObject.GetComponent<RemoteManager>().url = "https://127.0.0.1:9/gateway.php";
-		Hashtable booster = new Hashtable();
-		booster.Add("booster", "coins");
-		booster.Add("bought", false);
-		Tap(Show("BuyBooster_popup", booster), "buyBtn");
+		Tap(Show("BuyBooster_popup", Booster("coins", false)), "buyBtn");
 
 		Assert.True(Driver.RunUntil(() => error.activeSelf, 10f));
 		Assert.Equal("Connection Error", error.GetComponent<ErrorTerminatePopup>().titleText.text);
