@@ -122,10 +122,10 @@ public partial class GameplayTests
 	}
 
 	[Fact]
-	public void GirlOffersABubbleDinoCatchesShieldIsHit()
+	public void StartBoostersGirlShieldDinosAcidAndExtraBubblesWork()
 	{
 		// a stone hangs from a yellow pair straight up, another up to the right
-		foreach (int item in new[] { 11, 28, 30 })
+		foreach (int item in new[] { 11, 13, 14, 28, 30 })
 		{
 			Items.getItem(item).quantity = 1;
 		}
@@ -133,6 +133,8 @@ public partial class GameplayTests
 		GameObject dino = GameObject.Find("flyingDino_01");
 		dino.transform.position = new Vector3(4.25f, -4.5f, 0);
 		Set<BoxCollider>(dino, "isTrigger", true).size = new Vector3(2, 0.5f, 1);
+		Driver.Step();
+		Assert.True(User.playerBubbles == 37 && Find<GamePlayAcidController>("AcidPlant").openAcid.activeSelf);
 		Shoot();
 		Assert.True(Driver.RunUntil(() => User.playerScore >= 500 && Playing("dino3Sound"), 5f));
 

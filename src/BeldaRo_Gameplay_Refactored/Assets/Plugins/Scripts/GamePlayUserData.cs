@@ -231,6 +231,7 @@ public class GamePlayUserData : BaseBehaviour
             _fortecStart.quantity--;
         }
 
+        extraBubbles = _acidOnStart.quantity;
         if (_acidOnStart.quantity > 0)
         {
             _acidOnStart.quantity--;
@@ -244,8 +245,6 @@ public class GamePlayUserData : BaseBehaviour
         }
 
         acidOnStart = _girlOnStart.quantity;
-
-        extraBubbles = _acidOnStart.quantity;
 
         if (_girlOnStart.quantity > 0)
         {
