@@ -44,7 +44,7 @@ public class CheckFacebook : BaseBehaviour, ITask
 		Destroy(this);
 	}
 
-	private void setAMFHeader(string id, string pass)
+	public static void setAMFHeader(string id, string pass)
 	{
 		Amf3Object userData 	= new Amf3Object();
 		userData["fbId"]		= id;

@@ -42,7 +42,9 @@ public class CheckUserRemote : BaseBehaviour, ITask
 		}
 		else if (fbId != null && hasFacebook != null && (bool)hasFacebook)
 		{
-			useAccount("FACEBOOK_API_URL", fbId.ToString(), _deviceData.GetProperty("facebook_pass").ToString());
+			// A saved Facebook account: CheckFacebook, the task after this one, talks to the server as it
+			complete(this);
+			Destroy(this);
 		}
 		else
 		{
@@ -111,11 +113,7 @@ public class CheckUserRemote : BaseBehaviour, ITask
 	private void useAccount(string apiUrlKey, string id, string pass)
 	{
 		_remoteManager.url = (_mainController as BubbleAgeManager).apiConfig.GetConfigValue(apiUrlKey);
-
-		Amf3Object userData = new Amf3Object();
-		userData["fbId"] = id;
-		userData["password"] = pass;
-		AMFRequest.addGlobalHeader("data", false, userData);
+		CheckFacebook.setAMFHeader(id, pass);
 
 		complete(this);
 		Destroy(this);
