@@ -137,10 +137,7 @@ public class LevelGridLoader : BaseBehaviour {
 		} else if (type > 32 && type < 39) {
 			// infected bubble: the colour bubble with the infection on it
 			go = Instantiate(BubblesTemplate[type - 33], position, new Quaternion(0, 180, 0, 0)) as GameObject;
-			GameObject infection = Instantiate(BubblesTemplate[33], position + new Vector3(0, 0, -0.2f), new Quaternion(0, 180, 0, 0)) as GameObject;
-			infection.transform.parent = go.transform;
-			go.AddComponent<ObstacleInfectChild>().lastMaterial = BubblesMaterialsTemplate[type - 33];
-			go.name = "Inf";
+			InfectBubble(go, BubblesMaterialsTemplate[type - 33]);
 		} else {
 			go = Instantiate(BubblesTemplate[type], position, new Quaternion(0, 180, 0, 0)) as GameObject;
 			go.renderer.sharedMaterial = BubblesMaterialsTemplate[type == 39 ? 32 : type];
@@ -154,6 +151,16 @@ public class LevelGridLoader : BaseBehaviour {
 		go.rigidbody.isKinematic = true;
 		go.rigidbody.useGravity = false;
 		return go;
+	}
+
+	// puts the infection on a bubble; lastMaterial is put back when it is cured
+	public ObstacleInfectChild InfectBubble (GameObject bubble, Material lastMaterial) {
+		GameObject infection = Instantiate(BubblesTemplate[33], bubble.transform.position + new Vector3(0, 0, -0.2f), new Quaternion(0, 180, 0, 0)) as GameObject;
+		infection.transform.parent = bubble.transform;
+		bubble.name = "Inf";
+		ObstacleInfectChild child = bubble.AddComponent<ObstacleInfectChild>();
+		child.lastMaterial = lastMaterial;
+		return child;
 	}
 
 	// existingBubbles holds the colours of the level (colour + 1), the shooter draws from them

@@ -26,15 +26,10 @@ public class ObstacleInfect : MonoBehaviour {
 	}
 
 	void Infect (GameObject bubble) {
-		LevelGridLoader levelGrid = GameObject.Find("-MainComponents").GetComponent<LevelGridLoader>();
-		GameObject infection = Instantiate(levelGrid.BubblesTemplate[33], bubble.transform.position + new Vector3(0, 0, -0.2f), new Quaternion(0, 180, 0, 0)) as GameObject;
-		infection.transform.parent = bubble.transform;
-		ObstacleInfectChild child = bubble.AddComponent<ObstacleInfectChild>();
-		child.lastMaterial = bubble.renderer.sharedMaterial;
+		ObstacleInfectChild child = GameObject.Find("-MainComponents").GetComponent<LevelGridLoader>().InfectBubble(bubble, bubble.renderer.sharedMaterial);
 		child.infectedParent = this;
 		child.isVisited = true;
 		listOfChilds.Add(child);
-		bubble.name = "Inf";
 		bubble.GetComponent<DropTest>().BUBLE_TYPE += 33;
 		LevelGridLoader.STATISTIC_INFECT++;
 		GameObject.Find("-Sounds").GetComponent<GamePlaySoundCintroller>().PlayInfectionSound();
