@@ -356,7 +356,7 @@ public class MapSetup : BaseBehaviour
     /// </param>
     private IEnumerator loadImage( string imageId, GameObject container )
     {
-        WWW photoLoader = new WWW(((BubbleAgeManager)_mainController).apiConfig.GetConfigValue("FACEBOOK_GRAPH_URL") + imageId + "/picture");
+        WWW photoLoader = new WWW(_mainController.apiConfig.GetConfigValue(BubbleConsts.FACEBOOK_GRAPH_URL_KEY) + imageId + "/picture");
         yield return photoLoader;
         if(photoLoader.texture.width > 10
             && photoLoader.texture.height > 10)

@@ -18,6 +18,7 @@ public class BubbleConsts {
 	public const string FACEBOOK_RANDOM_FRIENDS_URL_KEY = "FACEBOOK_RANDOM_FRIENDS_URL";
 	public const string MOBILE_API_URL_KEY = "MOBILE_API_URL";
 	public const string FACEBOOK_API_URL_KEY = "FACEBOOK_API_URL";
+	public const string FACEBOOK_GRAPH_URL_KEY = "FACEBOOK_GRAPH_URL";
 	
 	public const string FEEDBACK_EMAIL = "help@game-support.example";
 	
@@ -27,7 +28,7 @@ public class BubbleConsts {
 		{FACEBOOK_RANDOM_FRIENDS_URL_KEY, "https://www.game-server.example/return_friends.php"},
 		{MOBILE_API_URL_KEY, "https://game-server.example/bubbleAge/bubbleShooterMobi/public/gateway.php"},
 		{FACEBOOK_API_URL_KEY, "https://game-server.example/bubbleAge/bubbleShooter/public/gateway.php"},
-		{"FACEBOOK_GRAPH_URL", "https://graph.facebook.com/"}
+		{FACEBOOK_GRAPH_URL_KEY, "https://graph.facebook.com/"}
 	};
 	
 	public const int REMOTE_MANAGER = 1;

@@ -297,7 +297,7 @@ public class GiftMessageSlot : BaseBehaviour
  
 	private IEnumerator loadImage(string sUdid)
 	{
-		WWW photoLoader = new WWW(_mainController.apiConfig.GetConfigValue("FACEBOOK_GRAPH_URL") + sUdid + "/picture");
+		WWW photoLoader = new WWW(_mainController.apiConfig.GetConfigValue(BubbleConsts.FACEBOOK_GRAPH_URL_KEY) + sUdid + "/picture");
 		yield return photoLoader;
 		
 		if(photoLoader.texture.width > 10 && photoLoader.texture.height > 10){
