@@ -26,7 +26,6 @@ public class FriendSlot : BaseBehaviour
 
 	public string position
 	{
-		get { return text("positionText").text; }
 		set { text("positionText").text = value; }
 	}
 

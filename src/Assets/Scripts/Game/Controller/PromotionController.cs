@@ -3,8 +3,6 @@ public class PromotionController {
 
 	private static PromotionController _instance;
 
-	private string _promoHost;
-
 	// set once the promotion has been shown
 	public bool IsShown;
 
@@ -17,9 +15,5 @@ public class PromotionController {
 		}
 	}
 
-	public string PromoHost {
-		set {
-			_promoHost = value;
-		}
-	}
+	public string PromoHost { get; set; }
 }

@@ -2,23 +2,10 @@ using UnityEngine;
 
 public class FadeTransition : MonoBehaviour, ITransition {
 
-	public GameObject overlayPrefab;
-	public float fadeTime = 0.3f;
-
 	public event OnTrasitionDelegate startInHandler;
 	public event OnTrasitionDelegate finishInHandler;
 	public event OnTrasitionDelegate startOutHandler;
 	public event OnTrasitionDelegate finishOutHandler;
-
-	void Awake() {
-		if(overlayPrefab == null) {
-			overlayPrefab = Resources.Load("Prefabs/overlay", typeof(GameObject)) as GameObject;
-		}
-	}
-
-	void OnDestroy() {
-		overlayPrefab = null;
-	}
 
 	public void TransitionIn() {
 		if(startInHandler != null) startInHandler();
@@ -34,7 +21,7 @@ public class FadeTransition : MonoBehaviour, ITransition {
 
 	// the overlay sits on the scene's camera, so the old scene takes its black overlay away when it unloads
 	private void fade(float fromAlpha, float toAlpha, string finish) {
-		GameObject overlay = Instantiate(overlayPrefab) as GameObject;
+		GameObject overlay = Instantiate(Resources.Load("Prefabs/overlay", typeof(GameObject))) as GameObject;
 		overlay.SetActive(true);
 
 		overlay.transform.parent = Camera.main.transform;
@@ -42,7 +29,7 @@ public class FadeTransition : MonoBehaviour, ITransition {
 		overlay.renderer.material.SetColor("_Color", new Color(0f,0f,0f,fromAlpha));
 
 		iTween.FadeTo(overlay,
-		              iTween.Hash("time", fadeTime,
+		              iTween.Hash("time", 0.3f,
 		            			 "alpha", toAlpha,
 		            			 "oncomplete", finish,
 		            			 "oncompleteparams", overlay,

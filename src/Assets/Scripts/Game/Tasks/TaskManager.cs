@@ -3,17 +3,15 @@ using UnityEngine;
 
 public class TaskManager : MonoBehaviour {
 
-	private List<ITask> _tasks = new List<ITask>();
-	private List<int> _orders = new List<int>();
+	private List<KeyValuePair<int, ITask>> _tasks = new List<KeyValuePair<int, ITask>>();
 	private ITask _currentTask;
 
 	public void AddTask(ITask task, int order) {
 		int index = 0;
-		while(index < _orders.Count && _orders[index] <= order) {
+		while(index < _tasks.Count && _tasks[index].Key <= order) {
 			index++;
 		}
-		_tasks.Insert(index, task);
-		_orders.Insert(index, order);
+		_tasks.Insert(index, new KeyValuePair<int, ITask>(order, task));
 	}
 
 	public void StartTasks() {
@@ -27,9 +25,8 @@ public class TaskManager : MonoBehaviour {
 			_currentTask = null;
 			return;
 		}
-		_currentTask = _tasks[0];
+		_currentTask = _tasks[0].Value;
 		_tasks.RemoveAt(0);
-		_orders.RemoveAt(0);
 
 		Debug.Log("TaskManager:: task " + _currentTask.GetType().Name);
 		_currentTask.complete += taskComplete;
@@ -47,11 +44,10 @@ public class TaskManager : MonoBehaviour {
 	private void taskFail(ITask task) {
 		task.complete -= taskComplete;
 		task.fail -= taskFail;
-		foreach(ITask rest in _tasks) {
-			Destroy(rest as MonoBehaviour);
+		foreach(KeyValuePair<int, ITask> rest in _tasks) {
+			Destroy(rest.Value as MonoBehaviour);
 		}
 		_tasks.Clear();
-		_orders.Clear();
 		_currentTask = null;
 	}
 }
