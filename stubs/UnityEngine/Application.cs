@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Load(name, false); }
 		public static void LoadLevel(int index) { Load(index.ToString(), false); }
 		public static void LoadLevelAdditive(string name) { Load(name, true); }
-		public static void LoadLevelAdditive(int index) { Load(index.ToString(), true); }
 
 		static void Load(string name, bool additive) { _pending.Add(new KeyValuePair<string, bool>(name, additive)); }
 

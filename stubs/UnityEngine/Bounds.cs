@@ -12,13 +12,6 @@ namespace UnityEngine
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 
-		public void Encapsulate(Bounds b)
-		{
-			Vector3 lo = Vector3.Min(min, b.min), hi = Vector3.Max(max, b.max);
-			center = (lo + hi) * 0.5f;
-			extents = (hi - lo) * 0.5f;
-		}
-
 		public bool Intersects(Bounds b)
 		{
 			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;

@@ -103,7 +103,6 @@ namespace UnityEngine
 			}
 			return Normalized(q);
 		}
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{

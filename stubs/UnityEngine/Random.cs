@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		static System.Random _rng = new System.Random();
 
-		public static float value { get { return (float)_rng.NextDouble(); } }
-
 		// int version: max is exclusive (and min is returned when max <= min)
 		public static int Range(int min, int max) { return max <= min ? min : _rng.Next(min, max); }
 		// float version: both ends inclusive

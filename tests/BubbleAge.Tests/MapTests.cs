@@ -131,7 +131,7 @@ public class MapTests
 		Driver.Run(30);
 
 		Assert.Equal("1", find(map, "Level 1/levelId").GetComponent<TextMesh>().text);
-		Assert.Equal(3, find(map, "Level 1/stars").transform.childCount);
+		Assert.Equal(3, find(map, "Level 1/stars").transform.Cast<Transform>().Count());
 		Assert.Equal(2, _user.MaxLevel);
 		Assert.Equal(2, _user.CurrentLevel);
 		Assert.True(find(map, "Level 2").activeSelf);
@@ -329,7 +329,7 @@ public class MapTests
 		settings.PopUp.AddComponent<BoxCollider>().size = new Vector3(4, 2, 1);
 		foreach (string language in new[] { "en", "de", "fr" })
 		{
-			child(settings.PopUp, language, settings.PopUp.transform.childCount - 1, 1, typeof(BoxCollider), typeof(LanguageFlag)).GetComponent<LanguageFlag>()._languageSettings = settings;
+			child(settings.PopUp, language, settings.PopUp.transform.Cast<Transform>().Count() - 1, 1, typeof(BoxCollider), typeof(LanguageFlag)).GetComponent<LanguageFlag>()._languageSettings = settings;
 			settings.PopUp.transform.FindChild(language).localPosition += new Vector3(0, 0, -1);
 		}
 		settings.PopUp.SetActive(false);
