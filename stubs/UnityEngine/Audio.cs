@@ -20,14 +20,13 @@ namespace UnityEngine
 		private bool _started;
 
 		public AudioClip clip { get; set; }
-		public bool loop { get; set; }
 
 		public bool isPlaying
 		{
 			get
 			{
 				return _started && enabled && gameObject.activeInHierarchy && clip != null
-					&& (loop || Time.time - _startTime < clip.length);
+					&& Time.time - _startTime < clip.length;
 			}
 		}
 

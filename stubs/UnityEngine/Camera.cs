@@ -1,7 +1,6 @@
 // Part of the engine stand-in for Unity (UnityEngine.Camera): renders nothing; maps screen points (Screen.width x Screen.height)
 // to the world through the camera's position and rotation, orthographic or perspective.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
 
 		public bool isOrthoGraphic
 		{
@@ -25,8 +23,8 @@ namespace UnityEngine
 			get { return (float)Screen.width / Screen.height; }
 		}
 
-		// The enabled cameras of active objects, lowest depth first; of equal depth, the one made last first (the
-		// camera of the scene loaded last, as SceneCameraKeeper and SceneFadeTranstion expect).
+		// The enabled cameras of active objects, the one made last first (the camera of the scene loaded last, as
+		// SceneCameraKeeper and SceneFadeTranstion expect).
 		public static Camera[] allCameras
 		{
 			get
@@ -38,7 +36,7 @@ namespace UnityEngine
 					if (camera.enabled && camera.gameObject.activeInHierarchy)
 						cameras.Insert(0, camera);
 				}
-				return cameras.OrderBy(c => c.depth).ToArray();
+				return cameras.ToArray();
 			}
 		}
 
