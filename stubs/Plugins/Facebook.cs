@@ -7,8 +7,6 @@ using UnityEngine;
 public enum HTTPVerb
 {
 	GET,
-	POST,
-	PUT,
 	DELETE
 }
 
@@ -172,10 +170,8 @@ public class FacebookManager : AbstractManager
 		}
 		else if (verb == HTTPVerb.DELETE)
 		{
-			// "<request id>_<recipient id>", or a request id alone for every recipient
-			List<string> keys = _requests.ContainsKey(path) ? new List<string> { path } : new List<string>(_requests.Keys).FindAll(k => k.StartsWith(path + "_"));
-			keys.ForEach(k => _requests.Remove(k));
-			if (keys.Count > 0)
+			// "<request id>_<recipient id>"
+			if (_requests.Remove(path))
 			{
 				result = true;
 			}
@@ -215,14 +211,6 @@ public class FacebookManager : AbstractManager
 				}
 			}
 			result = data(received);
-		}
-		else if (find(path) != null)
-		{
-			result = person(find(path));
-		}
-		else if (_requests.ContainsKey(path))
-		{
-			result = _requests[path];
 		}
 		else
 		{

@@ -74,9 +74,9 @@ public class GoogleIABManager : AbstractManager
 	private static readonly string[] PRICE_TIERS = { "$0.99", "$1.99", "$4.99", "$9.99", "$19.99", "$49.99", "$99.99" };
 
 	public static event Action billingSupportedEvent;
+	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 #pragma warning disable 0067 // billing is always supported here, and the inventory always found
 	public static event Action<string> billingNotSupportedEvent;
-	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 	public static event Action<string> queryInventoryFailedEvent;
 #pragma warning restore 0067
 	public static event Action<GooglePurchase> purchaseSucceededEvent;

@@ -31,7 +31,7 @@ namespace Prime31
 
 	public static class Json
 	{
-		// a JSON object (its text or its dictionary) into a T, key by key onto T's public fields and properties
+		// a JSON object (its dictionary) into a T, key by key onto T's public fields
 		public static T decodeObject<T>(object jsonObject) where T : new()
 		{
 			if (jsonObject is T)
@@ -39,29 +39,18 @@ namespace Prime31
 				return (T)jsonObject;
 			}
 
-			IDictionary dict = (jsonObject is string ? MiniJSON.Json.Deserialize((string)jsonObject) : jsonObject) as IDictionary;
+			IDictionary dict = jsonObject as IDictionary;
 			if (dict == null)
 			{
 				return default(T);
 			}
 
 			object result = new T();
-			foreach (MemberInfo member in typeof(T).GetMembers(BindingFlags.Public | BindingFlags.Instance))
+			foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
-				if (!dict.Contains(member.Name) || dict[member.Name] == null)
+				if (dict.Contains(field.Name) && dict[field.Name] != null)
 				{
-					continue;
-				}
-
-				FieldInfo field = member as FieldInfo;
-				PropertyInfo property = member as PropertyInfo;
-				if (field != null)
-				{
-					field.SetValue(result, Convert.ChangeType(dict[member.Name], field.FieldType));
-				}
-				else if (property != null && property.CanWrite)
-				{
-					property.SetValue(result, Convert.ChangeType(dict[member.Name], property.PropertyType));
+					field.SetValue(result, Convert.ChangeType(dict[field.Name], field.FieldType));
 				}
 			}
 			return (T)result;

@@ -8,7 +8,6 @@ public class iTween : MonoBehaviour
 	private string _type;
 	private Hashtable _args;
 	private float _time;
-	private float _delay;
 	private float _elapsed;
 	private bool _started;
 	private Vector3 _from;
@@ -42,11 +41,6 @@ public class iTween : MonoBehaviour
 		launch(target, "move", "by", Hash("amount", amount, "time", time));
 	}
 
-	public static void ScaleTo(GameObject target, Hashtable args)
-	{
-		launch(target, "scale", "to", args);
-	}
-
 	public static void ScaleTo(GameObject target, Vector3 scale, float time)
 	{
 		launch(target, "scale", "to", Hash("scale", scale, "time", time));
@@ -78,16 +72,10 @@ public class iTween : MonoBehaviour
 		tween._type = type + method;
 		tween._args = args;
 		tween._time = args.Contains("time") ? Convert.ToSingle(args["time"]) : 1f;
-		tween._delay = args.Contains("delay") ? Convert.ToSingle(args["delay"]) : 0f;
 	}
 
 	private void Update()
 	{
-		_delay -= Time.deltaTime;
-		if (_delay > 0f)
-		{
-			return;
-		}
 		if (!_started)
 		{
 			begin();
@@ -106,27 +94,22 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	private bool isLocal
-	{
-		get { return _args.Contains("islocal") && (bool)_args["islocal"]; }
-	}
-
 	private void begin()
 	{
 		if (_type == "moveto")
 		{
-			_from = isLocal ? transform.localPosition : transform.position;
-			_to = vectorArg("position", _from, isLocal);
+			_from = transform.position;
+			_to = xyzArgs(_from);
 		}
 		else if (_type == "moveby")
 		{
 			_from = transform.position;
-			_to = _from + transform.rotation * vectorArg("amount", Vector3.zero, false);
+			_to = _from + transform.rotation * (_args["amount"] is Vector3 ? (Vector3)_args["amount"] : xyzArgs(Vector3.zero));
 		}
 		else if (_type == "scaleto")
 		{
 			_from = transform.localScale;
-			_to = vectorArg("scale", _from, true);
+			_to = (Vector3)_args["scale"];
 		}
 		else
 		{
@@ -143,19 +126,9 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	// the vector under key (a Vector3, or a Transform's position or scale), else the x, y, z keys over the given one
-	private Vector3 vectorArg(string key, Vector3 given, bool local)
+	// the x, y, z keys over the given vector
+	private Vector3 xyzArgs(Vector3 given)
 	{
-		if (_args[key] is Vector3)
-		{
-			return (Vector3)_args[key];
-		}
-		Transform other = _args[key] as Transform;
-		if (other != null)
-		{
-			return key == "scale" ? other.localScale : (local ? other.localPosition : other.position);
-		}
-
 		Vector3 result = given;
 		if (_args.Contains("x")) result.x = Convert.ToSingle(_args["x"]);
 		if (_args.Contains("y")) result.y = Convert.ToSingle(_args["y"]);
@@ -180,10 +153,6 @@ public class iTween : MonoBehaviour
 		else if (_type == "scaleto")
 		{
 			transform.localScale = Vector3.Lerp(_from, _to, t);
-		}
-		else if (_type == "moveto" && isLocal)
-		{
-			transform.localPosition = Vector3.Lerp(_from, _to, t);
 		}
 		else
 		{
