@@ -33,7 +33,6 @@ namespace GameServerStub
 
 		public string BaseUrl { get; private set; }
 		public string ApiConfigUrl { get { return BaseUrl + API_CONFIG_PATH; } }
-		public string GatewayUrl { get { return BaseUrl + MOBILE_GATEWAY_PATH; } }
 		private GameServices _services;
 
 		public static GameServer Start()

@@ -490,17 +490,13 @@ namespace GameServerStub
 		private static List<object> parameters(object content)
 		{
 			content = unwrap(content);
-			if (content is Amf3Array)
-			{
-				return ((Amf3Array)content).DenseArray.ToList();
-			}
-			return content is System.Collections.IList ? ((System.Collections.IList)content).Cast<object>().ToList() : new List<object>();
+			return content is Amf3Array ? ((Amf3Array)content).DenseArray.ToList() : new List<object>();
 		}
 
-		// Adds the counts of {name: count}, an associative array or an object.
+		// Adds the counts of {name: count}, an associative array.
 		private static void addItems(Player player, object counts)
 		{
-			foreach (KeyValuePair<string, object> pair in counts is Amf3Object ? ((Amf3Object)counts).Properties : ((Amf3Array)counts).AssociativeArray)
+			foreach (KeyValuePair<string, object> pair in ((Amf3Array)counts).AssociativeArray)
 			{
 				addItem(player, pair.Key, (int)pair.Value);
 			}

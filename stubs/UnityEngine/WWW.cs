@@ -84,7 +84,7 @@ namespace UnityEngine
 			get { return Encoding.UTF8.GetString(bytes); }
 		}
 
-		// A blank texture the size of the downloaded PNG or JPEG image; 8x8 when the data is no such image.
+		// A blank texture the size of the downloaded PNG image; 8x8 when the data is no such image.
 		public Texture2D texture
 		{
 			get
@@ -95,20 +95,6 @@ namespace UnityEngine
 				{
 					width = BigEndian(data, 16, 4);
 					height = BigEndian(data, 20, 4);
-				}
-				else if (data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
-				{
-					// Walk the JPEG segments to the frame header (SOF0..SOF15, not DHT/JPG/DAC).
-					for (int i = 2; i + 9 < data.Length && data[i] == 0xFF; i += 2 + BigEndian(data, i + 2, 2))
-					{
-						byte marker = data[i + 1];
-						if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-						{
-							height = BigEndian(data, i + 5, 2);
-							width = BigEndian(data, i + 7, 2);
-							break;
-						}
-					}
 				}
 				return new Texture2D(width, height) { name = url };
 			}

@@ -54,7 +54,7 @@ public class RemoteTests
 			string mobileId = (string)device.GetProperty("mobile_id");
 			Assert.NotNull(mobileId);
 			Assert.Equal(true, device.GetProperty("installed"));
-			Assert.Equal(server.GatewayUrl, main.GetComponent<RemoteManager>().url);
+			Assert.Equal(server.BaseUrl + GameServer.MOBILE_GATEWAY_PATH, main.GetComponent<RemoteManager>().url);
 			Assert.True(config.LevelsNumber > 1);
 			Assert.Equal(1, config.GetLevel(1).number);
 			Assert.NotNull(config.GetArea(0));
@@ -101,7 +101,7 @@ public class RemoteTests
 			Amf3Object stranger = new Amf3Object();
 			stranger["fbId"] = "nobody";
 			AMFRequest.addGlobalHeader("data", false, stranger);
-			main.GetComponent<RemoteManager>().url = server.GatewayUrl;
+			main.GetComponent<RemoteManager>().url = server.BaseUrl + GameServer.MOBILE_GATEWAY_PATH;
 			runTasks(main, main.AddComponent<GetLivesRemote>());
 
 			Assert.True(Driver.RunUntil(() => problem != null, 10f));

@@ -310,26 +310,14 @@ namespace Amf
 			public object Amf0()
 			{
 				int marker = Byte();
-				switch (marker)
+				if (marker != 0x11)
 				{
-				case 0x00:
-					return readDouble();
-				case 0x01:
-					return Byte() != 0;
-				case 0x02:
-					return Utf(U16());
-				case 0x05:
-				case 0x06:
-					return null;
-				case 0x0C:
-					return Utf(U32());
-				case 0x11:
-					_strings = new List<string>();
-					_objects = new List<object>();
-					_traits = new List<Amf3ClassDef>();
-					return new Amf3Wrapper(readValue());
+					throw new NotSupportedException("AMF0 marker " + marker);
 				}
-				throw new NotSupportedException("AMF0 marker " + marker);
+				_strings = new List<string>();
+				_objects = new List<object>();
+				_traits = new List<Amf3ClassDef>();
+				return new Amf3Wrapper(readValue());
 			}
 
 			private object readValue()
