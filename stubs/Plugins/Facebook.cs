@@ -212,6 +212,10 @@ public class FacebookManager : AbstractManager
 			}
 			result = data(received);
 		}
+		else if (_requests.ContainsKey(path))
+		{
+			result = _requests[path];
+		}
 		else
 		{
 			error = "Unknown path components: /" + path;

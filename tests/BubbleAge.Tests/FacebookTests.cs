@@ -215,7 +215,9 @@ public class FacebookTests
 			host.Tap(getLive);
 			Assert.True(Driver.RunUntil(() => dialogs.Count == 1));
 			Assert.False(getLive.activeSelf);
-			Assert.EndsWith("&to%5B0%5D=" + ANNA, dialogs[0]);
+			string requestId = dialogs[0].Split("request=")[1].Split('&')[0];
+			JsonObject request = Graph(requestId + "_" + ANNA);
+			Assert.Equal("life", ((Dictionary<string, object>)MiniJSON.Json.Deserialize((string)request["data"]))["gift"]);
 		}
 	}
 
