@@ -19,8 +19,15 @@ public class BubbleAgeHost : IDisposable
 		LoadedScenes = new List<string>();
 	}
 
-	// The game pointed at this server; the first scene: the main object (all its components on before they wake, as in a scene), its main camera, Bootstrap.
+	// The game pointed at this server; the first scene: the main object, its main camera, Bootstrap.
 	public void StartGame()
+	{
+		StartMain();
+		new GameObject("Bootstrap").AddComponent<Bootstrap>().loadLevel = "Loader";
+	}
+
+	// The game pointed at this server; the main object (all its components on before they wake, as in a scene) and the first scene's camera.
+	public void StartMain()
 	{
 		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", Server.ApiConfigUrl);
 		MainObject = new GameObject("MainObject");
@@ -38,8 +45,6 @@ public class BubbleAgeHost : IDisposable
 
 		Driver.SceneLoader = BlankScene;
 		BlankScene("Bootstrap");
-
-		new GameObject("Bootstrap").AddComponent<Bootstrap>().loadLevel = "Loader";
 	}
 
 	// Scenes are not written: each is blank but for its main camera, carrying SceneCameraKeeper as every scene of the game does.

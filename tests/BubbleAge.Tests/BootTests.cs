@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Amf;
 using UnityEngine;
 using Xunit;
@@ -12,21 +11,15 @@ public class BootTests
 	static readonly string[] CHAIN = { "APIConfigRemote", "InitStats", "LangDetermination", "FacebookInitalization", "CheckUserRemote",
 		"CheckFacebook", "UpdateRandomFriends", "CheckGifts", "InitGameRemote", "SetupGameRemote", "CheckPayments", "SceneChange", "StartPopups" };
 
-	// The example's start, up to the map, the new player choosing a Facebook account (maybe with a language saved by an earlier run); returns the game's log.
-	static string Boot(BubbleAgeHost host, string language = null)
+	// What the game logs while it runs.
+	static string Log(Action run)
 	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		StringWriter log = new StringWriter();
 		TextWriter stdout = Console.Out;
 		Console.SetOut(log);
 		try
 		{
-			if (language != null) new GameObject("an earlier run").AddComponent<PersistentData>().SaveProperty("language", language, true);
-			host.StartGame();
-			Assert.True(Driver.RunUntil(() => BubbleAgeHost.Find<UserTypeChoose>() != null, 10f));
-			host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("facebookBtn").gameObject);
-			Assert.True(host.RunBootChain(30f), log.ToString());
+			run();
 			Driver.Step();
 		}
 		finally
@@ -36,9 +29,10 @@ public class BootTests
 		return log.ToString();
 	}
 
-	static BaseModel Model(BubbleAgeHost host, string name)
+	// The example's start, up to the map, the new player choosing a Facebook account (maybe with a language saved by an earlier run); returns the game's log.
+	static string Boot(BubbleAgeHost host, string language = null)
 	{
-		return host.MainObject.GetComponent<BubbleAgeManager>().GetModel(name);
+		return Log(() => GameFixture.Boot("facebookBtn", host, language));
 	}
 
 	[Fact]
@@ -57,9 +51,9 @@ public class BootTests
 			Assert.Equal(new[] { "Bootstrap", "Loader", "Map" }, host.LoadedScenes);
 			Assert.Equal("100000000000001", host.MainObject.GetComponent<PersistentData>().GetProperty("facebook_id"));
 
-			GameModel game = (GameModel)Model(host, "Game");
-			ConfigModel config = (ConfigModel)Model(host, "Config");
-			UserModel user = (UserModel)Model(host, "User");
+			GameModel game = GameFixture.Game;
+			ConfigModel config = GameFixture.Config;
+			UserModel user = GameFixture.User;
 			Assert.Equal("de", game.currentLang);
 			Assert.True(Driver.RunUntil(() => game.RandomFriends != null && config.mobileProducts.Count > 0, 10f));
 			Assert.NotEmpty(game.RandomFriends);
@@ -94,22 +88,11 @@ public class BootTests
 			host.MainObject.AddComponent<ReInitGame>().Launch();
 			popups.Reset();
 			popups.RemoveAll();
-			StringWriter log = new StringWriter();
-			TextWriter stdout = Console.Out;
-			Console.SetOut(log);
-			try
-			{
-				Assert.True(Driver.RunUntil(() => host.LoadedScenes.Count == 5 && host.MainObject.GetComponent<StartPopups>() == null, 30f));
-				Driver.Step();
-			}
-			finally
-			{
-				Console.SetOut(stdout);
-			}
+			string log = Log(() => Assert.True(Driver.RunUntil(() => host.LoadedScenes.Count == 5 && host.MainObject.GetComponent<StartPopups>() == null, 30f)));
 
-			Assert.Contains("-->> bonusDays=0", log.ToString());
+			Assert.Contains("-->> bonusDays=0", log);
 			Assert.Null(BubbleAgeHost.Find<DailyBonusPopup>());
-			GiftRecived gift = Assert.Single(((GameModel)Model(host, "Game")).GiftsRecived);
+			GiftRecived gift = Assert.Single(GameFixture.Game.GiftsRecived);
 			Assert.Equal("life", gift.label);
 			Assert.Equal(1, gift.quantity);
 			Assert.Equal("Local Player", gift.senderName);

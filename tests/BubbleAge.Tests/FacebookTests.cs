@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -13,36 +12,15 @@ public class FacebookTests
 	// A first start: the new user picks facebookBtn or mobileBtn on UserTypeChoose, then the boot chain runs to the map.
 	static BubbleAgeHost Start(string choice)
 	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		BubbleAgeHost host = new BubbleAgeHost();
-		host.StartGame();
-		Assert.True(Driver.RunUntil(() => Find<UserTypeChoose>() != null));
-		host.Tap(Find<UserTypeChoose>().transform.Find(choice).gameObject);
-		Assert.True(host.RunBootChain(60f));
+		BubbleAgeHost host = GameFixture.Boot(choice, new BubbleAgeHost());
 		host.Tap(Find<DailyBonusPopup>().transform.Find("collectBtn").gameObject);
 		Assert.True(Driver.RunUntil(() => Find<DailyBonusPopup>() == null));
 		return host;
 	}
 
-	static T Model<T>(BubbleAgeHost host, string name) where T : BaseModel
-	{
-		return (T)host.MainObject.GetComponent<BubbleAgeManager>().GetModel(name);
-	}
-
 	static PersistentData Device(BubbleAgeHost host)
 	{
 		return host.MainObject.GetComponent<PersistentData>();
-	}
-
-	static GameObject ShowPopup(BubbleAgeHost host, string name, object data)
-	{
-		PopupManager popups = host.MainObject.GetComponent<PopupManager>();
-		GameObject popup = popups.CreatePopup(name);
-		popup.AddComponent<PopupData>().data = data;
-		popups.ShowPopup(popup);
-		Driver.Step();
-		return popup;
 	}
 
 	// The map HUD's gift button, as the map scene holds it.
@@ -93,10 +71,10 @@ public class FacebookTests
 			Assert.True(FacebookAndroid.isSessionValid());
 			Assert.Equal(ME, Device(host).GetProperty("facebook_id"));
 			Assert.Equal(true, Device(host).GetProperty("merge"));
-			Assert.Equal(ME, Model<UserModel>(host, "User").Id);
+			Assert.Equal(ME, GameFixture.User.Id);
 
 			// UpdateRandomFriends: the server's Facebook players, from its XML
-			GameModel game = Model<GameModel>(host, "Game");
+			GameModel game = GameFixture.Game;
 			Assert.True(Driver.RunUntil(() => game.RandomFriends != null));
 			RandomFriend anna = game.RandomFriends.Find(f => f.id == ANNA);
 			Assert.Equal("Anna Friend", anna.name);
@@ -115,7 +93,7 @@ public class FacebookTests
 
 			Assert.Equal(true, Device(host).GetProperty("merge"));
 			Assert.True(host.LoadedScenes.Count > scenes);
-			Assert.Equal(ME, Model<UserModel>(host, "User").Id);
+			Assert.Equal(ME, GameFixture.User.Id);
 			Assert.NotEqual(mobileId, ME);
 		}
 	}
@@ -126,7 +104,7 @@ public class FacebookTests
 		using (BubbleAgeHost host = Start("mobileBtn"))
 		{
 			FacebookAndroid.testLoginDeclined = true;
-			GameObject popup = ShowPopup(host, "Facebook_Connection_popup", false);
+			GameObject popup = GameFixture.Show("Facebook_Connection_popup", false);
 			host.Tap(popup.transform.Find("connectBtn").gameObject);
 
 			Assert.True(Driver.RunUntil(() => Find<InfoPopup>() != null && Find<InfoPopup>().gameObject.activeSelf));
@@ -141,7 +119,7 @@ public class FacebookTests
 	{
 		using (BubbleAgeHost host = Start("facebookBtn"))
 		{
-			GameObject popup = ShowPopup(host, "Facebook_Logout_popup", false);
+			GameObject popup = GameFixture.Show("Facebook_Logout_popup", false);
 			host.Tap(popup.transform.Find("connectBtn").gameObject);
 
 			Assert.True(Driver.RunUntil(() => Find<UserTypeChoose>() != null));
@@ -158,7 +136,7 @@ public class FacebookTests
 		{
 			// a friend's gift of paint reaches the player; a new start (ReInitGame) reads it (CheckGifts)
 			FacebookAndroid.showDialog("apprequests", new Dictionary<string, string> { { "to", ME }, { "data", "{\"gift\":\"paint\",\"qty\":1}" } });
-			GameModel game = Model<GameModel>(host, "Game");
+			GameModel game = GameFixture.Game;
 			host.MainObject.AddComponent<ReInitGame>().Launch();
 			Assert.True(Driver.RunUntil(() => game.GiftsRecived.Count == 1 && Find<StartPopups>() == null, 60f));
 
@@ -224,7 +202,7 @@ public class FacebookTests
 	// The invite buttons ask Facebook for one request to all the random friends (UpdateRandomFriends' list).
 	static void AssertInvitesTheRandomFriends(BubbleAgeHost host, GameObject button)
 	{
-		GameModel game = Model<GameModel>(host, "Game");
+		GameModel game = GameFixture.Game;
 		Assert.True(Driver.RunUntil(() => game.RandomFriends != null));
 		List<string> dialogs = Dialogs();
 		host.Tap(button);
@@ -251,8 +229,8 @@ public class FacebookTests
 	{
 		using (BubbleAgeHost host = Start("facebookBtn"))
 		{
-			Assert.True(Driver.RunUntil(() => Model<GameModel>(host, "Game").RandomFriends != null));
-			GameObject popup = ShowPopup(host, "PreLevel_popup", 1);
+			Assert.True(Driver.RunUntil(() => GameFixture.Game.RandomFriends != null));
+			GameObject popup = GameFixture.Show("PreLevel_popup", 1);
 			AssertInvitesTheRandomFriends(host, popup.transform.Find("inviteAll").gameObject);
 		}
 	}
@@ -273,7 +251,7 @@ public class FacebookTests
 		using (BubbleAgeHost host = Start("mobileBtn"))
 		{
 			ConnectThroughPopup(host);
-			PreLevelPopup preLevel = ShowPopup(host, "PreLevel_popup", 1).GetComponent<PreLevelPopup>();
+			PreLevelPopup preLevel = GameFixture.Show("PreLevel_popup", 1).GetComponent<PreLevelPopup>();
 			AssertFriendRow(host, preLevel.friendSlotArray[0], "Anna", "2,600", ANNA);
 			AssertFriendRow(host, preLevel.friendSlotArray[1], "Carl", "2,500", "100000000000004");
 			AssertFriendRow(host, preLevel.friendSlotArray[3], "Local", "0", ME);

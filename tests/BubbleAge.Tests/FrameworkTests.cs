@@ -1,44 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class FrameworkTests
 {
-	static List<string> loaded = new List<string>();
-
-	// a blank scene as every scene of the game has: a main camera carrying SceneCameraKeeper
-	static void BlankScene(string name)
-	{
-		loaded.Add(name);
-		GameObject camera = new GameObject(name + " camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.AddComponent<SceneCameraKeeper>();
-	}
-
-	// the main object as the first scene holds it: its components wake once all are on
-	static GameObject MainObject()
-	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		loaded.Clear();
-		Driver.SceneLoader = BlankScene;
-		GameObject main = new GameObject("main");
-		main.SetActive(false);
-		main.AddComponent<BubbleAgeManager>();
-		main.AddComponent<RemoteManager>();
-		main.AddComponent<SceneManager>();
-		main.AddComponent<TaskManager>();
-		main.AddComponent<PopupManager>();
-		main.AddComponent<AtlasManager>();
-		main.AddComponent<EventManager>();
-		main.AddComponent<ButtonManager>();
-		main.SetActive(true);
-		BlankScene("Bootstrap");
-		return main;
-	}
-
 	class FailingTask : ITask
 	{
 		public event OnTaskDelegate complete;
@@ -56,7 +21,7 @@ public class FrameworkTests
 	[Fact]
 	public void TasksRunInTheirOrderEachWhenTheOneBeforeCompletes()
 	{
-		GameObject main = MainObject();
+		GameObject main = GameFixture.Main();
 		TaskManager tasks = main.GetComponent<TaskManager>();
 		SceneChange loader = main.AddComponent<SceneChange>();
 		loader.newScene = "Loader";
@@ -71,14 +36,14 @@ public class FrameworkTests
 
 		Assert.Equal("en", (main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel).currentLang);
 		Assert.False(main.GetComponent<ButtonManager>().enabled);
-		Assert.Equal(new[] { "Bootstrap" }, loaded);
+		Assert.Equal(new[] { "Bootstrap" }, GameFixture.Host.LoadedScenes);
 
 		// a popup queued in the new scene waits for StartPopups, after the Map has come in
-		Assert.True(Driver.RunUntil(() => loaded.Count == 2, 5f));
+		Assert.True(Driver.RunUntil(() => GameFixture.Host.LoadedScenes.Count == 2, 5f));
 		GameObject popup = new GameObject("popup");
 		main.GetComponent<PopupManager>().AddPopup(popup);
 		Assert.True(Driver.RunUntil(() => popup.activeSelf, 5f));
-		Assert.Equal(new[] { "Bootstrap", "Loader", "Map" }, loaded);
+		Assert.Equal(new[] { "Bootstrap", "Loader", "Map" }, GameFixture.Host.LoadedScenes);
 		Assert.True(main.GetComponent<ButtonManager>().enabled);
 		Driver.Step();
 		Assert.Null(main.GetComponent<SceneChange>());
@@ -89,7 +54,7 @@ public class FrameworkTests
 	[Fact]
 	public void AFailedTaskDropsTheTasksAfterIt()
 	{
-		GameObject main = MainObject();
+		GameObject main = GameFixture.Main();
 		TaskManager tasks = main.GetComponent<TaskManager>();
 		GameObject popup = new GameObject("popup");
 		main.GetComponent<PopupManager>().AddPopup(popup);
@@ -110,7 +75,7 @@ public class FrameworkTests
 	[Fact]
 	public void EventsReachTheirHandlersOnTheNextUpdate()
 	{
-		GameObject main = MainObject();
+		GameObject main = GameFixture.Main();
 		List<int> cash = new List<int>();
 		System.Action<IEvent> handler = evt => cash.Add(((CashEvent)evt).cashToAdd);
 		main.GetComponent<EventManager>().AddHandler("CashUpdateEvent", handler);
@@ -130,7 +95,7 @@ public class FrameworkTests
 	[Fact]
 	public void PersistentDataKeepsEachValueWithItsType()
 	{
-		GameObject main = MainObject();
+		GameObject main = GameFixture.Main();
 		PersistentData data = main.GetComponent<BubbleAgeManager>().dataSaver;
 		Assert.Equal(true, data.GetProperty("sounds_status"));
 		Assert.Null(data.GetProperty("facebook_id"));
@@ -150,21 +115,21 @@ public class FrameworkTests
 	[Fact]
 	public void BaseBehaviourInitsOnAwakeAndCleansOnDestroy()
 	{
-		MainObject();
+		GameFixture.Main();
 		Probe.calls.Clear();
 		GameObject holder = new GameObject("holder");
 		holder.AddComponent<Probe>();
-		Assert.Equal(new[] { "Init main Game" }, Probe.calls);
+		Assert.Equal(new[] { "Init MainObject Game" }, Probe.calls);
 
 		Object.Destroy(holder);
 		Driver.Step();
-		Assert.Equal(new[] { "Init main Game", "Clean" }, Probe.calls);
+		Assert.Equal(new[] { "Init MainObject Game", "Clean" }, Probe.calls);
 	}
 
 	[Fact]
 	public void PopupsWaitForTheStartThenShowOneAfterAnother()
 	{
-		GameObject main = MainObject();
+		GameObject main = GameFixture.Main();
 		PopupManager popups = main.GetComponent<PopupManager>();
 		GameObject first = new GameObject("first");
 		first.AddComponent<TweenCenter>();

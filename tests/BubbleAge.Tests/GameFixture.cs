@@ -9,20 +9,37 @@ using Xunit;
 
 public static class GameFixture
 {
-	static BubbleAgeHost _host;
+	static BubbleAgeHost _shared, _host;
 
+	// The host the game last started on.
 	public static BubbleAgeHost Host { get { return _host; } }
 
-	// A new player, who chooses a mobile or a Facebook account on the first run, as the example's player does.
-	public static BubbleAgeHost Boot(bool facebook = false)
+	// The program started anew on a host (the shared one unless given): the engine's objects and saved data gone, the game's one-instance flag down.
+	static BubbleAgeHost Restart(BubbleAgeHost host)
 	{
 		Driver.Reset();
 		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		if (_host == null) _host = new BubbleAgeHost();
+		_host = host ?? _shared ?? (_shared = new BubbleAgeHost());
 		_host.LoadedScenes.Clear();
+		return _host;
+	}
+
+	// The first scene without Bootstrap: the main object and its camera, for tasks run by hand.
+	public static GameObject Main(BubbleAgeHost host = null)
+	{
+		Restart(host).StartMain();
+		return _host.MainObject;
+	}
+
+	// A new player (maybe with a language saved by an earlier run), who chooses an account (mobileBtn or facebookBtn) on the
+	// first run, as the example's player does; the boot chain runs to the map.
+	public static BubbleAgeHost Boot(string account = "mobileBtn", BubbleAgeHost host = null, string language = null)
+	{
+		Restart(host);
+		if (language != null) new GameObject("an earlier run").AddComponent<PersistentData>().SaveProperty("language", language, true);
 		_host.StartGame();
 		Assert.True(Driver.RunUntil(() => BubbleAgeHost.Find<UserTypeChoose>() != null, 30f));
-		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild(facebook ? "facebookBtn" : "mobileBtn").gameObject);
+		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild(account).gameObject);
 		Assert.True(_host.RunBootChain(60f));
 		return _host;
 	}

@@ -7,7 +7,6 @@ public partial class GameplayTests
 {
 	const string STONES = "7,7,7,7,7,7,7,7,7,7,7,7,7,7,7,7,7";
 
-	GameModel Items { get { return _main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel; } }
 	static GamePlayUserData User { get { return Find<GamePlayUserData>("-MainComponents"); } }
 	static PlayerControler Player { get { return Find<PlayerControler>("-Player_Prefab"); } }
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
@@ -34,7 +33,7 @@ public partial class GameplayTests
 	[Fact]
 	public void SwapThenAShotBouncesOffTheWallWhereTheLineShows()
 	{
-		Items.getItem(10).quantity = 1;
+		GameFixture.Game.getItem(10).quantity = 1;
 		Play(1, STONES);
 		Ready();
 		GameObject actual = Player.actualBall, next = Player.nextBall;
@@ -127,7 +126,7 @@ public partial class GameplayTests
 		// a stone hangs from a yellow pair straight up, another up to the right
 		foreach (int item in new[] { 11, 13, 14, 28, 30 })
 		{
-			Items.getItem(item).quantity = 1;
+			GameFixture.Game.getItem(item).quantity = 1;
 		}
 		Play(1, "7,7,7,7,7,7,-,0,0,-,7,-,0,0,-,7,7;-,-,-,-,-,-,7,-,-,-,-,-,-,7");
 		GameObject dino = GameObject.Find("flyingDino_01");
@@ -208,7 +207,7 @@ public partial class GameplayTests
 	[Fact]
 	public void LostOnADisasterOrOutOfBubblesUnlessExtraAreBought()
 	{
-		(_main.GetComponent<BubbleAgeManager>().GetModel("Config") as ConfigModel).GetLevel(1).bubblesNum = 2;
+		GameFixture.Config.GetLevel(1).bubblesNum = 2;
 		Play(1, "7,7,7,7,7,7,7,6,6,7,7,7,7,7,7,7,7");
 		Shoot();
 		Assert.True(Driver.RunUntil(() => GameObject.Find("Lose_popup(Clone)"), 5f));
@@ -219,6 +218,9 @@ public partial class GameplayTests
 		Driver.Run(2);
 		Assert.Equal(5, User.playerBubbles);
 		Assert.False(User.buyExtraBubbles.activeSelf);
+		// the rest go up to the right, among the stones: three of a colour popping there can't open the way to the disaster again
+		Ready();
+		Drag(5);
 		while (User.playerBubbles > 0)
 		{
 			Shoot();

@@ -22,13 +22,7 @@ public partial class GameplayTests : IDisposable
 	// a new player's start as the example runs it: the boot chain to the map, a mobile account chosen
 	public GameplayTests()
 	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		_host.StartGame();
-		Assert.True(Driver.RunUntil(() => BubbleAgeHost.Find<UserTypeChoose>() != null, 10f));
-		_host.Tap(BubbleAgeHost.Find<UserTypeChoose>().transform.FindChild("mobileBtn").gameObject);
-		Assert.True(_host.RunBootChain(30f));
-		_main = _host.MainObject;
+		_main = GameFixture.Boot("mobileBtn", _host).MainObject;
 	}
 
 	public void Dispose()
@@ -84,11 +78,10 @@ public partial class GameplayTests : IDisposable
 		_main.GetComponent<PopupManager>().HideLastPopup();
 		Application.LoadLevel("Game");
 		Driver.Step();
-		ConfigModel config = _main.GetComponent<BubbleAgeManager>().GetModel("Config") as ConfigModel;
-		(_main.GetComponent<BubbleAgeManager>().GetModel("User") as UserModel).CurrentLevel = level;
+		GameFixture.User.CurrentLevel = level;
 		if (layout != null)
 		{
-			config.GetLevel(level).layout = layout;
+			GameFixture.Config.GetLevel(level).layout = layout;
 		}
 
 		GameObject bubbles = (GameObject)Resources.Load("GameplayTests/Bubbles");
@@ -329,7 +322,7 @@ public partial class GameplayTests : IDisposable
 	{
 		LevelGridLoader grid = Play(8, null);
 		Driver.Run(2);
-		string[] rows = ((_main.GetComponent<BubbleAgeManager>().GetModel("Config") as ConfigModel).GetLevel(8).layout).Split(';');
+		string[] rows = GameFixture.Config.GetLevel(8).layout.Split(';');
 		int cells = rows.Sum(r => r.Split(',').Count(c => !c.StartsWith("-")));
 		Assert.Equal(cells, Grid().Count);
 		Assert.Equal(17, Grid().Count(d => d.isMain));
@@ -398,6 +391,6 @@ public partial class GameplayTests : IDisposable
 		Assert.True(result.result);
 		Assert.True(result.stars > 0);
 		Assert.Equal(result.stars * 10, result.goldWon);
-		Assert.True((_main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel).levelComplete);
+		Assert.True(GameFixture.Game.levelComplete);
 	}
 }

@@ -1,17 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using Amf;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 // Purchases on the example's own set-up (BubbleAgeHost): money through the billing stand-in, cash through the server stand-in.
 public class PurchaseTests : IDisposable
 {
 	readonly BubbleAgeHost host = new BubbleAgeHost();
-	UserModel user;
-	GameModel game;
 	// what the HUD and the level follow: the events they handle, by name, with what they add
 	readonly List<string> seen = new List<string>();
 
@@ -23,98 +21,65 @@ public class PurchaseTests : IDisposable
 	// A new player, tried as a new user would: the account chosen, the boot chain to the map, the store's products in.
 	void Boot(string account = "mobileBtn")
 	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		host.StartGame();
-		Assert.True(Driver.RunUntil(() => GameObject.Find(account) != null, 10f));
-		host.Tap(GameObject.Find(account));
-		Assert.True(host.RunBootChain(30f));
-		Assert.True(Driver.RunUntil(() => Config().mobileProducts.Count > 0, 10f));
-		host.MainObject.GetComponent<PopupManager>().RemoveAll();
+		GameFixture.Boot(account, host);
+		Assert.True(Driver.RunUntil(() => Config.mobileProducts.Count > 0, 10f));
+		Popups.RemoveAll();
 		Driver.Step();
-		user = Model<UserModel>("User");
-		game = Model<GameModel>("Game");
-		EventManager events = host.MainObject.GetComponent<EventManager>();
-		events.AddHandler("CoinsUpdateEvent", evt => seen.Add("coins " + ((CoinsEvent)evt).coinsToAdd));
-		events.AddHandler("CashUpdateEvent", evt => seen.Add("cash " + ((CashEvent)evt).cashToAdd));
-		events.AddHandler("LifeUpdateEvent", evt => seen.Add("life"));
-		events.AddHandler("PernamenetBoosterBoughtEvent", evt => seen.Add(((PernamentBoosterEvent)evt).boosterName));
-		events.AddHandler("ExtraBubblesEvent", evt => seen.Add("bubbles " + ((ExtraBubblesEvent)evt).bubblesToAdd));
-	}
-
-	ConfigModel Config()
-	{
-		return host.MainObject.GetComponent<BubbleAgeManager>().GetModel("Config") as ConfigModel;
-	}
-
-	T Model<T>(string name) where T : BaseModel
-	{
-		return host.MainObject.GetComponent<BubbleAgeManager>().GetModel(name) as T;
-	}
-
-	// The popup as the HUD opens it.
-	GameObject Open(string name)
-	{
-		PopupManager popups = host.MainObject.GetComponent<PopupManager>();
-		GameObject popup = popups.CreatePopup(name);
-		popups.ShowPopup(popup);
-		Driver.Run(2);
-		return popup;
-	}
-
-	int Balance(string what)
-	{
-		return (int)Resolver.Resolve(host.AskServer("UserService", "saveUserCurrency", 0, 0, 0), what);
+		Events.AddHandler("CoinsUpdateEvent", evt => seen.Add("coins " + ((CoinsEvent)evt).coinsToAdd));
+		Events.AddHandler("CashUpdateEvent", evt => seen.Add("cash " + ((CashEvent)evt).cashToAdd));
+		Events.AddHandler("LifeUpdateEvent", evt => seen.Add("life"));
+		Events.AddHandler("PernamenetBoosterBoughtEvent", evt => seen.Add(((PernamentBoosterEvent)evt).boosterName));
+		Events.AddHandler("ExtraBubblesEvent", evt => seen.Add("bubbles " + ((ExtraBubblesEvent)evt).bubblesToAdd));
 	}
 
 	[Fact]
 	public void BuyingCoinsCashAndLivesWithMoneyCreditsOnlyWhatIsPaid()
 	{
 		Boot("facebookBtn");
-		int coins = user.Coins, cash = user.Cash;
-		double lives = game.lives;
+		int coins = User.Coins, cash = User.Cash;
+		double lives = Game.lives;
 
-		GameObject popup = Open("BuyCoins_popup");
-		host.Tap(popup.transform.FindChild("slot_2").gameObject);
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		GameObject popup = Show("BuyCoins_popup");
+		Tap(popup, "slot_2");
+		Tap(popup, "buyBtn");
 		Assert.NotNull(popup.transform.FindChild("loader(Clone)"));
 		Driver.Run(30);
 		Assert.Null(popup.transform.FindChild("loader(Clone)"));
-		Assert.Equal(coins, user.Coins);
-		Assert.Equal(cash, user.Cash);
-		Assert.Equal(lives, game.lives, 3);
-		Assert.Equal(coins, Balance("coins"));
+		Assert.Equal(coins, User.Coins);
+		Assert.Equal(cash, User.Cash);
+		Assert.Equal(lives, Game.lives, 3);
+		Assert.Equal(coins, ServerCurrency()[0]);
 		Assert.Empty(seen);
 
 		GoogleIAB.testPurchasesPaid = true;
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		Tap(popup, "buyBtn");
 		Assert.True(Driver.RunUntil(() => popup.transform.FindChild("loader(Clone)") == null, 10f));
 		Driver.Run(2);
-		Assert.Equal(Balance("coins"), user.Coins);
-		Assert.Equal(cash, user.Cash);
-		Assert.Equal(new[] { "coins " + (user.Coins - coins) }, seen);
+		Assert.Equal(ServerCurrency()[0], User.Coins);
+		Assert.Equal(cash, User.Cash);
+		Assert.Equal(new[] { "coins " + (User.Coins - coins) }, seen);
 
-		host.Tap(popup.transform.FindChild("closeBtn").gameObject);
-		popup = Open("BuyCash_popup");
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		Tap(popup, "closeBtn");
+		popup = Show("BuyCash_popup");
+		Tap(popup, "buyBtn");
 		Assert.True(Driver.RunUntil(() => popup.transform.FindChild("loader(Clone)") == null, 10f));
 		Driver.Run(2);
-		Assert.Equal(Balance("cash"), user.Cash);
-		Assert.Equal("cash " + (user.Cash - cash), seen[1]);
+		Assert.Equal(ServerCurrency()[1], User.Cash);
+		Assert.Equal("cash " + (User.Cash - cash), seen[1]);
 
-		host.Tap(popup.transform.FindChild("closeBtn").gameObject);
-		popup = Open("BuyLives_popup");
-		int slots = game.maxLives;
-		host.Tap(popup.transform.FindChild("slot_3").gameObject);
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		Tap(popup, "closeBtn");
+		popup = Show("BuyLives_popup");
+		int slots = Game.maxLives;
+		Tap(popup, "slot_3");
+		Tap(popup, "buyBtn");
 		Assert.True(Driver.RunUntil(() => popup.transform.FindChild("loader(Clone)") == null, 10f));
 		Driver.Run(2);
-		Assert.Equal(slots + 1, game.maxLives);
+		Assert.Equal(slots + 1, Game.maxLives);
 		Assert.Equal("life", seen[2]);
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		Tap(popup, "buyBtn");
 		Assert.True(Driver.RunUntil(() => popup == null, 10f));
 		Driver.Run(2);
-		Assert.True(game.freeLives > 6 * 86400);
+		Assert.True(Game.freeLives > 6 * 86400);
 		Assert.Equal(4, seen.Count);
 	}
 
@@ -122,11 +87,11 @@ public class PurchaseTests : IDisposable
 	public void TheStoresProductsPriceTheSlotsAndASlotWithoutItsProductIsHidden()
 	{
 		Boot();
-		Dictionary<string, GoogleSkuInfo> products = Config().mobileProducts;
+		Dictionary<string, GoogleSkuInfo> products = Config.mobileProducts;
 		Assert.Equal(BubbleConsts.ANDROID_PRODUCTS_IDS, products.Keys);
 		products.Remove("com.norsalin.bubbleage.cash4");
 
-		GameObject popup = Open("BuyCash_popup");
+		GameObject popup = Show("BuyCash_popup");
 		Transform slot = popup.transform.FindChild("slot_2");
 		Assert.Equal(products["com.norsalin.bubbleage.cash1"].price, slot.FindChild("priceText").GetComponent<TextMesh>().text);
 		Assert.Equal("120", slot.FindChild("cashText").GetComponent<TextMesh>().text);
@@ -138,51 +103,39 @@ public class PurchaseTests : IDisposable
 	public void ABoosterIsBoughtWithCashOnTheServerAndShortOfCashLeadsToBuyingCash()
 	{
 		Boot();
-		int cash = user.Cash;
-		ItemData booster = game.getItem("rotateStone");
+		int cash = User.Cash;
+		ItemData booster = Game.getItem("rotateStone");
 
-		GameObject popup = Booster("rotateStone");
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		GameObject popup = Show("BuyBooster_popup", Booster("rotateStone", false));
+		Tap(popup, "buyBtn");
+		Assert.NotNull(popup.transform.Find("loader(Clone)"));
 		Assert.True(Driver.RunUntil(() => popup == null, 10f));
 		Driver.Run(2);
 		Assert.Equal(1, booster.quantity);
-		Assert.Equal(cash - booster.price, user.Cash);
-		Assert.Equal(user.Cash, Balance("cash"));
+		Assert.Equal(cash - booster.price, User.Cash);
+		Assert.Equal(User.Cash, ServerCurrency()[1]);
 		Assert.Equal(new[] { "cash " + -booster.price, "rotateStone" }, seen);
 
-		popup = Booster("dinoStone");
-		host.Tap(popup.transform.FindChild("buyBtn").gameObject);
+		popup = Show("BuyBooster_popup", Booster("dinoStone", false));
+		Tap(popup, "buyBtn");
 		Driver.Run(2);
 		Assert.True(popup == null);
 		GameObject info = BubbleAgeHost.Find<AddItemInfoPopup>().gameObject;
-		host.Tap(info.transform.FindChild("showBtn").gameObject);
+		Assert.Equal(Game.GetText("label_noCash"), Text(info, "popupNameText"));
+		Tap(info, "showBtn");
 		Driver.Run(2);
 		Assert.NotNull(BubbleAgeHost.Find<BuyCashPopup>());
-		Assert.Equal(0, game.getItem("dinoStone").quantity);
-		Assert.Equal(user.Cash, Balance("cash"));
-	}
-
-	// The booster popup as the map's booster buttons open it.
-	GameObject Booster(string name)
-	{
-		PopupManager popups = host.MainObject.GetComponent<PopupManager>();
-		GameObject popup = popups.CreatePopup("BuyBooster_popup");
-		Hashtable data = new Hashtable();
-		data.Add("booster", name);
-		data.Add("bought", false);
-		popup.AddComponent<PopupData>().data = data;
-		popups.ShowPopup(popup);
-		Driver.Run(2);
-		return popup;
+		Assert.Equal(0, Game.getItem("dinoStone").quantity);
+		Assert.Equal(User.Cash, ServerCurrency()[1]);
 	}
 
 	[Fact]
 	public void SpendingInALevelUsesAnOwnedItemElsePaysCashOnTheServerEveryTime()
 	{
 		Boot();
-		int cash = user.Cash;
+		int cash = User.Cash;
 		// a bomb from a chest, as the map hands it on
-		game.getItem("bomb").quantity = 1;
+		Game.getItem("bomb").quantity = 1;
 		AddItemRemote chest = host.MainObject.AddComponent<AddItemRemote>();
 		chest.itemsDataToSend = new Dictionary<string, int> { { "bomb", 1 } };
 		chest.Execute();
@@ -196,21 +149,21 @@ public class PurchaseTests : IDisposable
 
 		Assert.Equal(1, ServerItem("bomb"));
 		Assert.True(bomb.checkUserMoney());
-		Assert.Equal(0, game.getItem("bomb").quantity);
+		Assert.Equal(0, Game.getItem("bomb").quantity);
 		Assert.True(paint.checkUserMoney());
 		Assert.True(paint.checkUserMoney());
 		Assert.True(bomb.checkUserMoney());
 		Driver.Run(2);
 		int spent = 3 * paint.objectPrice;
-		Assert.Equal(cash - spent, user.Cash);
-		Assert.Equal(user.Cash, Balance("cash"));
+		Assert.Equal(cash - spent, User.Cash);
+		Assert.Equal(User.Cash, ServerCurrency()[1]);
 		Assert.Equal(0, ServerItem("bomb"));
 
 		extra.gameObject.GetComponent<Button>().onTapEnd(extra.gameObject);
 		Driver.Run(2);
 		spent += extra.extraBubblesPrice;
 		Assert.False(extra.gameObject.activeSelf);
-		Assert.Equal(cash - spent, Balance("cash"));
+		Assert.Equal(cash - spent, ServerCurrency()[1]);
 		string paid = "cash " + -paint.objectPrice;
 		Assert.Equal(new[] { paid, paid, paid, "cash " + -extra.extraBubblesPrice, "bubbles " + extra.extraBubblesQuantity }, seen);
 
@@ -219,19 +172,19 @@ public class PurchaseTests : IDisposable
 		Click(diffuse);
 		Click(diffuse);
 		spent += 7 + 7;
-		Assert.Equal(cash - spent, user.Cash);
-		Assert.Equal(cash - spent, Balance("cash"));
+		Assert.Equal(cash - spent, User.Cash);
+		Assert.Equal(cash - spent, ServerCurrency()[1]);
 
 		Click(immortal);
 		BuyCashPopup offer = BubbleAgeHost.Find<BuyCashPopup>();
 		Assert.NotNull(offer);
-		host.MainObject.GetComponent<PopupManager>().HideLastPopup();
+		Popups.HideLastPopup();
 		Assert.True(Driver.RunUntil(() => offer == null, 5f));
 		Assert.False(paint.checkUserMoney());
 		Driver.Run(2);
 		Assert.NotNull(BubbleAgeHost.Find<BuyCashPopup>());
-		Assert.Equal(cash - spent, user.Cash);
-		Assert.Equal(cash - spent, Balance("cash"));
+		Assert.Equal(cash - spent, User.Cash);
+		Assert.Equal(cash - spent, ServerCurrency()[1]);
 	}
 
 	// A script of the game scene on its own object, with the cash remote beside it.

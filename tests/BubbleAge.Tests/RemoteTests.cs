@@ -1,28 +1,10 @@
 using System;
-using System.Reflection;
 using Amf;
 using UnityEngine;
 using Xunit;
-using GameServer = GameServerStub.GameServer;
 
 public class RemoteTests
 {
-	private static GameObject startMain(string apiConfigUrl)
-	{
-		Driver.Reset();
-		typeof(ApplicationManager).GetField("_existance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Environment.SetEnvironmentVariable("BUBBLE_AGE_API_CONFIG_URL", apiConfigUrl);
-		GameObject main = new GameObject("main");
-		main.SetActive(false);
-		main.AddComponent<BubbleAgeManager>();
-		main.AddComponent<RemoteManager>();
-		main.AddComponent<TaskManager>();
-		main.AddComponent<PopupManager>();
-		main.AddComponent<EventManager>();
-		main.SetActive(true);
-		return main;
-	}
-
 	private static void runTasks(GameObject main, params ITask[] tasks)
 	{
 		TaskManager taskManager = main.GetComponent<TaskManager>();
@@ -36,14 +18,13 @@ public class RemoteTests
 	[Fact]
 	public void FirstRunCreatesTheAccountInitGameFillsTheModelsLaterRunsReuseIt()
 	{
-		using (GameServer server = GameServer.Start())
+		using (BubbleAgeHost host = new BubbleAgeHost())
 		{
-			GameObject main = startMain(server.ApiConfigUrl);
-			BubbleAgeManager manager = main.GetComponent<BubbleAgeManager>();
+			GameObject main = GameFixture.Main(host);
 			PersistentData device = main.GetComponent<PersistentData>();
-			ConfigModel config = manager.GetModel("Config") as ConfigModel;
-			UserModel user = manager.GetModel("User") as UserModel;
-			GameModel game = manager.GetModel("Game") as GameModel;
+			ConfigModel config = GameFixture.Config;
+			UserModel user = GameFixture.User;
+			GameModel game = GameFixture.Game;
 			runTasks(main, main.AddComponent<APIConfigRemote>(), main.AddComponent<CheckUserRemote>(), main.AddComponent<InitGameRemote>());
 
 			Assert.True(Driver.RunUntil(() => GameObject.Find("mobileBtn") != null, 10f));
@@ -54,7 +35,7 @@ public class RemoteTests
 			string mobileId = (string)device.GetProperty("mobile_id");
 			Assert.NotNull(mobileId);
 			Assert.Equal(true, device.GetProperty("installed"));
-			Assert.Equal(server.GatewayUrl, main.GetComponent<RemoteManager>().url);
+			Assert.Equal(host.Server.GatewayUrl, main.GetComponent<RemoteManager>().url);
 			Assert.True(config.LevelsNumber > 1);
 			Assert.Equal(1, config.GetLevel(1).number);
 			Assert.NotNull(config.GetArea(0));
@@ -93,15 +74,15 @@ public class RemoteTests
 	[Fact]
 	public void RefusedAndUnreachableCallsReachTheFailHandlerAndConnectionProblemEvent()
 	{
-		using (GameServer server = GameServer.Start())
+		using (BubbleAgeHost host = new BubbleAgeHost())
 		{
-			GameObject main = startMain(server.ApiConfigUrl);
+			GameObject main = GameFixture.Main(host);
 			string problem = null;
 			main.GetComponent<EventManager>().AddHandler("ConnectionProblemEvent", evt => problem = ((ConnectionProblemEvent)evt).messageToSend);
 			Amf3Object stranger = new Amf3Object();
 			stranger["fbId"] = "nobody";
 			AMFRequest.addGlobalHeader("data", false, stranger);
-			main.GetComponent<RemoteManager>().url = server.GatewayUrl;
+			main.GetComponent<RemoteManager>().url = host.Server.GatewayUrl;
 			runTasks(main, main.AddComponent<GetLivesRemote>());
 
 			Assert.True(Driver.RunUntil(() => problem != null, 10f));
