@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Amf;
 using UnityEngine;
 using Xunit;
 
@@ -69,7 +68,7 @@ public class BootTests
 			Driver.Run(30);
 			Assert.True(popup == null);
 			Assert.Equal(coins + bonus, user.Coins);
-			Assert.Equal(user.Coins, Resolver.Resolve(host.AskServer("UserService", "saveUserCurrency", 0, 0, 0), "coins"));
+			Assert.Equal(user.Coins, GameFixture.ServerCurrency()[0]);
 		}
 	}
 

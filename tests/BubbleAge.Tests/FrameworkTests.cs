@@ -34,7 +34,7 @@ public class FrameworkTests
 		tasks.AddTask(loader, 1);
 		tasks.StartTasks();
 
-		Assert.Equal("en", (main.GetComponent<BubbleAgeManager>().GetModel("Game") as GameModel).currentLang);
+		Assert.Equal("en", GameFixture.Game.currentLang);
 		Assert.False(main.GetComponent<ButtonManager>().enabled);
 		Assert.Equal(new[] { "Bootstrap" }, GameFixture.Host.LoadedScenes);
 

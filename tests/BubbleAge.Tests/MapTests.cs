@@ -35,6 +35,15 @@ public class MapTests
 		}
 	}
 
+	// Three levels won with three stars each: the settled map shows the next area's padlock.
+	private GameObject padlocked()
+	{
+		won(3, 3, 3);
+		GameObject map = buildMap();
+		Driver.Run(30);
+		return map;
+	}
+
 	private static GameObject child(GameObject parent, string name, float x, float y, params Type[] components)
 	{
 		GameObject go = new GameObject(name);
@@ -178,9 +187,7 @@ public class MapTests
 	[Fact]
 	public void APadlockUnlocksTheAreaWhenTheSocialValueIsEnough()
 	{
-		won(3, 3, 3);
-		GameObject map = buildMap();
-		Driver.Run(30);
+		GameObject map = padlocked();
 		Assert.True(find(map, "padLock_2").activeSelf);
 		Assert.Equal(3, _user.MaxLevel);
 		_user.SocialValue = 200;
@@ -204,9 +211,7 @@ public class MapTests
 	[Fact]
 	public void TheUnlockPopupBuysFriendsAndTheAreaWithCash()
 	{
-		won(3, 3, 3);
-		GameObject map = buildMap();
-		Driver.Run(30);
+		GameObject map = padlocked();
 		_host.Tap(find(map, "padLock_2"));
 		UnlockAreaPopup popup = BubbleAgeHost.Find<UnlockAreaPopup>();
 		Driver.Step();
