@@ -94,7 +94,7 @@ namespace GameServerStub
 			else if (path == RANDOM_FRIENDS_PATH)
 			{
 				response.ContentType = "text/xml";
-				await response.WriteAsync(_services.RandomFriendsXml());
+				await response.WriteAsync(_services.RandomFriendsXml(request.Query["access_token"]));
 			}
 			else if (path.EndsWith("/picture"))
 			{

@@ -66,12 +66,14 @@ namespace GameServerStub
 				{ "FACEBOOK_GRAPH_URL", _baseUrl + "/" } });
 		}
 
-		// Up to five Facebook players in random order, as "name|photo|id#...".
-		public string RandomFriendsXml()
+		// Up to five Facebook players in random order, as "name|photo|id#...", but the asking one, whose id the
+		// Facebook stand-in's access token starts with.
+		public string RandomFriendsXml(string accessToken)
 		{
 			lock (this)
 			{
-				IEnumerable<Player> players = _players.Values.Where(p => p.Facebook).OrderBy(p => _random.Next()).Take(5);
+				string asking = (accessToken ?? string.Empty).Split('-')[0];
+				IEnumerable<Player> players = _players.Values.Where(p => p.Facebook && p.Id != asking).OrderBy(p => _random.Next()).Take(5);
 				string friends = string.Join("#", players.Select(p => p.Name + "|" + photo(p.Id) + "|" + p.Id));
 				return "<friends friendString=\"" + System.Security.SecurityElement.Escape(friends) + "\"/>";
 			}
@@ -413,6 +415,7 @@ namespace GameServerStub
 				player.Facebook = true;
 				player.Name = (string)fbUser["name"];
 			}
+			player.Friends = ((string)fbUser["friends"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
 			return player;
 		}
 

@@ -126,7 +126,8 @@ public class FacebookManager : AbstractManager
 		}
 		later(() =>
 		{
-			accessToken = Guid.NewGuid().ToString("N");
+			// it starts with the player's id, for the server stand-in, which asks no Facebook whose it is
+			accessToken = PEOPLE[0][0] + "-" + Guid.NewGuid().ToString("N");
 			_permissions = new List<string>(permissions);
 			sessionOpenedEvent?.Invoke();
 		});

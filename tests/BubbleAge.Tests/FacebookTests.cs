@@ -79,6 +79,7 @@ public class FacebookTests
 			RandomFriend anna = game.RandomFriends.Find(f => f.id == ANNA);
 			Assert.Equal("Anna Friend", anna.name);
 			Assert.Equal(host.Server.BaseUrl + "/" + ANNA + "/picture", anna.photo);
+			Assert.DoesNotContain(game.RandomFriends, f => f.id == ME);
 		}
 	}
 
@@ -129,22 +130,28 @@ public class FacebookTests
 		}
 	}
 
+	// Friends' gifts reach the player; a new start (ReInitGame) reads them (CheckGifts); the gift button opens their rows.
+	static GiftPopup OpenGifts(BubbleAgeHost host, out GiftHUDSetup hud, params string[] gifts)
+	{
+		foreach (string gift in gifts)
+			FacebookAndroid.showDialog("apprequests", new Dictionary<string, string> { { "to", ME }, { "data", "{\"gift\":\"" + gift + "\",\"qty\":1}" } });
+		host.MainObject.AddComponent<ReInitGame>().Launch();
+		Assert.True(Driver.RunUntil(() => GameFixture.Game.GiftsRecived.Count == gifts.Length && Find<StartPopups>() == null, 60f));
+		hud = GiftButton();
+		host.Tap(hud.gameObject);
+		Driver.Step();
+		return Find<GiftPopup>();
+	}
+
 	[Fact]
 	public void AGiftIsCountedAcceptedOnceThenSentBack()
 	{
 		using (BubbleAgeHost host = Start("facebookBtn"))
 		{
-			// a friend's gift of paint reaches the player; a new start (ReInitGame) reads it (CheckGifts)
-			FacebookAndroid.showDialog("apprequests", new Dictionary<string, string> { { "to", ME }, { "data", "{\"gift\":\"paint\",\"qty\":1}" } });
 			GameModel game = GameFixture.Game;
-			host.MainObject.AddComponent<ReInitGame>().Launch();
-			Assert.True(Driver.RunUntil(() => game.GiftsRecived.Count == 1 && Find<StartPopups>() == null, 60f));
-
-			GiftHUDSetup hud = GiftButton();
+			GiftHUDSetup hud;
+			GiftPopup popup = OpenGifts(host, out hud, "paint");
 			Assert.Equal("1", hud.giftValue.text);
-			host.Tap(hud.gameObject);
-			Driver.Step();
-			GiftPopup popup = Find<GiftPopup>();
 			GiftMessageSlot slot = popup.messageSlots[0];
 			Assert.True(slot.gameObject.activeSelf);
 			Assert.False(popup.messageSlots[1].gameObject.activeSelf);
@@ -164,6 +171,28 @@ public class FacebookTests
 			Assert.Empty(game.GiftsRecived);
 			Assert.False(slot.gameObject.activeSelf);
 			Assert.Equal("0", hud.giftValue.text);
+		}
+	}
+
+	[Fact]
+	public void AfterASendBackTheRowsLeftDoWhatTheirLabelsSay()
+	{
+		using (BubbleAgeHost host = Start("facebookBtn"))
+		{
+			GiftPopup popup = OpenGifts(host, out _, "paint", "shock");
+			GiftMessageSlot first = popup.messageSlots[0];
+			host.Tap(first.greenButton);
+			host.Tap(popup.messageSlots[1].greenButton);
+			Assert.True(Driver.RunUntil(() => ((JsonArray)Graph("me/apprequests")["data"]).Count == 0));
+
+			// paint is sent back: shock, accepted, moves up and still offers to be sent back
+			host.Tap(first.greenButton);
+			Driver.Step();
+			Assert.Equal("shock", first.GiftName);
+			Assert.Equal("Send", first.btnText.text);
+			host.Tap(first.greenButton);
+			Assert.True(Driver.RunUntil(() => ((JsonArray)Graph("me/apprequests")["data"]).Count == 2));
+			Assert.Empty(GameFixture.Game.GiftsRecived);
 		}
 	}
 
@@ -243,6 +272,17 @@ public class FacebookTests
 		Renderer photo = row.transform.Find("photo").renderer;
 		Assert.True(Driver.RunUntil(() => photo.material.mainTexture != null));
 		Assert.Equal(host.Server.BaseUrl + "/" + id + "/picture", photo.material.mainTexture.name);
+	}
+
+	[Fact]
+	public void ANewFacebookPlayerHasTheirFriendsFromTheFirstStart()
+	{
+		using (BubbleAgeHost host = Start("facebookBtn"))
+		{
+			Assert.Equal(3, GameFixture.User.Friends.Count);
+			PreLevelPopup preLevel = GameFixture.Show("PreLevel_popup", 1).GetComponent<PreLevelPopup>();
+			AssertFriendRow(host, preLevel.friendSlotArray[0], "Anna", "2,600", ANNA);
+		}
 	}
 
 	[Fact]

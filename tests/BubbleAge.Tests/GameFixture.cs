@@ -115,4 +115,13 @@ public static class GameFixture
 		object reply = _host.AskServer("UserService", "saveUserCurrency", 0, 0, 0);
 		return new int[] { (int)Resolver.Resolve(reply, "coins"), (int)Resolver.Resolve(reply, "cash") };
 	}
+
+	// The server's cash once it is the figure expected, or after a time limit: the game sends its saves without
+	// waiting for their answer, so they may land after a probe sent later.
+	public static int ServerCash(int expected)
+	{
+		int cash = 0;
+		Driver.RunUntil(() => (cash = ServerCurrency()[1]) == expected, 10f);
+		return cash;
+	}
 }

@@ -155,14 +155,14 @@ public class PurchaseTests : IDisposable
 		Driver.Run(2);
 		int spent = 3 * paint.objectPrice;
 		Assert.Equal(cash - spent, User.Cash);
-		Assert.Equal(User.Cash, ServerCurrency()[1]);
+		Assert.Equal(User.Cash, ServerCash(User.Cash));
 		Assert.Equal(0, ServerItem("bomb"));
 
 		extra.gameObject.GetComponent<Button>().onTapEnd(extra.gameObject);
 		Driver.Run(2);
 		spent += extra.extraBubblesPrice;
 		Assert.False(extra.gameObject.activeSelf);
-		Assert.Equal(cash - spent, ServerCurrency()[1]);
+		Assert.Equal(cash - spent, ServerCash(cash - spent));
 		string paid = "cash " + -paint.objectPrice;
 		Assert.Equal(new[] { paid, paid, paid, "cash " + -extra.extraBubblesPrice, "bubbles " + extra.extraBubblesQuantity }, seen);
 
@@ -172,7 +172,7 @@ public class PurchaseTests : IDisposable
 		Click(diffuse);
 		spent += 7 + 7;
 		Assert.Equal(cash - spent, User.Cash);
-		Assert.Equal(cash - spent, ServerCurrency()[1]);
+		Assert.Equal(cash - spent, ServerCash(cash - spent));
 
 		Click(immortal);
 		BuyCashPopup offer = BubbleAgeHost.Find<BuyCashPopup>();
@@ -183,7 +183,7 @@ public class PurchaseTests : IDisposable
 		Driver.Run(2);
 		Assert.NotNull(BubbleAgeHost.Find<BuyCashPopup>());
 		Assert.Equal(cash - spent, User.Cash);
-		Assert.Equal(cash - spent, ServerCurrency()[1]);
+		Assert.Equal(cash - spent, ServerCash(cash - spent));
 	}
 
 	// A script of the game scene on its own object, with the cash remote beside it.

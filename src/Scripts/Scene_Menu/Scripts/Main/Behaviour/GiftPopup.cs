@@ -61,7 +61,8 @@ public class GiftPopup : BaseBehaviour
 	{
 		_gameModel.GiftsRecived.RemoveAt(index);
 		_eventManager.DispatchEvent(new GiftEvent(_gameModel.GiftsRecived.Count));
-		showMessageSlots();
+		// refilled once the row's own call, which still writes to the row, has ended
+		Invoke("showMessageSlots", 0f);
 	}
 	
 	private void close(GameObject button)

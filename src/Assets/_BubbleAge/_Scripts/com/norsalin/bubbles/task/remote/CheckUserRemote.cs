@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 using UnityEngine;
 
 using Prime31;
@@ -78,7 +80,25 @@ public class CheckUserRemote : BaseBehaviour, ITask
 		requestData.successHandler += new OnResponseDelegate(onRemoteResponse);
 		requestData.failHandler += new OnResponseDelegate(onRemoteFail);
 
+		if (facebookUser != null)
+		{
+			// a new Facebook player brings their friends, as MergeUserRemote sends them
+			Facebook.instance.graphRequest("me/friends?fields=id", (error, result) =>
+			{
+				((Amf3Object)parameters.DenseArray[0])["friends"] = friendIds(result);
+				_remoteManager.Call(requestData);
+			});
+			return;
+		}
 		_remoteManager.Call(requestData);
+	}
+
+	// The ids in a me/friends answer, joined by commas; none when Facebook answered an error
+	private static string friendIds(object result)
+	{
+		Dictionary<string, object> answer = result as Dictionary<string, object>;
+		JsonArray friends = (answer == null) ? null : answer["data"] as JsonArray;
+		return (friends == null) ? string.Empty : string.Join(",", friends.ConvertAll(friend => ((Dictionary<string, object>)friend)["id"].ToString()).ToArray());
 	}
 
 	private void onRemoteResponse(object data)
