@@ -354,6 +354,7 @@ public class MapTests
 		Assert.Equal("de", _main.GetComponent<PersistentData>().GetProperty("language"));
 		Assert.True(_host.RunBootChain(30f));
 		Assert.Equal(new[] { "Loader", "Map" }, _host.LoadedScenes.Skip(3));
+		Assert.Equal("Gebiet freischalten", _game.GetText("label_unlockArea"));
 		Assert.Equal(50, GameFixture.User.Cash);
 	}
 

@@ -50,6 +50,7 @@ public class LangDetermination : BaseBehaviour, ITask {
 				_gameModel.currentLang = "en";
 			}
 		}
+		LanguageSettings.CURRENT_LANGUAGE = _gameModel.currentLang;
 
 		complete(this);
 		Destroy(this);
