@@ -81,7 +81,7 @@ namespace UnityEngine
 				if (t1 > enter) { enter = t1; axis = i; }
 				exit = Math.Min(exit, t2);
 			}
-			if (enter > exit || exit < 0f || Gap(origin) <= radius)
+			if (enter > exit || exit < 0f || Gap(origin) <= radius + 1e-4f)
 				return false;
 			enter = Math.Max(enter, 0f);
 			Vector3 p = origin + dir * enter;

@@ -43,7 +43,7 @@ namespace UnityEngine
 		static Collider Under(Vector3 screenPos)
 		{
 			Camera[] cameras = Camera.allCameras;
-			for (int i = cameras.Length - 1; i >= 0; i--)
+			for (int i = 0; i < cameras.Length; i++)
 			{
 				RaycastHit hit;
 				if (Physics.Raycast(cameras[i].ScreenPointToRay(screenPos), out hit)) return hit.collider;
