@@ -55,6 +55,18 @@ public class HudTests
 	}
 
 	[Fact]
+	public void ALevelStartedFromFullLivesLeavesTheLostLifeCountingDown()
+	{
+		Boot();
+		Host.MainObject.AddComponent<LevelToGame>().Launch();
+		Assert.True(Driver.RunUntil(() => Host.LoadedScenes.Contains("Game"), 10f));
+		GameObject hud = Scene("GameHUD");
+		Driver.Run(2);
+		Assert.Equal((Game.maxLives - 1).ToString(), Text(hud, "lifeText"));
+		Assert.StartsWith("29:5", Text(hud, "lifeCounterText"));
+	}
+
+	[Fact]
 	public void GameHudShowsTheUnlimitedLivesCountingDown()
 	{
 		Boot();

@@ -61,7 +61,7 @@ public class HUDSetup : BaseBehaviour {
         lifeButton.onTapEnd += buyLife;
         settingsButton.onTapEnd += showSettings;
 
-        _lastLeftlive = (int)(_toFullRefill / _refillTime);
+        _lastLeftlive = (int)Math.Ceiling(_toFullRefill / _refillTime) - 1;
         updateLives();
     }
 
@@ -115,7 +115,7 @@ public class HUDSetup : BaseBehaviour {
             _gameModel.freeLives -= Time.deltaTime;
         }else{
             int lives =(int)_gameModel.lives;
-            int leftLives = (int)Math.Floor(_toFullRefill / _refillTime);
+            int leftLives = (int)Math.Ceiling(_toFullRefill / _refillTime) - 1;
             _lifeBtnObject.SetActive(true);
             _unlimitedLifeObject.SetActive(false);
             lifeText.text = lives.ToString();
