@@ -78,6 +78,24 @@ public class PreLevelTests
 	}
 
 	[Fact]
+	public void EmptyingABoughtSlotGivesItsCoinsBack()
+	{
+		GameObject popup = PreLevel(2);
+		int coins = User.Coins;
+		var heard = Listen("CoinsUpdateEvent");
+		Tap(popup, "precision");
+		Tap(popup, "girl");
+		Tap(popup, "slot_1");
+		Driver.Step();
+		Assert.Equal(coins - Game.getItem("girl").price, User.Coins);
+		Assert.Equal(3, heard.Count);
+		Tap(popup, "exitBtn");
+		Driver.Step();
+		Assert.Equal(coins, User.Coins);
+		Assert.Equal(coins, ServerCurrency()[0]);
+	}
+
+	[Fact]
 	public void PreLevelPlayPaysThePowerUpsOnTheServerAndStartsTheLevel()
 	{
 		GameObject popup = PreLevel(2);

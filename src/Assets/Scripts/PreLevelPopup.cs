@@ -268,7 +268,12 @@ public class PreLevelPopup : BaseBehaviour
 		ItemData selectedItem			= _gameModel.getItem (currentSlot.powerUpName);
 		selectedItem.quantity 			= 0;
 
-		_totalPrice    										-= currentSlot.currentPowerUp.price;
+		if (currentSlot.currentPowerUp.isBuy)
+		{
+			_totalPrice    										-= currentSlot.currentPowerUp.price;
+			_userModel.Coins += currentSlot.currentPowerUp.price;
+			_eventManager.DispatchEvent(new CoinsEvent(currentSlot.currentPowerUp.price));
+		}
 		currentPowerUpsBuy.Remove(currentSlot.powerUpName);
 		powerupToSend.AssociativeArray.Remove(currentSlot.powerUpName);
 
