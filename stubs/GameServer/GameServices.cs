@@ -307,7 +307,7 @@ namespace GameServerStub
 			return assoc("redirect", 1, "userId", fbId);
 		}
 
-		// Buys the social value still missing for the area, at the price of one invite per step.
+		// Buys the area at the price of one invite per step of social value still missing; the value stays as it is, as on the client.
 		private bool buyArea(Player player, int areaId)
 		{
 			int value = areaSpec(areaId).GetProperty("value").GetInt32();
@@ -317,18 +317,17 @@ namespace GameServerStub
 				return false;
 			}
 			player.Cash -= price;
-			player.Value = Math.Max(player.Value, value);
-			return claimArea(player, areaId);
+			return claimArea(player, areaId, true);
 		}
 
-		private bool claimArea(Player player, int areaId)
+		private bool claimArea(Player player, int areaId, bool bought = false)
 		{
 			JsonElement area = areaSpec(areaId);
 			if (player.Areas.Contains(areaId))
 			{
 				return true;
 			}
-			if (player.Value < area.GetProperty("value").GetInt32())
+			if (!bought && player.Value < area.GetProperty("value").GetInt32())
 			{
 				return false;
 			}

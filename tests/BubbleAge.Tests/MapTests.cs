@@ -234,6 +234,24 @@ public class MapTests
 
 		initGame();
 		Assert.True(_config.GetArea(1).owned);
+		Assert.Equal(100, _user.SocialValue);
+		Assert.Equal(50 - 5 - 5 + 10, _user.Cash);
+	}
+
+	[Fact]
+	public void TheUnlockPopupMadeAgainSellsTheNextSingleSlot()
+	{
+		GameObject map = padlocked();
+		_host.Tap(find(map, "padLock_2"));
+		Driver.Step();
+		_host.Tap(find(BubbleAgeHost.Find<UnlockAreaPopup>().gameObject, "slot_5/_image_disabled/_buy"));
+		Driver.Run(15);
+		_host.Tap(find(BubbleAgeHost.Find<UnlockAreaPopup>().gameObject, "slot_5/_image_disabled/_buy"));
+		Driver.Run(90);
+
+		Assert.Null(BubbleAgeHost.Find<UnlockAreaPopup>());
+		Assert.True(_config.GetArea(1).owned);
+		Assert.False(find(map, "areaPart_2").activeSelf);
 		Assert.Equal(200, _user.SocialValue);
 		Assert.Equal(50 - 5 - 5 + 10, _user.Cash);
 	}

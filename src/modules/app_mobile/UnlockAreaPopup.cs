@@ -182,7 +182,7 @@ public class UnlockAreaPopup : BaseBehaviour {
 	
 			//Recreate Onjects
 			
-		   GameObject popup = Instantiate(UnlockAreaPopupPrefab, transform.position, transform.rotation) as GameObject;
+		   GameObject popup = Instantiate(_mapSetup.unlockAreaPopup, transform.position, transform.rotation) as GameObject;
 			popup.transform.parent = UnityEngine.Camera.mainCamera.transform;
 			popup.GetComponent<UnlockAreaPopup>().currentArea = currentArea;
 			popup.GetComponent<UnlockAreaPopup>()._mapSetup = _mapSetup;
