@@ -1,6 +1,7 @@
 // Part of the engine stand-in for Unity: reads the plain layouts that stand for prefabs (DESIGN.md, 'Plain layouts'). Not Unity's code.
-//   Name: Component OtherComponent(field=value field2="a string" target=child/path)
+//   Name: layer=15 Component OtherComponent(field=value field2="a string" target=child/path)
 //     child: BoxCollider Button
+// An object's layer (layer=N) goes to the objects under it too, unless they give their own.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ namespace UnityEngine
 				{
 					Transform parent = levels[level - 1].transform;
 					go.transform._parent = parent;
+					go.layer = parent.gameObject.layer;
 					parent.children.Add(go.transform);
 				}
 				if (levels.Count > level) levels.RemoveRange(level, levels.Count - level);
@@ -40,6 +42,11 @@ namespace UnityEngine
 				if (colon < 0) continue;
 				foreach (string token in Split(trimmed.Substring(colon + 1), ' '))
 				{
+					if (token.StartsWith("layer="))
+					{
+						go.layer = int.Parse(token.Substring(6), CultureInfo.InvariantCulture);
+						continue;
+					}
 					int paren = token.IndexOf('(');
 					string typeName = paren < 0 ? token : token.Substring(0, paren);
 					Type type = FindType(typeName);
