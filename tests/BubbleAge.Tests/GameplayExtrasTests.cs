@@ -205,27 +205,56 @@ public partial class GameplayTests
 	}
 
 	[Fact]
-	public void LostOnADisasterOrOutOfBubblesUnlessExtraAreBought()
+	public void OutOfBubblesMoreAreBoughtForCashOrTheLevelIsLost()
 	{
 		GameFixture.Config.GetLevel(1).bubblesNum = 2;
-		Play(1, "7,7,7,7,7,7,7,6,6,7,7,7,7,7,7,7,7");
+		Play(1, STONES);
 		Shoot();
-		Assert.True(Driver.RunUntil(() => GameObject.Find("Lose_popup(Clone)"), 5f));
-		_main.GetComponent<PopupManager>().HideLastPopup();
 		Assert.True(User.buyExtraBubbles.activeSelf);
-
 		TapAt("buyExtraBubbles");
 		Driver.Run(2);
 		Assert.Equal(5, User.playerBubbles);
 		Assert.False(User.buyExtraBubbles.activeSelf);
-		// the rest go up to the right, among the stones: three of a colour popping there can't open the way to the disaster again
-		Ready();
-		Drag(5);
-		while (User.playerBubbles > 0)
+
+		// out of bubbles: five more for ten cash, and play goes on; out again, the player gives up
+		System.Func<GameObject> noBubbles = () =>
 		{
-			Shoot();
+			while (User.playerBubbles > 0)
+			{
+				Shoot();
+			}
+			Assert.True(Driver.RunUntil(() => GameObject.Find("NoBubbles_popup(Clone)"), 5f));
+			return GameObject.Find("NoBubbles_popup(Clone)");
+		};
+		GameFixture.Tap(noBubbles(), "buyBtn");
+		Driver.Run(2);
+		Assert.Equal(5, User.playerBubbles);
+		Assert.Equal(new[] { 1000, 35 }, GameFixture.ServerCurrency());
+		GameFixture.Tap(noBubbles(), "finishBtn");
+		Assert.True(Driver.RunUntil(() => GameObject.Find("Result_popup(Clone)") && !GameObject.Find("NoBubbles_popup(Clone)"), 5f));
+		Assert.False(Find<ResultPopup>("Result_popup(Clone)").resultData.result);
+	}
+
+	// a disaster hit, or a bomb at zero, loses the level through Lose_popup: the losing Result_popup follows, and no shot after it
+	[Theory]
+	[InlineData("7,7,7,7,7,7,7,6,6,7,7,7,7,7,7,7,7")]
+	[InlineData(OBSTACLES)]
+	public void DisasterHitOrBombAtZeroLosesTheLevel(string layout)
+	{
+		Play(1, layout);
+		Driver.Step();
+		foreach (ObstacleBomb bomb in Object.FindObjectsOfType(typeof(ObstacleBomb)))
+		{
+			bomb.timeCounter = 1;
 		}
-		Assert.True(Driver.RunUntil(() => GameObject.Find("NoBubbles_popup(Clone)"), 5f));
-		Assert.False(User.buyExtraBubbles.activeSelf);
+		Shoot();
+		Assert.True(Driver.RunUntil(() => GameObject.Find("Lose_popup(Clone)"), 5f));
+		Assert.True(Driver.RunUntil(() => GameObject.Find("Result_popup(Clone)") && !GameObject.Find("Lose_popup(Clone)"), 5f));
+		Assert.False(Find<ResultPopup>("Result_popup(Clone)").resultData.result);
+		int bubbles = User.playerBubbles;
+		Driver.Run(60);
+		Fire();
+		Driver.Run(30);
+		Assert.Equal(bubbles, User.playerBubbles);
 	}
 }

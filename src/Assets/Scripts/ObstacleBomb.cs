@@ -18,7 +18,8 @@ public class ObstacleBomb : MonoBehaviour {
 				GamePlayUserData userData = GameObject.Find("-MainComponents").GetComponent<GamePlayUserData>();
 				PlayerControler.freezeShoot = true;
 				userData.endMessage.ShowDisasterMessage();
-				Singleton<EventManager>.Instance.DispatchEvent(new EndLevelEvent(userData.GetCurrentPlayerScore(), false));
+				PopupManager popupManager = Singleton<PopupManager>.Instance;
+				popupManager.ShowPopup(popupManager.CreatePopup("Lose_popup"));
 			}
 		}
 	}

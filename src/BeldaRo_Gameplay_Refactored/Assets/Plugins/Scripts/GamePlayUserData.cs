@@ -317,6 +317,7 @@ public class GamePlayUserData : BaseBehaviour
     void OnDestroy()
     {
         _popupManager.RemoveAll();
+        Clean();
     }
 
     public int GetCurrentPlayerScore()
