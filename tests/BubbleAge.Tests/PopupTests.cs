@@ -93,6 +93,17 @@ public class PreLevelTests
 		Driver.Step();
 		Assert.Equal(coins, User.Coins);
 		Assert.Equal(coins, ServerCurrency()[0]);
+
+		// an owned power-up taken and tapped back stays owned
+		Game.getItem("girl").quantity = 2;
+		popup = Show("PreLevel_popup", 2);
+		Tap(popup, "girl");
+		Tap(popup, "slot_1");
+		Assert.Equal(2, Game.getItem("girl").quantity);
+		Tap(popup, "exitBtn");
+		Driver.Step();
+		Assert.Equal(2, Game.getItem("girl").quantity);
+		Assert.Equal(coins, User.Coins);
 	}
 
 	[Fact]

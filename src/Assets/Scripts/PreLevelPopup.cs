@@ -266,10 +266,10 @@ public class PreLevelPopup : BaseBehaviour
 	private void updatePowerUpSlot(PowerUpSlot currentSlot) {
 
 		ItemData selectedItem			= _gameModel.getItem (currentSlot.powerUpName);
-		selectedItem.quantity 			= 0;
 
 		if (currentSlot.currentPowerUp.isBuy)
 		{
+			selectedItem.quantity 			= 0;
 			_totalPrice    										-= currentSlot.currentPowerUp.price;
 			_userModel.Coins += currentSlot.currentPowerUp.price;
 			_eventManager.DispatchEvent(new CoinsEvent(currentSlot.currentPowerUp.price));
