@@ -33,7 +33,7 @@ public class NoBubblesPopup : BaseBehaviour
 	void Start ()
 	{
 		transform.FindChild("popupNameText").GetComponent<TextMesh>().text = _gameModel.GetText("text_failCauseBubbles");
-		transform.FindChild("offerText").GetComponent<TextMesh>().text = _gameConfig.ExtraBubbleNumberEnd + " " + _gameModel.GetText("text_bubblesFor") + " " + _gameConfig.ExtraBubblePriceEnd;
+		transform.FindChild("offerText").GetComponent<TextMesh>().text = ConversionUtils.addValueToString(_gameModel.GetText("text_bubblesFor"), new string[] { _gameConfig.ExtraBubbleNumberEnd.ToString(), _gameConfig.ExtraBubblePriceEnd.ToString() });
 		transform.FindChild("buyButtonText").GetComponent<TextMesh>().text = _gameModel.GetText("btn_buyNow");
 		transform.FindChild("finishButtonText").GetComponent<TextMesh>().text = _gameModel.GetText("btn_finish");
 		
