@@ -296,13 +296,22 @@ public class FacebookTests
 			AssertFriendRow(host, preLevel.friendSlotArray[1], "Carl", "2,500", "100000000000004");
 			AssertFriendRow(host, preLevel.friendSlotArray[3], "Local", "0", ME);
 			host.Tap(preLevel.exitBtn);
+			// Ben's scores reach level 2 and no further: he has his row there too
+			preLevel = GameFixture.Show("PreLevel_popup", 2).GetComponent<PreLevelPopup>();
+			AssertFriendRow(host, preLevel.friendSlotArray[2], "Ben", "1,200", "100000000000003");
+			host.Tap(preLevel.exitBtn);
 
 			PopupManager popups = host.MainObject.GetComponent<PopupManager>();
-			GameObject result = popups.CreatePopup("Result_popup");
-			result.GetComponent<ResultPopup>().resultData = new ResultData { result = true, stars = 3, goldWon = 10, currentLevelScore = 3000 };
-			popups.ShowPopup(result);
-			Driver.Step();
-			AssertFriendRow(host, result.GetComponent<ResultPopup>().friendSlotArray[2], "Ben", "1,700", "100000000000003");
+			foreach (string score in new[] { "1,700", "1,200" })
+			{
+				GameObject result = popups.CreatePopup("Result_popup");
+				result.GetComponent<ResultPopup>().resultData = new ResultData { result = true, stars = 3, goldWon = 10, currentLevelScore = 3000 };
+				popups.ShowPopup(result);
+				Driver.Step();
+				AssertFriendRow(host, result.GetComponent<ResultPopup>().friendSlotArray[2], "Ben", score, "100000000000003");
+				popups.HideLastPopup();
+				GameFixture.User.CurrentLevel = 2;
+			}
 		}
 	}
 }

@@ -110,7 +110,7 @@ public class PreLevelPopup : BaseBehaviour
 				
 				FriendData currentDate = item.Value as FriendData;
 				
-				if (currentDate.highScoresList.Count < level + 1) {
+				if (currentDate.highScoresList.Count < level) {
 					continue;
 				}
 				

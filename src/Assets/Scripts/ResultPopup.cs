@@ -86,7 +86,7 @@ public class ResultPopup : BaseBehaviour
 
 				FriendData currentDate = item.Value as FriendData;
 
-				if (currentDate.highScoresList.Count < level + 1) {
+				if (currentDate.highScoresList.Count < level) {
 					continue;
 				}
 
