@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Amf;
 using UnityEngine;
 using Xunit;
@@ -99,6 +100,29 @@ public class RemoteTests
 			Assert.True(Driver.RunUntil(() => problem != null, 10f));
 			Driver.Step();
 			Assert.Null(main.GetComponent<GetLivesRemote>());
+
+			// a power-up spent in a level tells its caller; the merge and the random friends' fetch end
+			bool? updated = null;
+			UpdatePowerUpInGame powerUp = main.AddComponent<UpdatePowerUpInGame>();
+			powerUp.powerUp = new Amf3Array();
+			powerUp.onComplete = result => updated = result;
+			powerUp.Execute();
+			Assert.True(Driver.RunUntil(() => updated.HasValue, 10f));
+			Assert.False(updated.Value);
+
+			main.GetComponent<BubbleAgeManager>().apiConfig = new BubbleApiConfig { Data = new Hashtable {
+				{ "MOBILE_API_URL", "https://127.0.0.1:1/gateway.php" }, { "FACEBOOK_RANDOM_FRIENDS_URL", "https://127.0.0.1:1/friends" } } };
+			main.GetComponent<PersistentData>().SaveProperty("mobile_id", "1", true);
+			main.GetComponent<PersistentData>().SaveProperty("mobile_pass", "1", true);
+			MergeUserRemote merge = main.AddComponent<MergeUserRemote>();
+			merge.fbResponseData = new FacebookMeResult { id = "100000000000001", name = "Local Player" };
+			merge.Execute();
+			Assert.True(Driver.RunUntil(() => merge == null, 10f));
+
+			FacebookAndroid.loginWithReadPermissions(new string[] { "email" });
+			Assert.True(Driver.RunUntil(() => FacebookAndroid.isSessionValid()));
+			runTasks(main, main.AddComponent<UpdateRandomFriends>());
+			Assert.True(Driver.RunUntil(() => main.GetComponent<UpdateRandomFriends>() == null, 10f));
 		}
 	}
 }

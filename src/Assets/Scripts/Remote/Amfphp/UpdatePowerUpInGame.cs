@@ -39,6 +39,9 @@ public class UpdatePowerUpInGame : BaseBehaviour {
 	}
 
 	private void onRemoteFail(object data) {
+		if(onComplete != null) {
+			onComplete(false);
+		}
 	}
 
 }

@@ -29,6 +29,11 @@ public class UpdateRandomFriends : BaseBehaviour, ITask {
 		WWW requestCall = new WWW(url);
 		yield return requestCall;
 
+		if(!string.IsNullOrEmpty(requestCall.error)) {
+			Destroy(this);
+			yield break;
+		}
+
 		XmlDocument xml = new XmlDocument();
 		xml.XmlResolver = null;
 		xml.LoadXml(requestCall.text);

@@ -169,6 +169,7 @@ public class MergeUserRemote : BaseBehaviour
 	{
 		EventManager.Instance.DispatchEvent(new ConnectionProblemEvent((string)data));
 		fail();
+		Destroy(this);
 	}
 	
 	private void setAMFHeader(string id, string pass)
