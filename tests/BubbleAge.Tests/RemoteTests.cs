@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Amf;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,14 @@ public class RemoteTests
 			Assert.Equal(mobileId, device.GetProperty("mobile_id"));
 			Assert.Equal(5, game.maxLives);
 			Assert.Equal(coins - 100, user.Coins);
+
+			// the game config as its class comment shows it sent, numbers as text ("20"), reads the same
+			Amf3Array sent = (Amf3Array)Resolver.Resolve(host.AskServer("InitService", "initGame", new List<object>(), "en"), "config");
+			foreach (string key in new List<string>(sent.AssociativeArray.Keys))
+				sent.AssociativeArray[key] = sent.AssociativeArray[key].ToString();
+			GameConfigData asText = new GameConfigData();
+			asText.FillData(sent);
+			Assert.Equivalent(config.gameConfig, asText);
 		}
 	}
 

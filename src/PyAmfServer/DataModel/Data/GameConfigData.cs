@@ -62,36 +62,36 @@ public class GameConfigData:BaseData
    }
    protected override void fillData(Amf.Amf3Array data)
    {
-      _acidBubbleDrop = (int) data.AssociativeArray["drops_for_acid_bubble"];
-      _freeBubbleDrop = (int)(data.AssociativeArray["drops_for_free_bubble"]);
-      _freeBubbleBoosterDrop = (int)(data.AssociativeArray["drops_for_free_bubble_booster"]);
+      _acidBubbleDrop = Convert.ToInt32(data.AssociativeArray["drops_for_acid_bubble"]);
+      _freeBubbleDrop = Convert.ToInt32(data.AssociativeArray["drops_for_free_bubble"]);
+      _freeBubbleBoosterDrop = Convert.ToInt32(data.AssociativeArray["drops_for_free_bubble_booster"]);
 
-      _goodDrop= (int)(data.AssociativeArray["good_drop"]);
-      _greatDrop= (int)(data.AssociativeArray["great_drop"]);
-      _aweasomeDrop= (int)(data.AssociativeArray["awesome_drop"]);
+      _goodDrop= Convert.ToInt32(data.AssociativeArray["good_drop"]);
+      _greatDrop= Convert.ToInt32(data.AssociativeArray["great_drop"]);
+      _aweasomeDrop= Convert.ToInt32(data.AssociativeArray["awesome_drop"]);
 
-      _goodPop= (int)(data.AssociativeArray["good_pop"]);
-      _greatPop= (int)(data.AssociativeArray["great_pop"]);
-      _aweasomePop= (int)(data.AssociativeArray["awesome_pop"]);
+      _goodPop= Convert.ToInt32(data.AssociativeArray["good_pop"]);
+      _greatPop= Convert.ToInt32(data.AssociativeArray["great_pop"]);
+      _aweasomePop= Convert.ToInt32(data.AssociativeArray["awesome_pop"]);
 
-      _eatBubbleScore= (int)(data.AssociativeArray["eat_bubble_score"]);
+      _eatBubbleScore= Convert.ToInt32(data.AssociativeArray["eat_bubble_score"]);
 
       _potsScore= stringToPotScore((string)(data.AssociativeArray["pots"]));
 
-      _bombTime= (int)(data.AssociativeArray["bomb_time"]);
-      _repairPrice= (int)(data.AssociativeArray["repair_price"]);
+      _bombTime= Convert.ToInt32(data.AssociativeArray["bomb_time"]);
+      _repairPrice= Convert.ToInt32(data.AssociativeArray["repair_price"]);
 
-      _extraBubblePriceLevel = (int)data.AssociativeArray["extra_bubbles_price_in_level"];
-      _extraBubbleNumberLevel = (int)data.AssociativeArray["extra_bubbles_qty_in_level"];
-      _extraBubblePriceEnd= (int)data.AssociativeArray["extra_bubbles_price_on_end"];
-      _extraBubbleNumberEnd= (int)data.AssociativeArray["extra_bubbles_qty_on_end"];
+      _extraBubblePriceLevel = Convert.ToInt32(data.AssociativeArray["extra_bubbles_price_in_level"]);
+      _extraBubbleNumberLevel = Convert.ToInt32(data.AssociativeArray["extra_bubbles_qty_in_level"]);
+      _extraBubblePriceEnd= Convert.ToInt32(data.AssociativeArray["extra_bubbles_price_on_end"]);
+      _extraBubbleNumberEnd= Convert.ToInt32(data.AssociativeArray["extra_bubbles_qty_on_end"]);
 
-      _baseMultiplier = (int)data.AssociativeArray["multiplier_base"];
-      _stepMultiplier =(int)data.AssociativeArray["multiplier_step"]; 
+      _baseMultiplier = Convert.ToInt32(data.AssociativeArray["multiplier_base"]);
+      _stepMultiplier =Convert.ToInt32(data.AssociativeArray["multiplier_step"]); 
 
-      _maxRows = (int)data.AssociativeArray["max_rows"];
-      _maxColumns = (int)data.AssociativeArray["max_columns"];
-      _maxVisibleRows = (int)data.AssociativeArray["max_visible_rows"];
+      _maxRows = Convert.ToInt32(data.AssociativeArray["max_rows"]);
+      _maxColumns = Convert.ToInt32(data.AssociativeArray["max_columns"]);
+      _maxVisibleRows = Convert.ToInt32(data.AssociativeArray["max_visible_rows"]);
    }
 
    private List<int> stringToPotScore(string data)
