@@ -100,6 +100,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Lets the downloaded data go, as Unity's Dispose does.
+		public void Dispose()
+		{
+			_bytes = null;
+		}
+
 		private static int BigEndian(byte[] data, int offset, int count)
 		{
 			int value = 0;

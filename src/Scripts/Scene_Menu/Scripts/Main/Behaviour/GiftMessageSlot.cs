@@ -300,9 +300,13 @@ public class GiftMessageSlot : BaseBehaviour
 		WWW photoLoader = new WWW(_mainController.apiConfig.GetConfigValue(BubbleConsts.FACEBOOK_GRAPH_URL_KEY) + sUdid + "/picture");
 		yield return photoLoader;
 		
-		if(photoLoader.texture.width > 10 && photoLoader.texture.height > 10){
-			photoFrame.renderer.material.mainTexture = photoLoader.texture;
+		Texture2D photo = photoLoader.texture;
+		if(photo.width > 10 && photo.height > 10){
+			photoFrame.renderer.material.mainTexture = photo;
+		} else {
+			Destroy(photo);
 		}
+		photoLoader.Dispose();
    	}
 
 	public GiftRecived CurrentGiftRecived
