@@ -148,6 +148,9 @@ public class HudTests
 		Driver.Run(2);
 		Assert.False(paint.transform.Find("lock").gameObject.activeSelf);
 		Assert.Equal(Game.GetText("powerup_paint"), Text(BubbleAgeHost.Find<BuyBoosterPopup>().gameObject, "boosterNameText"));
+		Driver.Touch(OnScreen(paint), TouchPhase.Began);
+		Driver.Run(8);
+		Assert.Equal(Game.GetText("powerup_paint"), Text(paint, "tooltip(Clone)/title"));
 	}
 
 	[Fact]
@@ -162,6 +165,17 @@ public class HudTests
 		Driver.Mouse(0, false, OnScreen(info));
 		Driver.Run(10);
 		Assert.Null(hud.transform.Find("boosters/booster_paint/tooltip(Clone)"));
+
+		// a tooltip given another object's button lets go of it when destroyed
+		GameObject holder = new GameObject("holder");
+		holder.SetActive(false);
+		HUDTooltip tooltip = holder.AddComponent<HUDTooltip>();
+		Button button = hud.transform.Find("settingsBtn").GetComponent<Button>();
+		tooltip._button = button;
+		holder.SetActive(true);
+		Object.Destroy(holder);
+		Driver.Step();
+		Assert.DoesNotContain(button.onTapBegin.GetInvocationList(), handler => ReferenceEquals(handler.Target, tooltip));
 	}
 
 	class QuitProbe : MonoBehaviour
@@ -221,6 +235,9 @@ public class HudTests
 		Assert.Equal("green_button_idle", Texture(widgets, "sprite"));
 		sprite.GetComponent<ButtonSprite>().InactiveButton = true;
 		Assert.Equal("green_button_disable", Texture(widgets, "sprite"));
+		sprite.GetComponent<ButtonSprite>().InactiveButton = false;
+		Assert.Equal("green_button_idle", Texture(widgets, "sprite"));
+		Assert.Equal("idle", sprite.GetComponent<ButtonSprite>().currentStatus);
 
 		GameObject shader = widgets.transform.Find("shader").gameObject;
 		Driver.Touch(OnScreen(shader), TouchPhase.Began);
@@ -241,6 +258,7 @@ public class HudTests
 		Assert.Equal("off_idle", Texture(widgets, "sound"));
 
 		Assert.Equal("map_chest_closed", Texture(widgets, "icon"));
+		Assert.Null(widgets.transform.Find("manual").renderer.material.mainTexture);
 		Assert.Equal(new Vector3(6.5f, 4f, 0f), widgets.transform.Find("corner").position);
 
 		TextMesh label = widgets.transform.Find("label").GetComponent<TextMesh>();
@@ -248,6 +266,13 @@ public class HudTests
 		label.text = "ok";
 		Driver.Step();
 		Assert.Equal(40, label.fontSize);
+		// shrunk with room to spare, it keeps its size; too long to fit at all, it stops at the smallest size
+		label.text = new string('x', 40);
+		Driver.Run(2);
+		Assert.Equal(2, label.fontSize);
+		label.text = new string('x', 120);
+		Driver.Step();
+		Assert.Equal(1, label.fontSize);
 	}
 
 	[Fact]

@@ -102,6 +102,10 @@ public class ButtonSprite : MonoBehaviour
 			{
 				setDisableState(gameObject);
 			}
+			else
+			{
+				setIdleState(gameObject);
+			}
 		}
 	}
 

@@ -41,7 +41,10 @@ public class SingleSprite : MonoBehaviour
 	
 	void OnEnable()
 	{
-		Apply();
+		if(isAutoApply == true)
+		{
+			Apply();
+		}
 	}
 	
 	protected string createPath(string fileName)

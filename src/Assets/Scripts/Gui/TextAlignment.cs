@@ -28,7 +28,7 @@ public class TextAlignment : MonoBehaviour
 		textBoundsX = gameObject.renderer.bounds.size.x;
 		colliderBoundsX = gameObject.collider.bounds.size.x;
 		
-		while(textBoundsX > colliderBoundsX)
+		while(textBoundsX > colliderBoundsX && textMesh.fontSize > 1)
 		{
 			textMesh.fontSize--;
 			
@@ -36,7 +36,7 @@ public class TextAlignment : MonoBehaviour
 			colliderBoundsX = gameObject.collider.bounds.size.x;
 		}
 		
-		if(textBoundsX < colliderBoundsX - COLLIDER_OFFSET_X)
+		if(textBoundsX * maxFontSize / textMesh.fontSize < colliderBoundsX - COLLIDER_OFFSET_X)
 		{
 			textMesh.fontSize = maxFontSize;
 		}

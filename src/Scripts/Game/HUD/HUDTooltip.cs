@@ -22,6 +22,7 @@ public class HUDTooltip : MonoBehaviour {
     }
 
     private void OnDestroy(){
+        isDisable = true;
         _button = null;
         if(_tooltip){
             StopAllCoroutines();

@@ -76,7 +76,8 @@ public class MapBoostersSetup :BaseBehaviour {
             var tooltip = boosterObject.GetComponent<HUDTooltip>();
             var button = boosterObject.GetComponent<Button>();
             if(setup.Lock){
-                tooltip.isDisable = true;
+                tooltip.isDisable = false;
+                tooltip.description = _gameModel.GetText("powerup_" + boosterName);
                 setup.Lock = false;
                 setup.Bought = false;
                 button.onTapBegin += startBuy;
