@@ -303,6 +303,16 @@ public class MapTests
 		Driver.Step();
 	}
 
+	// Each finger on the screen in the next frame, by where it is and what it does.
+	private static void fingers(params (float x, TouchPhase phase)[] touches)
+	{
+		foreach (var touch in touches)
+		{
+			Driver.Touch(new Vector2(touch.x, 320), touch.phase);
+		}
+		Driver.Step();
+	}
+
 	[Fact]
 	public void FingersPanWithInertiaInsideTheMapAndPinchZooms()
 	{
@@ -314,9 +324,12 @@ public class MapTests
 		touches(TouchPhase.Moved, 400);
 		Assert.Equal(-7f + 1.4f, camera.position.x, 3);
 		touches(TouchPhase.Moved, 320);
+		float released = camera.position.x;
 		touches(TouchPhase.Ended, 320);
+		Assert.Equal(released + 0.75f, camera.position.x, 3);
 		Driver.Run(60);
 		Assert.InRange(camera.position.x, 12f, 20f * 1.05f - 7.5f);
+		Assert.Equal(20f - 7.5f, camera.position.x, 1);
 		Assert.Equal(Vector3.zero, BubbleAgeHost.Find<MapGestures>().swipeAcceleration);
 
 		touches(TouchPhase.Began, 300, 660);
@@ -326,6 +339,23 @@ public class MapTests
 		touches(TouchPhase.Moved, 0, 960);
 		Assert.Equal(7f, Camera.mainCamera.orthographicSize, 3);
 		touches(TouchPhase.Ended, 0, 960);
+		Driver.Step();
+
+		// a finger lifted from a pinch and put down elsewhere starts the pinch anew
+		float size = Camera.mainCamera.orthographicSize;
+		fingers((300, TouchPhase.Began), (660, TouchPhase.Began));
+		fingers((300, TouchPhase.Ended), (660, TouchPhase.Stationary));
+		fingers((660, TouchPhase.Stationary));
+		fingers((560, TouchPhase.Began), (660, TouchPhase.Stationary));
+		Assert.Equal(size, Camera.mainCamera.orthographicSize, 3);
+		Driver.Step();
+		// the finger left after a pinch pans from where it is
+		fingers((300, TouchPhase.Began));
+		fingers((300, TouchPhase.Stationary), (660, TouchPhase.Began));
+		fingers((300, TouchPhase.Ended), (660, TouchPhase.Stationary));
+		float held = camera.position.x;
+		fingers((700, TouchPhase.Moved));
+		Assert.Equal(held, camera.position.x, 1);
 
 		GameObject hud = new GameObject("hud");
 		hud.layer = 8;

@@ -192,7 +192,7 @@ public class MapConstrains : MonoBehaviour
                                               currentPosition.y - (yDirection ? yMargin : -yMargin), 
                                               currentPosition.z);
 
-            _cameraTransform.position = Vector3.Lerp(currentPosition, newPosition, softTime*Time.fixedDeltaTime);
+            _cameraTransform.position = Vector3.Lerp(currentPosition, newPosition, Time.deltaTime/softTime);
         }
     }
 

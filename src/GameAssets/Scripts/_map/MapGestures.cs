@@ -129,6 +129,7 @@ public class MapGestures : MonoBehaviour
     {
         if(Input.touchCount == 1)
         {
+            _start = true;
             // Кэшируем текущее касание
             Touch touch = Input.GetTouch(0);
             // Касание трансформируем в нативный ввод для Editor'а
@@ -231,9 +232,9 @@ public class MapGestures : MonoBehaviour
     /// </summary>
     private void smoothEnd()
     {
-        // Находим величину затухания на этом цикле. Также минимум из этого значения является 0.75f
-        float xStep = Mathf.Min(0.75f, Mathf.Lerp(0, swipeAcceleration.x, 2 * Time.deltaTime));
-        float yStep = Mathf.Min(0.75f, Mathf.Lerp(0, swipeAcceleration.y, 2 * Time.deltaTime));
+        // Находим величину затухания на этом цикле. По модулю это значение не больше 0.75f
+        float xStep = Mathf.Clamp(Mathf.Lerp(0, swipeAcceleration.x, 2 * Time.deltaTime), -0.75f, 0.75f);
+        float yStep = Mathf.Clamp(Mathf.Lerp(0, swipeAcceleration.y, 2 * Time.deltaTime), -0.75f, 0.75f);
         Vector3 step = new Vector3(xStep, yStep, 0);
         // Прибавляем камере перемещение инерции
         _cameraTransform.position -= step;
@@ -252,6 +253,7 @@ public class MapGestures : MonoBehaviour
     private void zoom( Vector3 first, Vector3 second )
     {
         _isPinch = true;
+        _isSwipe = false;
         // Высчитываем дистанцию между точками касания
         float distance = Vector3.Distance(first, second);
         // Если зумирование только началось, то сохраняем дистанцию.
