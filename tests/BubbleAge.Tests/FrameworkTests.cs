@@ -86,10 +86,21 @@ public class FrameworkTests
 		Driver.Step();
 		Assert.Equal(new[] { 5, -2 }, cash);
 
-		main.GetComponent<EventManager>().RemoveHandler("CashUpdateEvent", handler);
+		Assert.True(main.GetComponent<EventManager>().RemoveHandler("CashUpdateEvent", handler));
 		EventManager.Instance.DispatchEvent(new CashEvent(1));
 		Driver.Step();
 		Assert.Equal(2, cash.Count);
+	}
+
+	[Fact]
+	public void ALanguageChosenByItsFlagIsKeptOnTheNextStart()
+	{
+		GameObject main = GameFixture.Main();
+		main.GetComponent<PersistentData>().SaveProperty("language", "it", true);
+		TaskManager tasks = main.GetComponent<TaskManager>();
+		tasks.AddTask(main.AddComponent<LangDetermination>(), 0);
+		tasks.StartTasks();
+		Assert.Equal("it", GameFixture.Game.currentLang);
 	}
 
 	[Fact]

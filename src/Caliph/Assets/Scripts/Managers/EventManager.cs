@@ -40,6 +40,8 @@ public class EventManager : Singleton<EventManager>
 		 	{
 				_events.Remove (eventName);
 			}
+			
+			return true;
 		}
 		
 		return false;
@@ -58,6 +60,7 @@ public class EventManager : Singleton<EventManager>
 	void Update()
 	{
 		float limit = 0;
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 		while(_eventsQueue.Count > 0)
 		{
 			if(isLimitQueueProcesing == true && limit > queueProcessTime)
@@ -76,7 +79,7 @@ public class EventManager : Singleton<EventManager>
 			// skip time limit if queue will process all events
 			if(isLimitQueueProcesing == true)
 			{
-				limit += Time.deltaTime;
+				limit = (float)watch.Elapsed.TotalSeconds;
 			}
 		}
 	}

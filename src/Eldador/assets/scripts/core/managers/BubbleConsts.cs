@@ -144,7 +144,7 @@ public class BubbleConsts {
 		"de",
 		"es",
 		"fr",
-		"en",
+		"it",
 		"tr"
 	};
 	
