@@ -18,6 +18,12 @@ public class PopupTests
 		Assert.Equal(coins + Config.appConfig.DailyBonus + Config.appConfig.CoinsForDay, User.Coins);
 		Assert.Equal(Game.GetText("powerup_coins"), Text(offer.gameObject, "boosterNameText"));
 		Assert.Equal(Game.getItem("coins").price.ToString(), Text(offer.gameObject, "boosterPrizeText"));
+
+		// the loader's spinner turns by its speed a second, whatever the frame's length
+		SpinnerLoader loader = offer.GetComponent<SpinnerLoader>();
+		loader.Show();
+		Driver.Step(0.1f);
+		Assert.Equal(loader.rotateSpeed * 0.1f, offer.transform.Find("loader(Clone)/spinner").eulerAngles.z, 2);
 	}
 }
 

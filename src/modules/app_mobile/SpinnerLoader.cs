@@ -21,7 +21,7 @@ public class SpinnerLoader : MonoBehaviour
     {
         if (_isShow)
         {
-            _spinnerTransform.Rotate(new Vector3(0, 0, rotateSpeed * Time.fixedDeltaTime));
+            _spinnerTransform.Rotate(new Vector3(0, 0, rotateSpeed * Time.deltaTime));
         }
     }
     
