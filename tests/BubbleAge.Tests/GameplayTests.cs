@@ -381,6 +381,17 @@ public partial class GameplayTests : IDisposable
 	}
 
 	[Fact]
+	public void PopBesideFourCrystalsThawsThemAll()
+	{
+		// a yellow pair hangs from four yellow crystals (11): two in the top row, one on each side
+		Play(1, "7,7,7,7,7,7,7,11,11,7,7,7,7,7,7,7,7;-,-,-,-,-,-,11,0,11;-,-,-,-,-,-,-,0");
+		DropTest[] crystals = { At(7, 0), At(8, 0), At(6, 1), At(8, 1) };
+		Shoot();
+		Assert.True(Driver.RunUntil(() => crystals.All(c => c.renderer.sharedMaterial.name == "yellow"), 5f));
+		Assert.Null(At(7, 1));
+	}
+
+	[Fact]
 	public void WonLevelIsSavedOnTheServerAndTheResultShown()
 	{
 		// five bubbles left in the top row of level 1 (columnsToWin 14): two more holes win it; the server opens level 2

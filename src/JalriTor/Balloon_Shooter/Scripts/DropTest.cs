@@ -23,7 +23,7 @@ public class DropTest : MonoBehaviour {
 	public bool _preapareToRefresh = false;
 	
 	public int unfrezeCounter = 0;
-	public ObstacleIceChild[] objectsToUnFreeze = new ObstacleIceChild[3];
+	public ObstacleIceChild[] objectsToUnFreeze = new ObstacleIceChild[6];
 	
 	private GamePlayUserData _userData;
 	public bool wasDubled = false;
@@ -87,7 +87,7 @@ public class DropTest : MonoBehaviour {
 	public void TestNeightbors(string colorName)
 	{
 		unfrezeCounter = 0;
-		objectsToUnFreeze = new ObstacleIceChild[3];
+		objectsToUnFreeze = new ObstacleIceChild[6];
 		isChecked=true;
 		LevelControl.OBJESTS_TO_DESTROY.Add(this.gameObject);	
 		
@@ -141,8 +141,7 @@ public class DropTest : MonoBehaviour {
 					{
 						tmp[0].gameObject.GetComponent<NestChild>().TestNest();
 						_playerControler.StopNestCorutine();
-						GameObject nest = new GameObject();
-						nest = tmp[0].gameObject;
+						GameObject nest = tmp[0].gameObject;
 						StartCoroutine(NestCheckDelay(nest));
 					}
 				}
@@ -151,7 +150,7 @@ public class DropTest : MonoBehaviour {
 				
 				PlayerControler.DropTestToResetList.Add(this);
 				
-				if((tmp[0].gameObject.renderer.material).name.Substring(0,3) == colorName && drop.isChecked == false ) // check if matherial name is the same and check if it is not checkd allready
+				if((tmp[0].gameObject.renderer.material).name.Substring(0,3) == colorName && drop != null && drop.isChecked == false ) // check if matherial name is the same and check if it is not checkd allready
 				{
 					drop.TestNeightbors(colorName);
 				}
