@@ -38,7 +38,11 @@ public partial class GameplayTests
 		Ready();
 		GameObject actual = Player.actualBall, next = Player.nextBall;
 		TapAt("SwitchBubblePlane");
-		Driver.Run(20);
+		// the swapped bubbles come to rest on their slots, not short of them
+		Driver.Run(4);
+		Assert.True(Vector3.Distance(next.transform.position, Player.actualBallSlot.position) < 0.01f);
+		Assert.True(Vector3.Distance(actual.transform.position, Player.nextBallSlot.position) < 0.01f);
+		Driver.Run(16);
 		Assert.Same(next, Player.actualBall);
 		Assert.Same(actual, Player.nextBall);
 		Assert.True(Playing("bubbleChanging"));

@@ -52,6 +52,7 @@ public class GameplazBubbleSwitcher : MonoBehaviour
             }
                 if (step < 0.3f && !bubble.goUp)
                 {
+                    bubble.buuble.transform.position = bubble.targetPosition;
                     bubble.onTheMove = false;
                 }
                 else if (step < 0.2f && bubble.goUp)
