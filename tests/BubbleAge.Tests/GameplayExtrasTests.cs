@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -175,6 +176,31 @@ public partial class GameplayTests
 		Assert.Empty(Grid().Where(d => d.name == "Inf"));
 		TapAt("Unhatch");
 		Assert.True(hatcher.name == "RedBubble(Clone)" && hatcher.GetComponent<ObstacleSpawn>() == null);
+	}
+
+	// every pick falls on the first of the top bubbles left, so a bubble picked once is picked again unless it has left the list
+	class FirstPick : System.Random
+	{
+		public override int Next(int min, int max) { return min; }
+	}
+
+	[Fact]
+	public void MinusThreeHolesBoosterOpensThreeHoles()
+	{
+		GameFixture.Game.getItem(12).quantity = 1;
+		Play(1, STONES);
+		FieldInfo rng = typeof(Random).GetField("_rng", BindingFlags.NonPublic | BindingFlags.Static);
+		object random = rng.GetValue(null);
+		rng.SetValue(null, new FirstPick());
+		try
+		{
+			Driver.Run(60);
+		}
+		finally
+		{
+			rng.SetValue(null, random);
+		}
+		Assert.Equal(14, Grid().Count(d => d.isMain));
 	}
 
 	[Fact]

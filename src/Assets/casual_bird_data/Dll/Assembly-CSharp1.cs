@@ -190,6 +190,8 @@ public class LevelControl : MonoBehaviour
 		if ((bool)_TopBubbles[index])
 		{
 			UnityEngine.Object.Destroy(_TopBubbles[index].gameObject);
+			_TopBubbles.RemoveAt(index);
+			_TopofBubblesCount--;
 		}
 		else
 		{
