@@ -33,7 +33,7 @@ public class DinoPets : MonoBehaviour {
 			animation.Play("IN");
 			headCollider.enabled=true;
 			collider.enabled=true;
-		}else if((flag==false && animation.IsPlaying("Idle")==true || animation.IsPlaying("GetBubble") == true)){
+		}else if(flag==false && (animation.IsPlaying("Idle")==true || animation.IsPlaying("GetBubble") == true)){
 			headCollider.enabled=false;
 			animation.Play("OUT");
 			collider.enabled=false;

@@ -57,7 +57,7 @@ public class FlyingPets : MonoBehaviour {
 		if(flag && animation.IsPlaying("Idle")==false && animation.IsPlaying("GetBubble")==false){
 			animation.Play("In");
 			collider.enabled=true;
-		}else if((flag==false && animation.IsPlaying("Idle")==true || animation.IsPlaying("GetBubble") == true)){
+		}else if(flag==false && (animation.IsPlaying("Idle")==true || animation.IsPlaying("GetBubble") == true)){
 			animation.Play("Out");
 			collider.enabled=false;
 		}
