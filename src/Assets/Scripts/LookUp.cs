@@ -50,6 +50,8 @@ public class LookUp : BaseBehaviour
             else if(!freezeShoot)
             {
                 PlayerControler.freezeShoot = false;
+                scrollDown = false;
+                _levelControl.EnableDownColliders();
             }
         }
         else if(scrolUp && !scrollDown)

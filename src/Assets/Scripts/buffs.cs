@@ -447,7 +447,7 @@ public class HellpersController : BaseBehaviour {
         {
             foreach (Collider col in CollidersToDisable)
             {
-                col.enabled = false;
+                col.enabled = true;
             }
         }
     }
