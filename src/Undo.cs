@@ -133,7 +133,7 @@ public class Undo : MonoBehaviour {
 				GameObject go;
 				if(bm._bubleType == 10)
 				{
-					go = Instantiate(BubblesTemplate[bm._bubleType], bm._bubblePosition, new Quaternion(0,0,0,0)) as GameObject;
+					go = Instantiate(BubblesTemplate[bm._bubleType], bm._bubblePosition, Quaternion.identity) as GameObject;
 					go.gameObject.transform.FindChild("nest1").GetComponent<DropTest>().BUBLE_TYPE = bm._bubleType;
 					if(go.transform.localPosition.y < -0.48F){
 						if(go.transform.localPosition.y > -0.52F)

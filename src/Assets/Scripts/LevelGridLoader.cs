@@ -128,7 +128,7 @@ public class LevelGridLoader : BaseBehaviour {
 	GameObject CreateBubble (int type, Vector3 position) {
 		GameObject go;
 		if (type == 10) {
-			go = Instantiate(BubblesTemplate[type], position, new Quaternion(0, 0, 0, 0)) as GameObject;
+			go = Instantiate(BubblesTemplate[type], position, Quaternion.identity) as GameObject;
 			go.transform.FindChild("nest1").GetComponent<DropTest>().BUBLE_TYPE = type;
 			return go;
 		}
