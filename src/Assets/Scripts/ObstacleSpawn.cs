@@ -117,7 +117,7 @@ public class ObstacleSpawn : MonoBehaviour {
 				if (Physics.OverlapSphere (neightborsOfCollider [i], 0.25f).Length==0) {
 
 					foreach (Vector3 element in reservdSlots) {
-						if((int)element.x==(int)neightborsOfCollider[i].x && (int)element.y==(int)neightborsOfCollider[i].y){
+						if(Vector3.Distance(element, neightborsOfCollider[i])<0.25f){
 							if(StartPoints.Count>0){
 								Spawn(StartPoints[Random.Range(0, StartPoints.Count)].transform.position);
 							}else{
