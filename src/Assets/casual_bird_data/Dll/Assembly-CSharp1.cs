@@ -178,7 +178,7 @@ public class LevelControl : MonoBehaviour
 				_TopBubbles.Add(gameObject);
 			}
 		}
-		for (int j = 0; j < count; j++)
+		for (int j = 0; j < count && _TopofBubblesCount > 0; j++)
 		{
 			DestroyRanbomBubble();
 		}
