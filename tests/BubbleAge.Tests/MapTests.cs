@@ -296,11 +296,7 @@ public class MapTests
 
 	private static void touches(TouchPhase phase, params float[] xs)
 	{
-		foreach (float x in xs)
-		{
-			Driver.Touch(new Vector2(x, 320), phase);
-		}
-		Driver.Step();
+		fingers(xs.Select(x => (x, phase)).ToArray());
 	}
 
 	// Each finger on the screen in the next frame, by where it is and what it does.
