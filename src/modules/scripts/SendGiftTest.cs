@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class SendGiftToBelroDor : MonoBehaviour
+public class SendGiftTest : MonoBehaviour
 {
     void Awake()
     {
@@ -12,11 +12,11 @@ public class SendGiftToBelroDor : MonoBehaviour
 
     private void tap()
     {
-        System.Collections.Hashtable gatValue = new System.Collections.Hashtable();
-        gatValue["gift"] = "shock";
-        gatValue["qty"] = 1;
+        System.Collections.Hashtable giftValue = new System.Collections.Hashtable();
+        giftValue["gift"] = "shock";
+        giftValue["qty"] = 1;
         System.Collections.Hashtable data = new System.Collections.Hashtable();
-        data["data"] = gatValue;
+        data["data"] = giftValue;
         FacebookSendRequest m = gameObject.AddComponent<FacebookSendRequest>();
         m.title = "Test it";
         m.message = "Do u like it?";
