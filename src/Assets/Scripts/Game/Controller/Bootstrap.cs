@@ -5,7 +5,7 @@ public class Bootstrap : BaseBehaviour {
 	public string loadLevel;
 	
 	void Start() {	
-		TaskManager taskManager = _mainController.GetController(3) as TaskManager;
+		TaskManager taskManager = _mainController.GetController(BubbleConsts.TASK_MANAGER) as TaskManager;
 		DeviceSupportInfo deviceSupport = _mainObject.GetComponent<DeviceSupportInfo>();
 
 		SceneChange nextScene = _mainObject.AddComponent<SceneChange>();

@@ -13,7 +13,7 @@ public class SceneChange : BaseBehaviour, ITask {
 	public event OnTaskDelegate fail;
 	
 	protected override void Init() {
-		_sceneManager = _mainController.GetController(2) as SceneManager;
+		_sceneManager = _mainController.GetController(BubbleConsts.SCENE_MANAGER) as SceneManager;
 		_buttonManager = _mainObject.GetComponent<ButtonManager>();
 	}
 

@@ -24,7 +24,7 @@ public class SaveUserRemote : BaseBehaviour {
 	public System.Action<Hashtable> onComplete;
 
 	protected override void Init() {
-		_remoteManager = _mainController.GetController(1) as RemoteManager;
+		_remoteManager = _mainController.GetController(BubbleConsts.REMOTE_MANAGER) as RemoteManager;
 		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
 		_userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
 	}
