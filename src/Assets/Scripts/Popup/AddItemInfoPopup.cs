@@ -7,8 +7,8 @@ public class AddItemInfoPopup : BaseBehaviour {
 	private string _type;
 
 	protected override void Init(){
-		_popupManager = _mainObject.GetComponent<PopupManager>() as PopupManager;
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_popupManager = _mainObject.GetComponent<PopupManager>();
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 	}
 
 	protected override void Clean(){
@@ -19,8 +19,8 @@ public class AddItemInfoPopup : BaseBehaviour {
 	// Use this for initialization
 	void Start () {
 		_type = (string)gameObject.GetComponent<PopupData>().data;		
-		Button closeBtn = gameObject.transform.FindChild("closeBtn").GetComponent<Button>() as Button;
-		Button showBtn = gameObject.transform.FindChild("showBtn").GetComponent<Button>() as Button;
+		Button closeBtn = gameObject.transform.FindChild("closeBtn").GetComponent<Button>();
+		Button showBtn = gameObject.transform.FindChild("showBtn").GetComponent<Button>();
 		
 		gameObject.transform.FindChild("popupNameText").GetComponent<TextMesh>().text = _gameModel.GetText("label_no"+_type);
 		gameObject.transform.FindChild("descriptionText").GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_gameModel.GetText("info_no"+_type),55,true);

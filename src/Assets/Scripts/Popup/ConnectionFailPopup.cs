@@ -4,7 +4,7 @@ public class ConnectionFailPopup : BaseBehaviour {
 	private PopupManager _popupManager;
 
 	protected override void Init(){
-		_popupManager = _mainObject.GetComponent<PopupManager>() as PopupManager;
+		_popupManager = _mainObject.GetComponent<PopupManager>();
 	}
 
 	protected override void Clean(){
@@ -14,7 +14,7 @@ public class ConnectionFailPopup : BaseBehaviour {
 	// Use this for initialization
 	void Start () {
 		//get closing buttton
-		Button closeBtn = gameObject.transform.FindChild("closeBtn").GetComponent<Button>() as Button;
+		Button closeBtn = gameObject.transform.FindChild("closeBtn").GetComponent<Button>();
 		//add action for close button
 		closeBtn.onTapEnd += close;
 	}

@@ -16,11 +16,11 @@ public class DailyBonusPopup : BaseBehaviour {
 
 
 	protected override void Init(){
-		_popupManager = _mainObject.GetComponent<PopupManager>() as PopupManager;
-		_eventManager = _mainObject.GetComponent<EventManager>() as EventManager;
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
-		_userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
-		_appConfigData = ((ConfigModel)(_mainController as BubbleAgeManager).GetModel("Config")).appConfig;
+		_popupManager = _mainObject.GetComponent<PopupManager>();
+		_eventManager = _mainObject.GetComponent<EventManager>();
+		_gameModel = _mainController.GetModel("Game") as GameModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
+		_appConfigData = ((ConfigModel)_mainController.GetModel("Config")).appConfig;
 	}
 
 	protected override void Clean(){
@@ -35,10 +35,10 @@ public class DailyBonusPopup : BaseBehaviour {
 	void Start () {
 		int val;
 		ItemData icoins = _gameModel.getItem("coins");
-		Button collectButton = gameObject.transform.FindChild("collectBtn").GetComponent<Button>() as Button;
-		Button buyButton = gameObject.transform.FindChild("buyBtn").GetComponent<Button>() as Button;
-		TextMesh bonusValue = gameObject.transform.FindChild("permanentBonusValue").GetComponent<TextMesh>()as TextMesh;
-		TextMesh bonusText = gameObject.transform.FindChild("permanentBonusText").GetComponent<TextMesh>() as TextMesh;
+		Button collectButton = gameObject.transform.FindChild("collectBtn").GetComponent<Button>();
+		Button buyButton = gameObject.transform.FindChild("buyBtn").GetComponent<Button>();
+		TextMesh bonusValue = gameObject.transform.FindChild("permanentBonusValue").GetComponent<TextMesh>();
+		TextMesh bonusText = gameObject.transform.FindChild("permanentBonusText").GetComponent<TextMesh>();
 		
 		collectButton.onTapEnd += collect;
 		//process daily bonuses
@@ -88,7 +88,7 @@ public class DailyBonusPopup : BaseBehaviour {
 	
 	private void buyBooster(GameObject button){
 		GameObject popup = _popupManager.CreatePopup("BuyBooster_popup");
-		PopupData popupData = popup.AddComponent<PopupData>() as PopupData;
+		PopupData popupData = popup.AddComponent<PopupData>();
 		Hashtable popupData_ = new Hashtable();
 		popupData_.Add("booster","coins");
 		popupData_.Add("bought",false);
@@ -104,7 +104,7 @@ public class DailyBonusPopup : BaseBehaviour {
 		//dispatch events of increasing coins and u.cash
 		_eventManager.DispatchEvent(new CoinsEvent(_dailyCoinsBonus));
 		_eventManager.DispatchEvent(new CashEvent(_dailyCashBonus));
-		UserCurrencyRemote command  = _mainObject.AddComponent<UserCurrencyRemote>() as UserCurrencyRemote;
+		UserCurrencyRemote command  = _mainObject.AddComponent<UserCurrencyRemote>();
 		command.cash = -_dailyCashBonus;
 		command.coins = -_dailyCoinsBonus;
 		command.Execute();

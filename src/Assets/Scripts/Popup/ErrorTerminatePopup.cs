@@ -13,8 +13,8 @@ public class ErrorTerminatePopup : BaseBehaviour {
 
 	protected override void Init(){
 		gameObject.SetActive(false);
-		_eventManager = _mainObject.GetComponent<EventManager>() as EventManager;
-		_buttonManager = _mainObject.GetComponent<ButtonManager>() as ButtonManager;
+		_eventManager = _mainObject.GetComponent<EventManager>();
+		_buttonManager = _mainObject.GetComponent<ButtonManager>();
 		_eventManager.AddHandler("ConnectionProblemEvent",connectionProblem);
 	}
 

@@ -115,8 +115,8 @@ public class SettingsPopup : BaseBehaviour {
 	
 	protected override void Init() {
 		_popupManager = _mainObject.GetComponent<PopupManager>();
-		_gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
-		_userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
 		_soundKeeper = _mainObject.GetComponent<SoundKeeper>();
 		_deviceData = _mainObject.GetComponent<PersistentData>();
 		//we are saving it in init since Block can change state on restarting also mute sound can have a bit different state here

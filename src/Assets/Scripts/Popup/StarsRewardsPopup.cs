@@ -16,7 +16,7 @@ public class StarsRewardsPopup : BaseBehaviour
     {
         _popupManager = _mainObject.GetComponent<PopupManager>();
         _delegator = gameObject.AddComponent<PopupDelegate>();
-        _gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
     }
 
     protected override void Clean()

@@ -15,7 +15,7 @@ public class TutorialPopup : BaseBehaviour
 
     protected override void Init()
     {
-        _gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
         _popupManager = _mainObject.GetComponent<PopupManager>();
     }
 

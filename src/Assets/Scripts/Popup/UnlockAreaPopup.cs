@@ -44,10 +44,10 @@ public class UnlockAreaPopup : BaseBehaviour {
 		_areaRemote = GetComponent<BuyAreaRemote>();
 		_purchaseRemote = GetComponent<PurchaseValueRemote>();
 		
-		_userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-        _gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
         _eventManager = _mainObject.GetComponent<EventManager>();
-        _configModel = ((BubbleAgeManager)_mainController).GetModel("Config") as ConfigModel;
+        _configModel = _mainController.GetModel("Config") as ConfigModel;
 		
 		_actualArea = _configModel.GetArea(currentArea-1);
         level = _userModel.CurrentLevel;

@@ -7,7 +7,7 @@ public class GameToMap : BaseBehaviour {
 
 	protected override void Init() {
 		_taskManager = _mainObject.GetComponent<TaskManager>();
-		_userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
 	}
 
 	public void Launch() {

@@ -7,7 +7,7 @@ public class LevelToGame : BaseBehaviour {
 	
 	protected override void Init() {
 		_taskManager = _mainObject.GetComponent<TaskManager>();
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 	}
 
 	protected override void Clean() {

@@ -23,7 +23,7 @@ public class LangDetermination : BaseBehaviour, ITask {
 	}
 	
 	protected override void Init() {
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 		_deviceData = _mainObject.GetComponent<PersistentData>();
 	}
 
@@ -38,7 +38,7 @@ public class LangDetermination : BaseBehaviour, ITask {
 
 		if(preferedLang == null) {
 			if(_langMapper.ContainsKey(Application.systemLanguage)) {
-				_gameModel.currentLang = _langMapper[Application.systemLanguage].ToString();
+				_gameModel.currentLang = _langMapper[Application.systemLanguage];
 			} else {
 				_gameModel.currentLang = "en";
 			}

@@ -25,8 +25,8 @@ public class SaveUserRemote : BaseBehaviour {
 
 	protected override void Init() {
 		_remoteManager = _mainController.GetController(BubbleConsts.REMOTE_MANAGER) as RemoteManager;
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
-		_userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
 	}
 
 	protected override void Clean() {

@@ -11,7 +11,7 @@ public class UpdateRandomFriends : BaseBehaviour, ITask {
 	public event OnTaskDelegate fail;
 
 	protected override void Init() {
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 	}
 
 	public void Execute() {
@@ -25,7 +25,7 @@ public class UpdateRandomFriends : BaseBehaviour, ITask {
 	}
 
 	IEnumerator getRandomFriends(string accesToken) {
-		string url = (_mainController as BubbleAgeManager).apiConfig.GetConfigValue("FACEBOOK_RANDOM_FRIENDS_URL") + "?access_token=" + accesToken;
+		string url = _mainController.apiConfig.GetConfigValue("FACEBOOK_RANDOM_FRIENDS_URL") + "?access_token=" + accesToken;
 		WWW requestCall = new WWW(url);
 		yield return requestCall;
 

@@ -43,7 +43,7 @@ public class APIConfigRemote : BaseBehaviour, ITask
 
 		BubbleApiConfig apiConfig = new BubbleApiConfig();
 		apiConfig.Data = new Hashtable(Json.Deserialize(www.text) as IDictionary);
-		(_mainController as BubbleAgeManager).apiConfig = apiConfig;
+		_mainController.apiConfig = apiConfig;
 		_remoteManager.url = apiConfig.GetConfigValue("MOBILE_API_URL");
 
 		complete(this);

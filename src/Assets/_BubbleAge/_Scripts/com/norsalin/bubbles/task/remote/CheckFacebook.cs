@@ -32,7 +32,7 @@ public class CheckFacebook : BaseBehaviour, ITask
 		if (fbId != null && fbPass != null && hasFacebook != null && (bool)hasFacebook)
 		{
 			Debug.Log("CheckFacebook:: Facebook user " + fbId);
-			_remoteManager.url = (_mainController as BubbleAgeManager).apiConfig.GetConfigValue("FACEBOOK_API_URL");
+			_remoteManager.url = _mainController.apiConfig.GetConfigValue("FACEBOOK_API_URL");
 			setAMFHeader(fbId.ToString(), fbPass.ToString());
 		}
 		else

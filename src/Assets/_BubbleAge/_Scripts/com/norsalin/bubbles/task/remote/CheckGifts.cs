@@ -15,7 +15,7 @@ public class CheckGifts : BaseBehaviour, ITask
 
 	protected override void Init()
 	{
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 	}
 
 	protected override void Clean()

@@ -11,8 +11,8 @@ public class CheckInvites : BaseBehaviour, ITask
 
 	protected override void Init()
 	{
-		_userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
-		_configModel = (_mainController as BubbleAgeManager).GetModel("Config") as ConfigModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
+		_configModel = _mainController.GetModel("Config") as ConfigModel;
 	}
 
 	protected override void Clean()

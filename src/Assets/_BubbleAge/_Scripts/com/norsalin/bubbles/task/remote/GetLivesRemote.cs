@@ -13,7 +13,7 @@ public class GetLivesRemote : BaseBehaviour, ITask
 	protected override void Init()
 	{
 		_remoteManager = _mainObject.GetComponent<RemoteManager>();
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 	}
 
 	protected override void Clean()

@@ -18,9 +18,9 @@ public class InitGameRemote : BaseBehaviour, ITask
 	protected override void Init()
 	{
 		_remoteManager = _mainController.GetController(BubbleConsts.REMOTE_MANAGER) as RemoteManager;
-		_configModel = (_mainController as BubbleAgeManager).GetModel("Config") as ConfigModel;
-		_userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
-		_gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+		_configModel = _mainController.GetModel("Config") as ConfigModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 	}
 	
 	protected override void Clean()
