@@ -665,7 +665,7 @@ public class PlayerControler : BaseBehaviour {
 			nextBall = firstBall;
 			nextBall.transform.position = nextBallSlot.position;
 			firstBall = Instantiate (_levelGrid.balls[0], firstBallSlot.position, new Quaternion (0, 180, 0, 0)) as GameObject;					
-			int ran = (int)UnityEngine.Random.Range(0,6);
+			int ran = UnityEngine.Random.Range(0,6);
 			firstBall.renderer.sharedMaterial = _levelGrid.STANDARD_BUBBLE_MATERIALS[ran];
 			firstBall.gameObject.GetComponent<DropTest>().BUBLE_TYPE = ran;
 		}
@@ -1032,7 +1032,7 @@ public class PlayerControler : BaseBehaviour {
 							nextBall = firstBall;
 							nextBall.transform.position = nextBallSlot.position;
 							firstBall = Instantiate (_levelGrid.balls[0], firstBallSlot.position, new Quaternion (0, 180, 0, 0)) as GameObject;					
-							int ran = (int)UnityEngine.Random.Range(0,6);
+							int ran = UnityEngine.Random.Range(0,6);
 							firstBall.renderer.sharedMaterial = _levelGrid.STANDARD_BUBBLE_MATERIALS[ran];
 							firstBall.gameObject.GetComponent<DropTest>().BUBLE_TYPE = ran;
 						}
@@ -1253,7 +1253,7 @@ public class PlayerControler : BaseBehaviour {
 			ballToRestore = null;
 		} else {
 			firstBall = Instantiate (_levelGrid.balls[0], firstBallSlot.position, new Quaternion (0, 180, 0, 0)) as GameObject;	
-			int ran = (int)UnityEngine.Random.Range(0,6);
+			int ran = UnityEngine.Random.Range(0,6);
 			firstBall.renderer.sharedMaterial = _levelGrid.STANDARD_BUBBLE_MATERIALS[ran];
 			firstBall.gameObject.GetComponent<DropTest>().BUBLE_TYPE = ran;
 		}

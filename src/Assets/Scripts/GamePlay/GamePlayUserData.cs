@@ -427,13 +427,7 @@ public class GamePlayUserData : BaseBehaviour
     }
     public void AddPlayerBubbles(int _value)
     {
-
-
-        int a = 0;
-
-       a=_value;  
-       
-		playerBubbles = playerBubbles + a;
+		playerBubbles = playerBubbles + _value;
         _gui.SetPlayerBubbles(playerBubbles);
     }
 

@@ -169,8 +169,7 @@ public class LevelControl : MonoBehaviour
 	public void DestroyTopBubblesOnStart(int count)
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in _allBubbles)
 		{
 			if (gameObject.GetComponent<DropTest>().isMain)
 			{
@@ -187,7 +186,7 @@ public class LevelControl : MonoBehaviour
 	private void DestroyRanbomBubble()
 	{
 		int index = UnityEngine.Random.Range(0, _TopofBubblesCount);
-		if ((bool)_TopBubbles[index])
+		if (_TopBubbles[index])
 		{
 			UnityEngine.Object.Destroy(_TopBubbles[index].gameObject);
 			_TopBubbles.RemoveAt(index);
@@ -248,8 +247,7 @@ public class LevelControl : MonoBehaviour
 		LevelGridLoader._listOfBubblesNames.Clear();
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
 		_allbubblesCounter = 0;
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in _allBubbles)
 		{
 			DropTest component = gameObject.GetComponent<DropTest>();
 			if (component.isIceParrent)
@@ -345,7 +343,7 @@ public class LevelControl : MonoBehaviour
 			foreach (GameObject item in OBJESTS_TO_DESTROY)
 			{
 				DropTest dropTest;
-				if ((bool)item.GetComponent<DropTest>())
+				if (item.GetComponent<DropTest>())
 				{
 					dropTest = item.GetComponent<DropTest>();
 				}
@@ -392,8 +390,7 @@ public class LevelControl : MonoBehaviour
 	public void DropBubbles()
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		Transform[] mainSlots = MainSlots;
-		foreach (Transform transform in mainSlots)
+		foreach (Transform transform in MainSlots)
 		{
 			if (Physics.CheckSphere(transform.position, 0.1f))
 			{
@@ -404,10 +401,9 @@ public class LevelControl : MonoBehaviour
 				}
 			}
 		}
-		GameObject[] array2 = _allBubbles;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in _allBubbles)
 		{
-			if (!gameObject.GetComponent<DropTest>().toDelete && !gameObject.GetComponent<DropTest>().isChecked && !(bool)gameObject.GetComponent<AttractionControl>())
+			if (!gameObject.GetComponent<DropTest>().toDelete && !gameObject.GetComponent<DropTest>().isChecked && !gameObject.GetComponent<AttractionControl>())
 			{
 				actualDropCounter++;
 				ObstacleSpawn component;
@@ -453,10 +449,9 @@ public class LevelControl : MonoBehaviour
 			if (_userData.stoneOfIceDelay == 0)
 			{
 				ObstacleIce.isFreezed = false;
-				ObstacleIce[] ice = _levelGrid.ice;
-				foreach (ObstacleIce obstacleIce in ice)
+				foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 				{
-					if ((bool)obstacleIce)
+					if (obstacleIce)
 					{
 						obstacleIce.StartInfection();
 					}
@@ -471,10 +466,9 @@ public class LevelControl : MonoBehaviour
 		if (_primaryShootCounter == 4 && _userData.stoneOfIceDelay > 0)
 		{
 			ObstacleIce.isFreezed = false;
-			ObstacleIce[] ice = _levelGrid.ice;
-			foreach (ObstacleIce obstacleIce2 in ice)
+			foreach (ObstacleIce obstacleIce2 in _levelGrid.ice)
 			{
-				if ((bool)obstacleIce2)
+				if (obstacleIce2)
 				{
 					obstacleIce2.StartInfection();
 				}
@@ -509,10 +503,9 @@ public class LevelControl : MonoBehaviour
 			if (_userData.stoneOfIceDelay == 0)
 			{
 				ObstacleIce.isFreezed = false;
-				ObstacleIce[] ice = _levelGrid.ice;
-				foreach (ObstacleIce obstacleIce in ice)
+				foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 				{
-					if ((bool)obstacleIce)
+					if (obstacleIce)
 					{
 						obstacleIce.StartInfection();
 					}
@@ -527,10 +520,9 @@ public class LevelControl : MonoBehaviour
 		if (_primaryShootCounter == 4 && _userData.stoneOfIceDelay > 0)
 		{
 			ObstacleIce.isFreezed = false;
-			ObstacleIce[] ice = _levelGrid.ice;
-			foreach (ObstacleIce obstacleIce2 in ice)
+			foreach (ObstacleIce obstacleIce2 in _levelGrid.ice)
 			{
-				if ((bool)obstacleIce2)
+				if (obstacleIce2)
 				{
 					obstacleIce2.StartInfection();
 				}
@@ -554,19 +546,17 @@ public class LevelControl : MonoBehaviour
 	{
 		int num = 0;
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in _allBubbles)
 		{
 			DropTest component = gameObject.GetComponent<DropTest>();
-			if (component.isMain && !(bool)gameObject.GetComponent<AttractionControl>() && !component.toDelete)
+			if (component.isMain && !gameObject.GetComponent<AttractionControl>() && !component.toDelete)
 			{
 				gameObject.GetComponent<DropTest>().TestNeightborsDrop();
 			}
 		}
-		GameObject[] array2 = _allBubbles;
-		foreach (GameObject gameObject2 in array2)
+		foreach (GameObject gameObject2 in _allBubbles)
 		{
-			if (!gameObject2.GetComponent<DropTest>().toDelete && !(bool)gameObject2.GetComponent<AttractionControl>() && !gameObject2.GetComponent<DropTest>().isChecked)
+			if (!gameObject2.GetComponent<DropTest>().toDelete && !gameObject2.GetComponent<AttractionControl>() && !gameObject2.GetComponent<DropTest>().isChecked)
 			{
 				StartCoroutine(RandomDropTestDelay(gameObject2));
 				num++;
@@ -584,10 +574,9 @@ public class LevelControl : MonoBehaviour
 	private void EndDropAllBubbles()
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in _allBubbles)
 		{
-			if (!(bool)gameObject.GetComponent<AttractionControl>())
+			if (!gameObject.GetComponent<AttractionControl>())
 			{
 				StartCoroutine(RandomDropTestDelay(gameObject));
 			}
@@ -657,7 +646,7 @@ public class LevelControl : MonoBehaviour
 		ObstacleSpawn.reservdSlots.Clear();
 		for (int i = 0; i < _levelGrid.ObstacleSpawnCounter; i++)
 		{
-			if ((bool)_levelGrid.spawn[i])
+			if (_levelGrid.spawn[i])
 			{
 				_levelGrid.spawn[i].PreapareToSpawn();
 			}
@@ -757,7 +746,7 @@ public class LevelControl : MonoBehaviour
 	private IEnumerator RandomDropTestDelay(GameObject fallingObject)
 	{
 		yield return new WaitForSeconds(UnityEngine.Random.Range(0f, 0.05f));
-		if ((bool)fallingObject)
+		if (fallingObject)
 		{
 			if (fallingObject.name == "nest" || fallingObject.name == "nest1")
 			{
@@ -769,7 +758,7 @@ public class LevelControl : MonoBehaviour
 			fallingObject.rigidbody.isKinematic = false;
 			fallingObject.rigidbody.useGravity = true;
 			fallingObject.rigidbody.drag = 0.9f;
-			fallingObject.rigidbody.AddForce(new Vector3((float)UnityEngine.Random.Range(-2000, 2000) * Time.fixedDeltaTime, (float)UnityEngine.Random.Range(2500, 3500) * Time.fixedDeltaTime, 0f));
+			fallingObject.rigidbody.AddForce(new Vector3(UnityEngine.Random.Range(-2000, 2000) * Time.fixedDeltaTime, UnityEngine.Random.Range(2500, 3500) * Time.fixedDeltaTime, 0f));
 			fallingObject.layer = 2;
 			fallingObject.transform.parent = null;
 		}
