@@ -169,12 +169,12 @@ public class LevelControl : MonoBehaviour
 	public void DestroyTopBubblesOnStart(int count)
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		foreach (GameObject gameObject in _allBubbles)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (gameObject.GetComponent<DropTest>().isMain)
+			if (bubble.GetComponent<DropTest>().isMain)
 			{
 				_TopofBubblesCount++;
-				_TopBubbles.Add(gameObject);
+				_TopBubbles.Add(bubble);
 			}
 		}
 		for (int j = 0; j < count && _TopofBubblesCount > 0; j++)
@@ -247,57 +247,57 @@ public class LevelControl : MonoBehaviour
 		LevelGridLoader._listOfBubblesNames.Clear();
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
 		_allbubblesCounter = 0;
-		foreach (GameObject gameObject in _allBubbles)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			DropTest component = gameObject.GetComponent<DropTest>();
-			if (component.isIceParrent)
+			DropTest dropTest = bubble.GetComponent<DropTest>();
+			if (dropTest.isIceParrent)
 			{
-				int listOfChilds = gameObject.GetComponent<ObstacleIce>().listOfChilds.Count;
-				bool isActive = gameObject.GetComponent<ObstacleIceChild>().isActive;
-				_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, true, isActive, listOfChilds, -1);
+				int iceChildCount = bubble.GetComponent<ObstacleIce>().listOfChilds.Count;
+				bool isActive = bubble.GetComponent<ObstacleIceChild>().isActive;
+				_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, true, isActive, iceChildCount, -1);
 			}
 			else
 			{
-				if (component.haveIce)
+				if (dropTest.haveIce)
 				{
-					if (gameObject.GetComponent<ObstacleIceChild>().isActive)
+					if (bubble.GetComponent<ObstacleIceChild>().isActive)
 					{
-						_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, true, -1, -1);
+						_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, true, -1, -1);
 					}
 					else
 					{
-						_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, -1);
+						_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, -1);
 					}
 				}
 				else
 				{
 					if (LevelGridLoader._grid_Contains_Bomb)
 					{
-						ObstacleBomb component2;
-						if ((bool)(component2 = gameObject.GetComponent<ObstacleBomb>()))
+						ObstacleBomb bomb;
+						if ((bool)(bomb = bubble.GetComponent<ObstacleBomb>()))
 						{
-							_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, component2.timeCounter);
+							_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, bomb.timeCounter);
 						}
 						else
 						{
-							_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, -1);
+							_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, -1);
 						}
 					}
 					else
 					{
-						_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, -1);
+						_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, -1);
 					}
 				}
 			}
-			if (component.isChecked)
+			if (dropTest.isChecked)
 			{
-				component.isChecked = false;
+				dropTest.isChecked = false;
 			}
-			component.toDelete = false;
-			if (!LevelGridLoader._listOfBubblesNames.Contains(gameObject.renderer.sharedMaterial.name) && gameObject.renderer.sharedMaterial.name.Substring(0, 1) != "-" && gameObject.renderer.sharedMaterial.name.Substring(0, 1) != "x")
+			dropTest.toDelete = false;
+			if (!LevelGridLoader._listOfBubblesNames.Contains(bubble.renderer.sharedMaterial.name) && bubble.renderer.sharedMaterial.name.Substring(0, 1) != "-" && bubble.renderer.sharedMaterial.name.Substring(0, 1) != "x")
 			{
-				LevelGridLoader._listOfBubbles.Add(gameObject.renderer.sharedMaterial);
-				LevelGridLoader._listOfBubblesNames.Add(gameObject.renderer.sharedMaterial.name);
+				LevelGridLoader._listOfBubbles.Add(bubble.renderer.sharedMaterial);
+				LevelGridLoader._listOfBubblesNames.Add(bubble.renderer.sharedMaterial.name);
 			}
 		}
 		_undo.bubblesCount = _userData.playerBubbles;
@@ -357,10 +357,10 @@ public class LevelControl : MonoBehaviour
 					{
 						_userData.IncreaseTopBubbles();
 					}
-					ObstacleSpawn component;
-					if ((bool)(component = item.GetComponent<ObstacleSpawn>()))
+					ObstacleSpawn spawn;
+					if ((bool)(spawn = item.GetComponent<ObstacleSpawn>()))
 					{
-						component.isActive = false;
+						spawn.isActive = false;
 						UnityEngine.Object.Destroy(item.GetComponent<ObstacleSpawn>());
 						UnityEngine.Object.Destroy(item.transform.FindChild("moutch").gameObject);
 						item.tag = "bubble";
@@ -390,32 +390,32 @@ public class LevelControl : MonoBehaviour
 	public void DropBubbles()
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		foreach (Transform transform in MainSlots)
+		foreach (Transform slot in MainSlots)
 		{
-			if (Physics.CheckSphere(transform.position, 0.1f))
+			if (Physics.CheckSphere(slot.position, 0.1f))
 			{
-				Collider[] array = Physics.OverlapSphere(transform.position, 0.1f);
-				if (array[0].gameObject.tag == "bubble")
+				Collider[] colliders = Physics.OverlapSphere(slot.position, 0.1f);
+				if (colliders[0].gameObject.tag == "bubble")
 				{
-					array[0].gameObject.GetComponent<DropTest>().TestNeightborsDrop();
+					colliders[0].gameObject.GetComponent<DropTest>().TestNeightborsDrop();
 				}
 			}
 		}
-		foreach (GameObject gameObject in _allBubbles)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (!gameObject.GetComponent<DropTest>().toDelete && !gameObject.GetComponent<DropTest>().isChecked && !gameObject.GetComponent<AttractionControl>())
+			if (!bubble.GetComponent<DropTest>().toDelete && !bubble.GetComponent<DropTest>().isChecked && !bubble.GetComponent<AttractionControl>())
 			{
 				actualDropCounter++;
-				ObstacleSpawn component;
-				if ((bool)(component = gameObject.gameObject.GetComponent<ObstacleSpawn>()))
+				ObstacleSpawn spawn;
+				if ((bool)(spawn = bubble.GetComponent<ObstacleSpawn>()))
 				{
-					component.isActive = false;
+					spawn.isActive = false;
 				}
-				else if (gameObject.name == "BombBubble(Clone)")
+				else if (bubble.name == "BombBubble(Clone)")
 				{
-					UnityEngine.Object.Destroy(gameObject.gameObject.GetComponent<ObstacleBomb>());
+					UnityEngine.Object.Destroy(bubble.GetComponent<ObstacleBomb>());
 				}
-				StartCoroutine(RandomDropTestDelay(gameObject));
+				StartCoroutine(RandomDropTestDelay(bubble));
 			}
 		}
 		if (actualDropCounter > 0)
@@ -466,11 +466,11 @@ public class LevelControl : MonoBehaviour
 		if (_primaryShootCounter == 4 && _userData.stoneOfIceDelay > 0)
 		{
 			ObstacleIce.isFreezed = false;
-			foreach (ObstacleIce obstacleIce2 in _levelGrid.ice)
+			foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 			{
-				if (obstacleIce2)
+				if (obstacleIce)
 				{
-					obstacleIce2.StartInfection();
+					obstacleIce.StartInfection();
 				}
 			}
 			StartCoroutine(CheckBurst());
@@ -520,11 +520,11 @@ public class LevelControl : MonoBehaviour
 		if (_primaryShootCounter == 4 && _userData.stoneOfIceDelay > 0)
 		{
 			ObstacleIce.isFreezed = false;
-			foreach (ObstacleIce obstacleIce2 in _levelGrid.ice)
+			foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 			{
-				if (obstacleIce2)
+				if (obstacleIce)
 				{
-					obstacleIce2.StartInfection();
+					obstacleIce.StartInfection();
 				}
 			}
 			StartCoroutine(CheckBurst());
@@ -544,26 +544,26 @@ public class LevelControl : MonoBehaviour
 
 	public void DropBubblesImmediately()
 	{
-		int num = 0;
+		int droppedCount = 0;
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		foreach (GameObject gameObject in _allBubbles)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			DropTest component = gameObject.GetComponent<DropTest>();
-			if (component.isMain && !gameObject.GetComponent<AttractionControl>() && !component.toDelete)
+			DropTest dropTest = bubble.GetComponent<DropTest>();
+			if (dropTest.isMain && !bubble.GetComponent<AttractionControl>() && !dropTest.toDelete)
 			{
-				gameObject.GetComponent<DropTest>().TestNeightborsDrop();
+				bubble.GetComponent<DropTest>().TestNeightborsDrop();
 			}
 		}
-		foreach (GameObject gameObject2 in _allBubbles)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (!gameObject2.GetComponent<DropTest>().toDelete && !gameObject2.GetComponent<AttractionControl>() && !gameObject2.GetComponent<DropTest>().isChecked)
+			if (!bubble.GetComponent<DropTest>().toDelete && !bubble.GetComponent<AttractionControl>() && !bubble.GetComponent<DropTest>().isChecked)
 			{
-				StartCoroutine(RandomDropTestDelay(gameObject2));
-				num++;
+				StartCoroutine(RandomDropTestDelay(bubble));
+				droppedCount++;
 			}
 		}
-		acid.UpdateAcidBaar(num);
-		if (num > 0)
+		acid.UpdateAcidBaar(droppedCount);
+		if (droppedCount > 0)
 		{
 			_girlControl.UpdateGirl(1);
 		}
@@ -574,11 +574,11 @@ public class LevelControl : MonoBehaviour
 	private void EndDropAllBubbles()
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		foreach (GameObject gameObject in _allBubbles)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (!gameObject.GetComponent<AttractionControl>())
+			if (!bubble.GetComponent<AttractionControl>())
 			{
-				StartCoroutine(RandomDropTestDelay(gameObject));
+				StartCoroutine(RandomDropTestDelay(bubble));
 			}
 		}
 		PlayerControler.freezeShoot = true;
