@@ -391,30 +391,30 @@ public class Undo : MonoBehaviour {
 					if(bm._bubleType == 8)
 					{
 							
-						ObstacleBomb OO = go.GetComponent<ObstacleBomb>();
-						OO.timeCounter = bm._bombCounter;
-						_levelGrid.ObstaclesBomb[_levelGrid.ObstacleBombCounter] = OO;
+						ObstacleBomb bomb = go.GetComponent<ObstacleBomb>();
+						bomb.timeCounter = bm._bombCounter;
+						_levelGrid.ObstaclesBomb[_levelGrid.ObstacleBombCounter] = bomb;
 						_levelGrid.ObstacleBombCounter ++;
 						LevelGridLoader.STATISTIC_BOMBS = LevelGridLoader.STATISTIC_BOMBS + 1;
 					}
 					else if(bm._bubleType == 9)
 					{
-						ObstacleRotate OO = go.GetComponent<ObstacleRotate>();
-						_levelGrid.ObstaclesRotate[_levelGrid.ObstacleRoratrCounter] = OO;
+						ObstacleRotate rotate = go.GetComponent<ObstacleRotate>();
+						_levelGrid.ObstaclesRotate[_levelGrid.ObstacleRoratrCounter] = rotate;
 						_levelGrid.ObstacleRoratrCounter ++;
 					}
 					else if(bm._bubleType == 32)
 					{
-						ObstacleInfect OO = go.GetComponent<ObstacleInfect>();
-						_levelGrid.ObstaclesInfect[_levelGrid.ObstacleInfectCounter] = OO;
+						ObstacleInfect infect = go.GetComponent<ObstacleInfect>();
+						_levelGrid.ObstaclesInfect[_levelGrid.ObstacleInfectCounter] = infect;
 						_levelGrid.ObstacleInfectCounter ++;
-						INFFECTORS.Add(OO);
+						INFFECTORS.Add(infect);
 
 					}
 					else if(bm._bubleType == 39)
 					{
-						ObstacleInfectChild OO = go.GetComponent<ObstacleInfectChild>();
-						OO.lastMaterial = BubblesMaterialsTemplate[1];
+						ObstacleInfectChild infectChild = go.GetComponent<ObstacleInfectChild>();
+						infectChild.lastMaterial = BubblesMaterialsTemplate[1];
 						allowToCure = true;
 
 					}
@@ -424,8 +424,8 @@ public class Undo : MonoBehaviour {
 					}
 					else if(bm._bubleType > 23 && bm._bubleType < 30)
 					{
-						ObstacleSpawn OO = go.GetComponent<ObstacleSpawn>();
-						_levelGrid.spawn[_levelGrid.ObstacleSpawnCounter] = OO;
+						ObstacleSpawn spawn = go.GetComponent<ObstacleSpawn>();
+						_levelGrid.spawn[_levelGrid.ObstacleSpawnCounter] = spawn;
 						_levelGrid.ObstacleSpawnCounter ++;
 					}
 					

@@ -43,10 +43,10 @@ public class ObstacleRotate : MonoBehaviour {
 				for (int i = 0; i < 6; i++) {
 					tmp=Physics.OverlapSphere(neightborsOfCollider[i],0.001f);
 					if(tmp.Length>0){
-						int teg=i+1;
-						if(teg== 6 ){teg=0;}
+						int next=i+1;
+						if(next== 6 ){next=0;}
 						Targets[i]._object=tmp[0].gameObject;
-						Targets[i]._position=neightborsOfCollider[teg];
+						Targets[i]._position=neightborsOfCollider[next];
 					}
 				}
 				animation.Play("rotate");
