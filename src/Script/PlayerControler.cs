@@ -1289,8 +1289,7 @@ public class PlayerControler : BaseBehaviour {
 			ShootCounter = 0;
 		}
 
-		int bubbleID = 0;
-		bubbleID = actualBall.GetComponent<DropTest>().BUBLE_TYPE;
+		int bubbleID = actualBall.GetComponent<DropTest>().BUBLE_TYPE;
 		if(bubbleID < 6) {
 		}
 

@@ -142,8 +142,7 @@ public class GamePlayAcidController : MonoBehaviour
 	void MoveBar()
     {
     	float _value = (0.0404f * currentDropCount);
-        float _scalevalue=0f;
-        _scalevalue= (0.0808f* currentDropCount);
+        float _scalevalue= (0.0808f* currentDropCount);
 		barGameObject.transform.localPosition = new Vector3(_value, barGameObject.transform.localPosition.y, barGameObject.transform.localPosition.z);
 		barGameObject.transform.localScale=new Vector3(_scalevalue,barGameObject.transform.localScale.y,barGameObject.transform.localScale.z);
     }

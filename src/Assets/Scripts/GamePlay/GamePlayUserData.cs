@@ -347,8 +347,6 @@ public class GamePlayUserData : BaseBehaviour
 
     public void CheckTopBubbles()
     {
-        int tempTopBubblesToWin = minTopBubblesToDrop - currentTopDropedBubbles;
-       
         if (((minTopBubblesToDrop - currentTopDropedBubbles)) == 4)
         {
             _gameplayPopup.ShowPopup(7);
