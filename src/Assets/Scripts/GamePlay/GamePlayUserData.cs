@@ -347,8 +347,6 @@ public class GamePlayUserData : BaseBehaviour
 
     public void CheckTopBubbles()
     {
-        int tempTopBubblesToWin = minTopBubblesToDrop - currentTopDropedBubbles;
-       
         if (((minTopBubblesToDrop - currentTopDropedBubbles)) == 4)
         {
             _gameplayPopup.ShowPopup(7);
@@ -427,13 +425,7 @@ public class GamePlayUserData : BaseBehaviour
     }
     public void AddPlayerBubbles(int _value)
     {
-
-
-        int a = 0;
-
-       a=_value;  
-       
-		playerBubbles = playerBubbles + a;
+		playerBubbles = playerBubbles + _value;
         _gui.SetPlayerBubbles(playerBubbles);
     }
 

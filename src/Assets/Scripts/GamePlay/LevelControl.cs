@@ -4,74 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class LeftHud : MonoBehaviour
-{
-	private int _stan;
-	public Animation hud_animation;
-	public Animation arrowAnimation;
-	public bool reverse;
-
-	private void Start()
-	{
-		_stan = 1;
-	}
-
-	private void OnMouseDown()
-	{
-		if (_stan == 0)
-		{
-			_stan = 1;
-			if (!reverse)
-			{
-				hud_animation.CrossFade("lPanelIn");
-				arrowAnimation.Play("arrodUp");
-			}
-			else
-			{
-				hud_animation.CrossFade("lPanelOut");
-				arrowAnimation.Play("arrodDown");
-			}
-		}
-		else if (_stan == 1)
-		{
-			_stan = 0;
-			if (!reverse)
-			{
-				hud_animation.CrossFade("lPanelOut");
-				arrowAnimation.Play("arrodDown");
-			}
-			else
-			{
-				hud_animation.CrossFade("lPanelIn");
-				arrowAnimation.Play("arrodUp");
-			}
-		}
-	}
-}
-
-public class LeftHudAnimationControl : MonoBehaviour
-{
-	public float idleSpeedIn = 1f;
-
-	public float idleSpeedOut = 1f;
-
-	private void Start()
-	{
-		animation["lPanelIdle"].speed = idleSpeedIn;
-		animation["lPanelOutIdle"].speed = idleSpeedOut;
-	}
-
-	public void PlayIdleUpAnimation()
-	{
-		animation.CrossFade("lPanelOutIdle");
-	}
-
-	public void PlayIdleDownAnimation()
-	{
-		animation.CrossFade("lPanelIdle");
-	}
-}
-
 public class LevelControl : MonoBehaviour
 {
 	public static List<GameObject> OBJESTS_TO_DESTROY = new List<GameObject>();
@@ -169,13 +101,12 @@ public class LevelControl : MonoBehaviour
 	public void DestroyTopBubblesOnStart(int count)
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (gameObject.GetComponent<DropTest>().isMain)
+			if (bubble.GetComponent<DropTest>().isMain)
 			{
 				_TopofBubblesCount++;
-				_TopBubbles.Add(gameObject);
+				_TopBubbles.Add(bubble);
 			}
 		}
 		for (int j = 0; j < count && _TopofBubblesCount > 0; j++)
@@ -187,7 +118,7 @@ public class LevelControl : MonoBehaviour
 	private void DestroyRanbomBubble()
 	{
 		int index = UnityEngine.Random.Range(0, _TopofBubblesCount);
-		if ((bool)_TopBubbles[index])
+		if (_TopBubbles[index])
 		{
 			UnityEngine.Object.Destroy(_TopBubbles[index].gameObject);
 			_TopBubbles.RemoveAt(index);
@@ -248,58 +179,57 @@ public class LevelControl : MonoBehaviour
 		LevelGridLoader._listOfBubblesNames.Clear();
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
 		_allbubblesCounter = 0;
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			DropTest component = gameObject.GetComponent<DropTest>();
-			if (component.isIceParrent)
+			DropTest dropTest = bubble.GetComponent<DropTest>();
+			if (dropTest.isIceParrent)
 			{
-				int listOfChilds = gameObject.GetComponent<ObstacleIce>().listOfChilds.Count;
-				bool isActive = gameObject.GetComponent<ObstacleIceChild>().isActive;
-				_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, true, isActive, listOfChilds, -1);
+				int iceChildCount = bubble.GetComponent<ObstacleIce>().listOfChilds.Count;
+				bool isActive = bubble.GetComponent<ObstacleIceChild>().isActive;
+				_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, true, isActive, iceChildCount, -1);
 			}
 			else
 			{
-				if (component.haveIce)
+				if (dropTest.haveIce)
 				{
-					if (gameObject.GetComponent<ObstacleIceChild>().isActive)
+					if (bubble.GetComponent<ObstacleIceChild>().isActive)
 					{
-						_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, true, -1, -1);
+						_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, true, -1, -1);
 					}
 					else
 					{
-						_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, -1);
+						_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, -1);
 					}
 				}
 				else
 				{
 					if (LevelGridLoader._grid_Contains_Bomb)
 					{
-						ObstacleBomb component2;
-						if ((bool)(component2 = gameObject.GetComponent<ObstacleBomb>()))
+						ObstacleBomb bomb;
+						if ((bool)(bomb = bubble.GetComponent<ObstacleBomb>()))
 						{
-							_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, component2.timeCounter);
+							_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, bomb.timeCounter);
 						}
 						else
 						{
-							_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, -1);
+							_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, -1);
 						}
 					}
 					else
 					{
-						_undo.AddElement(component.BUBLE_TYPE, gameObject.transform.position, false, false, -1, -1);
+						_undo.AddElement(dropTest.BUBLE_TYPE, bubble.transform.position, false, false, -1, -1);
 					}
 				}
 			}
-			if (component.isChecked)
+			if (dropTest.isChecked)
 			{
-				component.isChecked = false;
+				dropTest.isChecked = false;
 			}
-			component.toDelete = false;
-			if (!LevelGridLoader._listOfBubblesNames.Contains(gameObject.renderer.sharedMaterial.name) && gameObject.renderer.sharedMaterial.name.Substring(0, 1) != "-" && gameObject.renderer.sharedMaterial.name.Substring(0, 1) != "x")
+			dropTest.toDelete = false;
+			if (!LevelGridLoader._listOfBubblesNames.Contains(bubble.renderer.sharedMaterial.name) && bubble.renderer.sharedMaterial.name.Substring(0, 1) != "-" && bubble.renderer.sharedMaterial.name.Substring(0, 1) != "x")
 			{
-				LevelGridLoader._listOfBubbles.Add(gameObject.renderer.sharedMaterial);
-				LevelGridLoader._listOfBubblesNames.Add(gameObject.renderer.sharedMaterial.name);
+				LevelGridLoader._listOfBubbles.Add(bubble.renderer.sharedMaterial);
+				LevelGridLoader._listOfBubblesNames.Add(bubble.renderer.sharedMaterial.name);
 			}
 		}
 		_undo.bubblesCount = _userData.playerBubbles;
@@ -345,7 +275,7 @@ public class LevelControl : MonoBehaviour
 			foreach (GameObject item in OBJESTS_TO_DESTROY)
 			{
 				DropTest dropTest;
-				if ((bool)item.GetComponent<DropTest>())
+				if (item.GetComponent<DropTest>())
 				{
 					dropTest = item.GetComponent<DropTest>();
 				}
@@ -359,10 +289,10 @@ public class LevelControl : MonoBehaviour
 					{
 						_userData.IncreaseTopBubbles();
 					}
-					ObstacleSpawn component;
-					if ((bool)(component = item.GetComponent<ObstacleSpawn>()))
+					ObstacleSpawn spawn;
+					if ((bool)(spawn = item.GetComponent<ObstacleSpawn>()))
 					{
-						component.isActive = false;
+						spawn.isActive = false;
 						UnityEngine.Object.Destroy(item.GetComponent<ObstacleSpawn>());
 						UnityEngine.Object.Destroy(item.transform.FindChild("moutch").gameObject);
 						item.tag = "bubble";
@@ -392,34 +322,32 @@ public class LevelControl : MonoBehaviour
 	public void DropBubbles()
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		Transform[] mainSlots = MainSlots;
-		foreach (Transform transform in mainSlots)
+		foreach (Transform slot in MainSlots)
 		{
-			if (Physics.CheckSphere(transform.position, 0.1f))
+			if (Physics.CheckSphere(slot.position, 0.1f))
 			{
-				Collider[] array = Physics.OverlapSphere(transform.position, 0.1f);
-				if (array[0].gameObject.tag == "bubble")
+				Collider[] colliders = Physics.OverlapSphere(slot.position, 0.1f);
+				if (colliders[0].gameObject.tag == "bubble")
 				{
-					array[0].gameObject.GetComponent<DropTest>().TestNeightborsDrop();
+					colliders[0].gameObject.GetComponent<DropTest>().TestNeightborsDrop();
 				}
 			}
 		}
-		GameObject[] array2 = _allBubbles;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (!gameObject.GetComponent<DropTest>().toDelete && !gameObject.GetComponent<DropTest>().isChecked && !(bool)gameObject.GetComponent<AttractionControl>())
+			if (!bubble.GetComponent<DropTest>().toDelete && !bubble.GetComponent<DropTest>().isChecked && !bubble.GetComponent<AttractionControl>())
 			{
 				actualDropCounter++;
-				ObstacleSpawn component;
-				if ((bool)(component = gameObject.gameObject.GetComponent<ObstacleSpawn>()))
+				ObstacleSpawn spawn;
+				if ((bool)(spawn = bubble.GetComponent<ObstacleSpawn>()))
 				{
-					component.isActive = false;
+					spawn.isActive = false;
 				}
-				else if (gameObject.name == "BombBubble(Clone)")
+				else if (bubble.name == "BombBubble(Clone)")
 				{
-					UnityEngine.Object.Destroy(gameObject.gameObject.GetComponent<ObstacleBomb>());
+					UnityEngine.Object.Destroy(bubble.GetComponent<ObstacleBomb>());
 				}
-				StartCoroutine(RandomDropTestDelay(gameObject));
+				StartCoroutine(RandomDropTestDelay(bubble));
 			}
 		}
 		if (actualDropCounter > 0)
@@ -453,10 +381,9 @@ public class LevelControl : MonoBehaviour
 			if (_userData.stoneOfIceDelay == 0)
 			{
 				ObstacleIce.isFreezed = false;
-				ObstacleIce[] ice = _levelGrid.ice;
-				foreach (ObstacleIce obstacleIce in ice)
+				foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 				{
-					if ((bool)obstacleIce)
+					if (obstacleIce)
 					{
 						obstacleIce.StartInfection();
 					}
@@ -471,12 +398,11 @@ public class LevelControl : MonoBehaviour
 		if (_primaryShootCounter == 4 && _userData.stoneOfIceDelay > 0)
 		{
 			ObstacleIce.isFreezed = false;
-			ObstacleIce[] ice = _levelGrid.ice;
-			foreach (ObstacleIce obstacleIce2 in ice)
+			foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 			{
-				if ((bool)obstacleIce2)
+				if (obstacleIce)
 				{
-					obstacleIce2.StartInfection();
+					obstacleIce.StartInfection();
 				}
 			}
 			StartCoroutine(CheckBurst());
@@ -509,10 +435,9 @@ public class LevelControl : MonoBehaviour
 			if (_userData.stoneOfIceDelay == 0)
 			{
 				ObstacleIce.isFreezed = false;
-				ObstacleIce[] ice = _levelGrid.ice;
-				foreach (ObstacleIce obstacleIce in ice)
+				foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 				{
-					if ((bool)obstacleIce)
+					if (obstacleIce)
 					{
 						obstacleIce.StartInfection();
 					}
@@ -527,12 +452,11 @@ public class LevelControl : MonoBehaviour
 		if (_primaryShootCounter == 4 && _userData.stoneOfIceDelay > 0)
 		{
 			ObstacleIce.isFreezed = false;
-			ObstacleIce[] ice = _levelGrid.ice;
-			foreach (ObstacleIce obstacleIce2 in ice)
+			foreach (ObstacleIce obstacleIce in _levelGrid.ice)
 			{
-				if ((bool)obstacleIce2)
+				if (obstacleIce)
 				{
-					obstacleIce2.StartInfection();
+					obstacleIce.StartInfection();
 				}
 			}
 			StartCoroutine(CheckBurst());
@@ -552,28 +476,26 @@ public class LevelControl : MonoBehaviour
 
 	public void DropBubblesImmediately()
 	{
-		int num = 0;
+		int droppedCount = 0;
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			DropTest component = gameObject.GetComponent<DropTest>();
-			if (component.isMain && !(bool)gameObject.GetComponent<AttractionControl>() && !component.toDelete)
+			DropTest dropTest = bubble.GetComponent<DropTest>();
+			if (dropTest.isMain && !bubble.GetComponent<AttractionControl>() && !dropTest.toDelete)
 			{
-				gameObject.GetComponent<DropTest>().TestNeightborsDrop();
+				bubble.GetComponent<DropTest>().TestNeightborsDrop();
 			}
 		}
-		GameObject[] array2 = _allBubbles;
-		foreach (GameObject gameObject2 in array2)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (!gameObject2.GetComponent<DropTest>().toDelete && !(bool)gameObject2.GetComponent<AttractionControl>() && !gameObject2.GetComponent<DropTest>().isChecked)
+			if (!bubble.GetComponent<DropTest>().toDelete && !bubble.GetComponent<AttractionControl>() && !bubble.GetComponent<DropTest>().isChecked)
 			{
-				StartCoroutine(RandomDropTestDelay(gameObject2));
-				num++;
+				StartCoroutine(RandomDropTestDelay(bubble));
+				droppedCount++;
 			}
 		}
-		acid.UpdateAcidBaar(num);
-		if (num > 0)
+		acid.UpdateAcidBaar(droppedCount);
+		if (droppedCount > 0)
 		{
 			_girlControl.UpdateGirl(1);
 		}
@@ -584,12 +506,11 @@ public class LevelControl : MonoBehaviour
 	private void EndDropAllBubbles()
 	{
 		_allBubbles = GameObject.FindGameObjectsWithTag("bubble");
-		GameObject[] array = _allBubbles;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject bubble in _allBubbles)
 		{
-			if (!(bool)gameObject.GetComponent<AttractionControl>())
+			if (!bubble.GetComponent<AttractionControl>())
 			{
-				StartCoroutine(RandomDropTestDelay(gameObject));
+				StartCoroutine(RandomDropTestDelay(bubble));
 			}
 		}
 		PlayerControler.freezeShoot = true;
@@ -657,7 +578,7 @@ public class LevelControl : MonoBehaviour
 		ObstacleSpawn.reservdSlots.Clear();
 		for (int i = 0; i < _levelGrid.ObstacleSpawnCounter; i++)
 		{
-			if ((bool)_levelGrid.spawn[i])
+			if (_levelGrid.spawn[i])
 			{
 				_levelGrid.spawn[i].PreapareToSpawn();
 			}
@@ -757,7 +678,7 @@ public class LevelControl : MonoBehaviour
 	private IEnumerator RandomDropTestDelay(GameObject fallingObject)
 	{
 		yield return new WaitForSeconds(UnityEngine.Random.Range(0f, 0.05f));
-		if ((bool)fallingObject)
+		if (fallingObject)
 		{
 			if (fallingObject.name == "nest" || fallingObject.name == "nest1")
 			{
@@ -769,7 +690,7 @@ public class LevelControl : MonoBehaviour
 			fallingObject.rigidbody.isKinematic = false;
 			fallingObject.rigidbody.useGravity = true;
 			fallingObject.rigidbody.drag = 0.9f;
-			fallingObject.rigidbody.AddForce(new Vector3((float)UnityEngine.Random.Range(-2000, 2000) * Time.fixedDeltaTime, (float)UnityEngine.Random.Range(2500, 3500) * Time.fixedDeltaTime, 0f));
+			fallingObject.rigidbody.AddForce(new Vector3(UnityEngine.Random.Range(-2000, 2000) * Time.fixedDeltaTime, UnityEngine.Random.Range(2500, 3500) * Time.fixedDeltaTime, 0f));
 			fallingObject.layer = 2;
 			fallingObject.transform.parent = null;
 		}
