@@ -42,8 +42,8 @@ public class PreLevelPopup : BaseBehaviour
 	protected override void Init()
 	{
 		_popupManager = _mainObject.GetComponent<PopupManager>();
-		_userModel    = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-		_gameModel    = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_userModel    = _mainController.GetModel("User") as UserModel;
+		_gameModel    = _mainController.GetModel("Game") as GameModel;
 		_eventManager = _mainObject.GetComponent<EventManager>();
 
 		exitBtn.GetComponent<Button>().onTapEnd += close;
@@ -318,7 +318,7 @@ public class PreLevelPopup : BaseBehaviour
 	{
 		if (_totalPrice > 0 || _slotValue > 0)
 		{
-			PreLevelPowerupsRemote preLevelPowerup = playBtn.GetComponent<PreLevelPowerupsRemote>() as PreLevelPowerupsRemote;
+			PreLevelPowerupsRemote preLevelPowerup = playBtn.GetComponent<PreLevelPowerupsRemote>();
 			
 			preLevelPowerup.powerupToSend = powerupToSend;
 			preLevelPowerup.cost          = _totalPrice;

@@ -33,8 +33,8 @@ public class ResultPopup : BaseBehaviour
 	void Start()
 	{
 		_popupManager = _mainObject.GetComponent<PopupManager>();
-		_userModel    = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-		_gameModel    = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_userModel    = _mainController.GetModel("User") as UserModel;
+		_gameModel    = _mainController.GetModel("Game") as GameModel;
 		_eventManager = _mainObject.GetComponent<EventManager>();	
 
 		level = _userModel.CurrentLevel;	

@@ -36,8 +36,8 @@ public class MapLevelSetup : BaseBehaviour
     protected override void Init()
     {
         // Кэш ссылок
-        _userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-        _gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+        _userModel = _mainController.GetModel("User") as UserModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
         _popupManager = _mainObject.GetComponent<PopupManager>();
         Button click = gameObject.GetComponent<Button>();
         Button live = gameObject.transform.FindChild("photoFrame/getLive").GetComponent<Button>();

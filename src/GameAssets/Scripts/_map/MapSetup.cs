@@ -32,9 +32,9 @@ public class MapSetup : BaseBehaviour
 
     protected override void Init()
     {
-        _userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-        _gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
-        _configModel = ((BubbleAgeManager)_mainController).GetModel("Config") as ConfigModel;
+        _userModel = _mainController.GetModel("User") as UserModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
+        _configModel = _mainController.GetModel("Config") as ConfigModel;
         _eventManager = _mainObject.GetComponent<EventManager>();
         _popupManager = _mainObject.GetComponent<PopupManager>();
         _deviceData = _mainObject.GetComponent<PersistentData>();
@@ -310,7 +310,7 @@ public class MapSetup : BaseBehaviour
         }
         currency.cash = -cashToRemove;
         currency.coins = -coinsToRemove;
-        currency.lives = (int)chestToUnclock;
+        currency.lives = chestToUnclock;
         item.itemsDataToSend = itemsData;
         item.onComplete += chestUnlockStatus;
         currency.Execute();

@@ -15,8 +15,8 @@ public class TitorialToolTips : BaseBehaviour {
 	public GameObject[] Tooltips;
 	
 	void Start(){
-		_userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-		_gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 		currentlvl = _userModel.CurrentLevel;
 		if(Tooltips.Length == 0)
 		{
@@ -29,8 +29,8 @@ public class TitorialToolTips : BaseBehaviour {
 					string _movingText = _gameModel.GetText("arrow_tut_1_1");
 					string _comboText = _gameModel.GetText("arrow_tut_1_2");
 					// show tooltip and set the cordinates of elemes
-					((GameObject)Tooltips[0].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,25,true);
-					((GameObject)Tooltips[0].transform.FindChild("2/text2").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_comboText,25,true);
+					Tooltips[0].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,25,true);
+					Tooltips[0].transform.FindChild("2/text2").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_comboText,25,true);
 					
 					
 					break;
@@ -39,7 +39,7 @@ public class TitorialToolTips : BaseBehaviour {
 					Collid.collider.enabled = true;
 					_comboText = _gameModel.GetText("mobile_tut_1_1");
 					// show tooltip and set the cordinates of elemes						
-					((GameObject)Tooltips[1].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_comboText,20,true);
+					Tooltips[1].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_comboText,20,true);
 					break;
 			
 			case 4:	
@@ -47,7 +47,7 @@ public class TitorialToolTips : BaseBehaviour {
 					Collid.collider.enabled = true;
 					_movingText = _gameModel.GetText("arrow_tut_10");
 					// show tooltip and set the cordinates of elemes
-					((GameObject)Tooltips[2].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,25,true);
+					Tooltips[2].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,25,true);
 					break;
 			
 			case 5:	
@@ -55,7 +55,7 @@ public class TitorialToolTips : BaseBehaviour {
 					Collid.collider.enabled = true;
 					_movingText = _gameModel.GetText("arrow_tut_6");
 					// show tooltip and set the cordinates of elemes
-					((GameObject)Tooltips[3].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,25,true);
+					Tooltips[3].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,25,true);
 					break;
 						
 			case 8:	
@@ -63,7 +63,7 @@ public class TitorialToolTips : BaseBehaviour {
 					Collid.collider.enabled = true;
 					_movingText = _gameModel.GetText("arrow_tut_11");
 					// show tooltip and set the cordinates of elemes
-					((GameObject)Tooltips[4].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
+					Tooltips[4].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
 					break;
 			
 			case 9:	
@@ -71,7 +71,7 @@ public class TitorialToolTips : BaseBehaviour {
 					Collid.collider.enabled = true;
 					_movingText = _gameModel.GetText("arrow_tut_12");
 					// show tooltip and set the cordinates of elemes
-					((GameObject)Tooltips[5].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
+					Tooltips[5].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
 					break;
 				
 		}
@@ -86,7 +86,7 @@ public class TitorialToolTips : BaseBehaviour {
 				string _movingText = _gameModel.GetText("arrow_tut_7");
 				
 				// show tooltip and set the cordinates of elemes
-				((GameObject)Tooltips[6].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
+				Tooltips[6].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
 			}
 	}
 	
@@ -98,7 +98,7 @@ public class TitorialToolTips : BaseBehaviour {
 					Collid.collider.enabled = true;
 					string _movingText = _gameModel.GetText("arrow_tut_8");
 					// show tooltip and set the cordinates of elemes
-					((GameObject)Tooltips[7].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
+					Tooltips[7].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
 				}
 			}
 	}
@@ -109,7 +109,7 @@ public class TitorialToolTips : BaseBehaviour {
 				Collid.collider.enabled = true;
 				string _movingText = _gameModel.GetText("arrow_tut_2");
 				// show tooltip and set the cordinates of elemes
-				((GameObject)Tooltips[8].transform.FindChild("1/text1").gameObject).GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
+				Tooltips[8].transform.FindChild("1/text1").gameObject.GetComponent<TextMesh>().text = ConversionUtils.lineWrap(_movingText,20,true);
 			}
 		}
 

@@ -10,14 +10,14 @@ public class GiftHUDSetup : BaseBehaviour {
 	
 	protected override void Init () {
 		_popupManager = _mainObject.GetComponent<PopupManager>();
-		_gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_gameModel = _mainController.GetModel("Game") as GameModel;
 		_eventManager = _mainObject.GetComponent<EventManager>();
 		
-		_eventManager.AddHandler("GiftUpdateEvent", new System.Action<IEvent>(giftUpdate));		
+		_eventManager.AddHandler("GiftUpdateEvent", giftUpdate);		
 	}
 	
 	protected override void Clean () {
-		_eventManager.RemoveHandler("GiftUpdateEvent", new System.Action<IEvent>(giftUpdate));
+		_eventManager.RemoveHandler("GiftUpdateEvent", giftUpdate);
 		
 		_popupManager = null;
 		_gameModel = null;

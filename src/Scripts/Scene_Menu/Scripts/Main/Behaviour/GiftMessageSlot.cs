@@ -74,7 +74,7 @@ public class GiftMessageSlot : BaseBehaviour
 		
 		if(timeToUnlock > 0)
 		{
-			timeText.text = "Time: " + ConversionUtils.parseTime(System.Convert.ToDouble(timeToUnlock), true, false);
+			timeText.text = "Time: " + ConversionUtils.parseTime(timeToUnlock, true, false);
 			messageText.text = _gameModel.GetText("text_cooldown");
 			timeText.renderer.enabled = true;
 			timeToUnlock -= Time.deltaTime;
