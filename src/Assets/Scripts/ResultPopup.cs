@@ -124,7 +124,7 @@ public class ResultPopup : BaseBehaviour
 	}
 
 	private void initFriendsSlots() {
-		int lenght = currentHightScoreList.ToArray().Length - 1;
+		int lenght = currentHightScoreList.Count - 1;
 
 		currentHightScoreList.Sort(delegate(HightScoreListElement element_1, HightScoreListElement element_2) {
 			return element_1.score.CompareTo(element_2.score);
@@ -143,7 +143,7 @@ public class ResultPopup : BaseBehaviour
 		
 		if (friendSlots < MAX_VISIBLE_SLOTS && _randomFriends != null) {
 			
-			lenght = Mathf.Min(_randomFriends.ToArray().Length, MAX_VISIBLE_SLOTS - friendSlots);
+			lenght = Mathf.Min(_randomFriends.Count, MAX_VISIBLE_SLOTS - friendSlots);
 			
 			for (int i = 0; i < lenght; i++) {
 				RandomFriend friend = _randomFriends[i];

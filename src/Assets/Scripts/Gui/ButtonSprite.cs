@@ -44,11 +44,7 @@ public class ButtonSprite : MonoBehaviour
 	
 	protected string createPath(string buttonName)
 	{
-		string path = string.Empty;
-		
-		path = DeviceSupportInfo.GraphicPrefix; 
-		 
-		return buttonRoot + "/" + path + "/" + buttonPath + "/" + buttonName;               
+		return buttonRoot + "/" + DeviceSupportInfo.GraphicPrefix + "/" + buttonPath + "/" + buttonName;               
 	}
 	
 	private void setIdleState(GameObject buttonSprite, bool init = false)

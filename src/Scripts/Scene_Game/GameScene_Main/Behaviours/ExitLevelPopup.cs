@@ -48,8 +48,6 @@ public class ExitLevelPopup :  BaseBehaviour
 	
 	private void exit(GameObject button)
 	{
-		UserModel userModel = _mainController.GetModel("User") as UserModel;
-		
 		if(_showPromo)
 			_mainObject.AddComponent<GameToPromo>().Launch();
 		else
