@@ -108,19 +108,19 @@ public class PreLevelPopup : BaseBehaviour
 					return;
 				}
 				
-				FriendData currentDate = item.Value as FriendData;
+				FriendData friendData = item.Value as FriendData;
 				
-				if (currentDate.highScoresList.Count < level) {
+				if (friendData.highScoresList.Count < level) {
 					continue;
 				}
 				
 				HightScoreListElement element;
 				
 				element 				= new HightScoreListElement();
-				element.name 			= ConversionUtils.GetFirstName(currentDate.username);
-				element.photoPath 		= currentDate.photoPath;
-				element.score 			= Convert.ToDouble(currentDate.highScoresList[level - 1]);
-				element.fbId 			= currentDate.userId;
+				element.name 			= ConversionUtils.GetFirstName(friendData.username);
+				element.photoPath 		= friendData.photoPath;
+				element.score 			= Convert.ToDouble(friendData.highScoresList[level - 1]);
+				element.fbId 			= friendData.userId;
 				
 				currentHightScoreList.Add(element);
 				

@@ -48,8 +48,8 @@ public class MapConstrains : MonoBehaviour
         // А aspect это соотношение ширины к высоте. Если умножить высоту на него, получается ширин камеры. Коллайдер камеры 
         // должен соответствовать размерам камеры
         float cameraHeight = Camera.mainCamera.orthographicSize * 2;
-        float cameraWidth = Camera.mainCamera.aspect;
-        _cameraCollider.size = new Vector3(cameraHeight*cameraWidth, cameraHeight, 1);
+        float cameraAspect = Camera.mainCamera.aspect;
+        _cameraCollider.size = new Vector3(cameraHeight*cameraAspect, cameraHeight, 1);
         // Высчитываем соотношение сторон карты, т.к. camera.aspect будет давать неверные значения, т.к. карта в мировом пространстве
         // Может иметь другие размеры. Высчитывается на основе extents, который равен половине размеров коллайдера
         _softMarginRatio = _mapCollider.bounds.extents.y / _mapCollider.bounds.extents.x;

@@ -52,7 +52,7 @@ public class MapLevelsPath : MonoBehaviour
         {
             return;
         }
-        GameObject level = null;
+        GameObject dot = null;
         Transform fromLevelTransform = null;
         Transform toLevelTransform = null;
         // Расстояние между двумя уровнями
@@ -66,9 +66,9 @@ public class MapLevelsPath : MonoBehaviour
             dotNumber = Mathf.CeilToInt(difference.magnitude / spaceThreshold);
             for(int n = 0; n < dotNumber; n++)
             {
-                level = Instantiate(pathElement) as GameObject;
-                level.transform.parent = gameObject.transform;
-                level.transform.localPosition = Vector3.Lerp(fromLevelTransform.localPosition, toLevelTransform.localPosition, 1.0f / dotNumber*n);
+                dot = Instantiate(pathElement) as GameObject;
+                dot.transform.parent = gameObject.transform;
+                dot.transform.localPosition = Vector3.Lerp(fromLevelTransform.localPosition, toLevelTransform.localPosition, 1.0f / dotNumber*n);
             }
         }
         _maxLevel = toLevel;

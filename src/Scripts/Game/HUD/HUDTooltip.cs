@@ -53,8 +53,8 @@ public class HUDTooltip : MonoBehaviour {
         if(_tooltip == null && !_ignorTooltip){
             int titleIndex = description.IndexOf("\n");
             if(titleIndex != -1){
-                text = description.Substring(0, titleIndex);
-                title = description.Substring(titleIndex, description.Length - text.Length);
+                title = description.Substring(0, titleIndex);
+                text = description.Substring(titleIndex, description.Length - title.Length);
             }
             _tooltip = Instantiate(toolTipPrefab) as GameObject;
             _tooltip.transform.parent = this.gameObject.transform;
@@ -62,9 +62,9 @@ public class HUDTooltip : MonoBehaviour {
             if(titleIndex != -1){
                 _tooltip.transform.FindChild("title").gameObject.renderer.enabled = true;
                 _tooltip.transform.FindChild("title").GetComponent<TextMesh>().fontSize = fontSize;
-                    _tooltip.transform.FindChild("title").GetComponent<TextMesh>().text = ConversionUtils.lineWrap(text,35,true);
+                    _tooltip.transform.FindChild("title").GetComponent<TextMesh>().text = ConversionUtils.lineWrap(title,35,true);
                 _tooltip.transform.FindChild("description").GetComponent<TextMesh>().fontSize = fontSize;
-                    _tooltip.transform.FindChild("description").GetComponent<TextMesh>().text = ConversionUtils.lineWrap(title,35,true);
+                    _tooltip.transform.FindChild("description").GetComponent<TextMesh>().text = ConversionUtils.lineWrap(text,35,true);
             }else{
                 if(Application.loadedLevelName =="Loader"){
                     if(!isTitle){

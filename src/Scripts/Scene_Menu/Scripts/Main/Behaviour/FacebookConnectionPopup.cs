@@ -136,9 +136,9 @@ public class FacebookConnectionPopup : BaseBehaviour
 				
     	        FacebookMeResult user = Prime31.Json.decodeObject<FacebookMeResult>(result);
 				string fbid = user.id;
-				object fbFbid = _deviceData.GetProperty("facebook_id");
+				object storedFbid = _deviceData.GetProperty("facebook_id");
 				
-				if(fbFbid != null && fbFbid.ToString() == fbid)
+				if(storedFbid != null && storedFbid.ToString() == fbid)
 				{
 					//already sync
 					_deviceData.SaveProperty("merge", true, true);

@@ -290,14 +290,14 @@ public class GiftMessageSlot : BaseBehaviour
 	
 	// Function For Load Sender Photo using Facebook Graph
 	
-	private void addPhoto(string sUdid)
+	private void addPhoto(string facebookId)
 	{
-		StartCoroutine(loadImage(sUdid));
+		StartCoroutine(loadImage(facebookId));
 	}
  
-	private IEnumerator loadImage(string sUdid)
+	private IEnumerator loadImage(string facebookId)
 	{
-		WWW photoLoader = new WWW(_mainController.apiConfig.GetConfigValue(BubbleConsts.FACEBOOK_GRAPH_URL_KEY) + sUdid + "/picture");
+		WWW photoLoader = new WWW(_mainController.apiConfig.GetConfigValue(BubbleConsts.FACEBOOK_GRAPH_URL_KEY) + facebookId + "/picture");
 		yield return photoLoader;
 		
 		Texture2D photo = photoLoader.texture;
