@@ -42,8 +42,8 @@ public class PreLevelPopup : BaseBehaviour
 	protected override void Init()
 	{
 		_popupManager = _mainObject.GetComponent<PopupManager>();
-		_userModel    = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-		_gameModel    = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_userModel    = _mainController.GetModel("User") as UserModel;
+		_gameModel    = _mainController.GetModel("Game") as GameModel;
 		_eventManager = _mainObject.GetComponent<EventManager>();
 
 		exitBtn.GetComponent<Button>().onTapEnd += close;
@@ -108,19 +108,19 @@ public class PreLevelPopup : BaseBehaviour
 					return;
 				}
 				
-				FriendData currentDate = item.Value as FriendData;
+				FriendData friendData = item.Value as FriendData;
 				
-				if (currentDate.highScoresList.Count < level) {
+				if (friendData.highScoresList.Count < level) {
 					continue;
 				}
 				
 				HightScoreListElement element;
 				
 				element 				= new HightScoreListElement();
-				element.name 			= ConversionUtils.GetFirstName(currentDate.username);
-				element.photoPath 		= currentDate.photoPath;
-				element.score 			= Convert.ToDouble(currentDate.highScoresList[level - 1]);
-				element.fbId 			= currentDate.userId;
+				element.name 			= ConversionUtils.GetFirstName(friendData.username);
+				element.photoPath 		= friendData.photoPath;
+				element.score 			= Convert.ToDouble(friendData.highScoresList[level - 1]);
+				element.fbId 			= friendData.userId;
 				
 				currentHightScoreList.Add(element);
 				
@@ -147,7 +147,7 @@ public class PreLevelPopup : BaseBehaviour
 	}
 
 	private void initFriendsSlots() {
-		int lenght = currentHightScoreList.ToArray().Length - 1;
+		int lenght = currentHightScoreList.Count - 1;
 
 		currentHightScoreList.Sort(delegate(HightScoreListElement element_1, HightScoreListElement element_2) {
 				return element_1.score.CompareTo(element_2.score);
@@ -166,7 +166,7 @@ public class PreLevelPopup : BaseBehaviour
 
 		if (friendSlots < MAX_VISIBLE_SLOTS && _randomFriends != null) {
 
-			lenght = Mathf.Min(_randomFriends.ToArray().Length, MAX_VISIBLE_SLOTS - friendSlots);
+			lenght = Mathf.Min(_randomFriends.Count, MAX_VISIBLE_SLOTS - friendSlots);
 
 			for (int i = 0; i < lenght; i++) {
 				RandomFriend friend = _randomFriends[i];
@@ -318,7 +318,7 @@ public class PreLevelPopup : BaseBehaviour
 	{
 		if (_totalPrice > 0 || _slotValue > 0)
 		{
-			PreLevelPowerupsRemote preLevelPowerup = playBtn.GetComponent<PreLevelPowerupsRemote>() as PreLevelPowerupsRemote;
+			PreLevelPowerupsRemote preLevelPowerup = playBtn.GetComponent<PreLevelPowerupsRemote>();
 			
 			preLevelPowerup.powerupToSend = powerupToSend;
 			preLevelPowerup.cost          = _totalPrice;

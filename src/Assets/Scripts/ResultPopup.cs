@@ -33,8 +33,8 @@ public class ResultPopup : BaseBehaviour
 	void Start()
 	{
 		_popupManager = _mainObject.GetComponent<PopupManager>();
-		_userModel    = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
-		_gameModel    = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+		_userModel    = _mainController.GetModel("User") as UserModel;
+		_gameModel    = _mainController.GetModel("Game") as GameModel;
 		_eventManager = _mainObject.GetComponent<EventManager>();	
 
 		level = _userModel.CurrentLevel;	
@@ -84,19 +84,19 @@ public class ResultPopup : BaseBehaviour
 					return;
 				}
 
-				FriendData currentDate = item.Value as FriendData;
+				FriendData friendData = item.Value as FriendData;
 
-				if (currentDate.highScoresList.Count < level) {
+				if (friendData.highScoresList.Count < level) {
 					continue;
 				}
 
 				HightScoreListElement element;
 
 				element 				= new HightScoreListElement();
-				element.name 			= ConversionUtils.GetFirstName(currentDate.username);
-				element.photoPath 		= currentDate.photoPath;
-				element.score 			= Convert.ToDouble(currentDate.highScoresList[level - 1]);
-				element.fbId 			= currentDate.userId;
+				element.name 			= ConversionUtils.GetFirstName(friendData.username);
+				element.photoPath 		= friendData.photoPath;
+				element.score 			= Convert.ToDouble(friendData.highScoresList[level - 1]);
+				element.fbId 			= friendData.userId;
 
 				currentHightScoreList.Add(element);
 
@@ -124,7 +124,7 @@ public class ResultPopup : BaseBehaviour
 	}
 
 	private void initFriendsSlots() {
-		int lenght = currentHightScoreList.ToArray().Length - 1;
+		int lenght = currentHightScoreList.Count - 1;
 
 		currentHightScoreList.Sort(delegate(HightScoreListElement element_1, HightScoreListElement element_2) {
 			return element_1.score.CompareTo(element_2.score);
@@ -143,7 +143,7 @@ public class ResultPopup : BaseBehaviour
 		
 		if (friendSlots < MAX_VISIBLE_SLOTS && _randomFriends != null) {
 			
-			lenght = Mathf.Min(_randomFriends.ToArray().Length, MAX_VISIBLE_SLOTS - friendSlots);
+			lenght = Mathf.Min(_randomFriends.Count, MAX_VISIBLE_SLOTS - friendSlots);
 			
 			for (int i = 0; i < lenght; i++) {
 				RandomFriend friend = _randomFriends[i];
