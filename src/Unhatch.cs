@@ -18,7 +18,7 @@ public class Unhatch :BaseBehaviour
 	
 	protected override void Init()
 	{
-		_userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
+		_userModel = _mainController.GetModel("User") as UserModel;
 		_popupManager = _mainObject.GetComponent<PopupManager>();
 		_eventManager = _mainObject.GetComponent<EventManager>();
 		_userRemote = GetComponent<UserCurrencyRemote>();

@@ -10,7 +10,7 @@ public class Diffuse : BaseBehaviour {
     int price = 7;
     protected override void Init()
     {
-        _userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
+        _userModel = _mainController.GetModel("User") as UserModel;
         _popupManager = _mainObject.GetComponent<PopupManager>();
         _eventManager = _mainObject.GetComponent<EventManager>();
         _userRemote = GetComponent<UserCurrencyRemote>();

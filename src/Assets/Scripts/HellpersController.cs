@@ -177,10 +177,10 @@ public class HellpersController : BaseBehaviour {
 
     protected override void Init()
     {
-        _userModel = ((BubbleAgeManager)_mainController).GetModel("User") as UserModel;
+        _userModel = _mainController.GetModel("User") as UserModel;
         _popupManager = _mainObject.GetComponent<PopupManager>();
         _eventManager = _mainObject.GetComponent<EventManager>();
-        _gameModel = ((BubbleAgeManager)_mainController).GetModel("Game") as GameModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
     }
 
 

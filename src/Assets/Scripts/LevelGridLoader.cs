@@ -38,8 +38,8 @@ public class LevelGridLoader : BaseBehaviour {
 	private int topBubblesCounter = 0;
 
 	protected override void Init () {
-		ConfigModel config = (_mainController as BubbleAgeManager).GetModel("Config") as ConfigModel;
-		UserModel user = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
+		ConfigModel config = _mainController.GetModel("Config") as ConfigModel;
+		UserModel user = _mainController.GetModel("User") as UserModel;
 		LoadLevel(config.GetLevel(user.CurrentLevel).layout, config.gameConfig);
 	}
 

@@ -16,7 +16,7 @@ public class Cure : BaseBehaviour {
 
     protected override void Init()
     {
-        _userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
+        _userModel = _mainController.GetModel("User") as UserModel;
 
         _popupManager = _mainObject.GetComponent<PopupManager>();
         _eventManager = _mainObject.GetComponent<EventManager>();

@@ -94,9 +94,9 @@ public class GamePlayUserData : BaseBehaviour
        _helper_Diffuse = false;
        _helper_Cure = false;
 
-        _configModel = (_mainController as BubbleAgeManager).GetModel("Config") as ConfigModel;
-        _userModel = (_mainController as BubbleAgeManager).GetModel("User") as UserModel;
-        _gameModel = (_mainController as BubbleAgeManager).GetModel("Game") as GameModel;
+        _configModel = _mainController.GetModel("Config") as ConfigModel;
+        _userModel = _mainController.GetModel("User") as UserModel;
+        _gameModel = _mainController.GetModel("Game") as GameModel;
         
         _popupManager = _mainObject.GetComponent<PopupManager>();
         _eventManager = _mainObject.GetComponent<EventManager>();
